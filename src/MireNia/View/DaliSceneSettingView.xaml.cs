@@ -1,0 +1,23 @@
+using System.CodeDom.Compiler;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using MireNia.Common;
+using MireNia.Data;
+using MireNia.Util;
+using MireNia.ViewModel;
+using Application = System.Windows.Application;
+
+namespace MireNia.View
+{
+	public partial class DaliSceneSettingView : Window
+	{
+		public DaliSceneSettingView()
+		{
+			// Loads the XAML; SceneListView stays null until this returns, so use it only
+			// afterwards.
+			InitializeComponent();
+		}
+    }
+}

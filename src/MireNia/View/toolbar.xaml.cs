@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace MireNia.View
+{
+    /// <summary>
+    /// ToolBar.xaml 的交互逻辑
+    /// </summary>
+    public partial class ToolBar : UserControl
+    {
+        public ToolBar()
+        {
+            // Named toolbar buttons stay null until this call creates them.
+            InitializeComponent();
+        }
+    }
+}
