@@ -1173,4 +1173,56 @@ namespace System.IO.DaliClient
         REPORT_COLOR_TYPE = 240
 
     }
+
+    /// <summary>
+    /// Control-device (103) addresses share one byte like CGAddr: short address n is n, group n
+    /// is 0x80 + n (0 to 31) and Broadcast is 0xFE.
+    /// </summary>
+    public enum CDAddr : byte
+    {
+        Broadcast = 0xFE,
+    }
+
+    /// <summary>
+    /// Vendor commands; each value is a DaliMiriVan row number.
+    /// </summary>
+    public enum MiriVan
+    {
+        BRANELIX_Start_Test = 1,
+        BraviVo_Start = 2,
+        BraviVo_Stop = 3,
+        BRANELIX_Start_Burn_In = 92,
+        BRANELIX_Stop_Burn_In = 93,
+        BRANELIX_Reset = 94,
+        BRANELIX_Query_Device_Type = 95,
+    }
+
+    /// <summary>
+    /// Vendor values; each value is a DaliBegValueCmd row number.
+    /// </summary>
+    public enum BEGValueType
+    {
+    }
+
+    /// <summary>
+    /// The message kind in the low nibble of a received frame's byte 0 (DaliId).
+    /// </summary>
+    public enum DALI_MSG_TYPE : byte
+    {
+        COMMAND = DaliId.DaliCommand,
+        CONTROL = DaliId.DaliControl,
+    }
+
+    /// <summary>
+    /// The data kind in the high nibble of a received frame's byte 1 (DaliRcvType).
+    /// </summary>
+    public enum DALI_DATA_TYPE : byte
+    {
+        STD_CMD = DaliRcvType.AnswerForNormalCmdMyself,
+        BRANELIX_CMD = DaliRcvType.AnswerForMiriVanMyself,
+        DALI_CMD_RCV = DaliRcvType.NormalRcv,
+        DALI_BRANELIX_CMD_RCV = DaliRcvType.BEGRcv,
+        DALI_CMD_TX = DaliRcvType.NormalTransmit,
+        DALI_BRANELIX_CMD_TX = DaliRcvType.BEGTransmit,
+    }
 }

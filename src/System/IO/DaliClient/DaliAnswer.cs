@@ -2,11 +2,6 @@ using System;
 
 namespace System.IO.DaliClient
 {
-    /// <summary>
-    /// Casting an answer type to byte gives 0 to 3, which is the range the AnswerType setter
-    /// accepts.
-    /// </summary>
-    public enum DaliAnswerType : byte { Answer_Ack = 0, Answer_Nack = 1, Answer_Null = 2, Answer_Error = 3 };
     public class DaliAnswer
     { 
         private DaliAnswerType _answerType;

@@ -3,13 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO.ClientInterface;
 using System.IO.DaliInfo;
-using System.IO.KnxUtils;
-using System.IO.ProgressInfomation;
 using Nito.AsyncEx;
-using System.Net.Sockets;
-using GroupReadEventArgs = System.IO.ClientInterface.GroupReadEventArgs;
-using GroupResponseEventArgs = System.IO.ClientInterface.GroupResponseEventArgs;
-using GroupWriteEventArgs = System.IO.ClientInterface.GroupWriteEventArgs;
 using System.IO.DaliClient;
 
 namespace System.IO.DaliClient

@@ -262,8 +262,9 @@ namespace System.IO.DaliClient
         /// forCd defaults to true, so a call that leaves it out is sent in the control device form
         /// even though the address type is CGAddr.
         /// </summary>
-        public DaliAnswer WriteToMiriVan(byte busNo,CGAddr addr, MiriVan cmd, bool forCd = true)
+        public DaliAnswer WriteToMiriVan(byte busNo,CGAddr addr, MiriVan cmd, bool forCd = true, bool isWritedata = false)
         {
+            // isWritedata only marks the calls that close a parameter write; the frame is the same.
             return new DaliCmdMiriVan(Transport).WriteToMiriVan(busNo, addr, cmd, forCd);
         }
 
@@ -276,9 +277,9 @@ namespace System.IO.DaliClient
         /// This returns nothing, so unlike the other WriteTo methods no answer is handed back to
         /// the caller.
         /// </summary>
-        public void WriteToBRANELIXValue(byte busNo, CGAddr addr, BRANELIXValueType valueType, byte value0, byte value1 = 0, byte value2 = 0, bool forCd = true)
+        public void WriteToBEGValue(byte busNo, CGAddr addr, BEGValueType valueType, byte value0, byte value1 = 0, byte value2 = 0, bool forCd = true)
         {
-            new DaliCmdBranelixValue(Transport).WriteToBRANELIXValue(busNo, addr, valueType, value0, value1, value2, forCd);
+            new DaliCmdBegValue(Transport).WriteToBEGValue(busNo, addr, valueType, value0, value1, value2, forCd);
         }
 
         #region  Binding_info

@@ -58,7 +58,7 @@ namespace System.IO.DaliClient
 
             // Only the instance-addressed device commands get the device address merged in.
             // Special commands keep their fixed address byte from the table.
-            if (cmd >= CDDevCmd.IdentifyDevice && cmd <= CDDevCmd.QueryResetState)
+            if (cmd >= CDDevCmd.Identify_Device && cmd <= CDDevCmd.QueryResetState)
             {
                 GenerateDaliCdAddress(addr, ref cmdAddr);
             }
@@ -71,7 +71,7 @@ namespace System.IO.DaliClient
             }
 
             //For some special commands, one more value needs to be set.
-            if (cmd >= CDDevCmd.DirectWrit && cmd <= CDDevCmd.DTR2DTR1)
+            if (cmd >= CDDevCmd.DirectWriteMemory && cmd <= CDDevCmd.DTR2_DTR1)
             {
                 // Here the opcode comes from additionalValue rather than the table, and the low
                 // byte of value goes in the first data byte.

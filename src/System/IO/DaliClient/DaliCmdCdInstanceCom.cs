@@ -1,17 +1,10 @@
 using System;
 using System.Text;
 using System.IO.ClientInterface;
-using System.IO.KnxUtils;
-using System.Net.Sockets;
 using Nito.AsyncEx;
 using System.Threading;
-using System.IO.ProgressInfomation;
 using System.Threading.Tasks;
-using GroupReadEventArgs = System.IO.ClientInterface.GroupReadEventArgs;
-using GroupResponseEventArgs = System.IO.ClientInterface.GroupResponseEventArgs;
-using GroupWriteEventArgs = System.IO.ClientInterface.GroupWriteEventArgs;
 using System.IO.DaliInfo;
-using System.Windows;
 
 namespace System.IO.DaliClient
 {
@@ -72,14 +65,14 @@ namespace System.IO.DaliClient
                     new DaliCmdT((int)CDComInsCmd.Set_Report_Timer, "Control Device:  InsComCmd:  Set Report Timer", 1, 0x50, true, true, false, true, 0x6D, 0x292),
                     new DaliCmdT((int)CDComInsCmd.Set_Alarm_Report_Timer, "Control Device:  InsComCmd:  Set Alarm Report Timer", 1, 0x51, true, true, false, true, 0x6D, 0x293),
                     new DaliCmdT((int)CDComInsCmd.Set_Hystersis, "Control Device:  InsComCmd:  Set Hystersis", 1, 0x52, true, true, false, true, 0x6D, 0x294),
-                    new DaliCmdT((int)CDComInsCmd.Set_Deadtime_Min, "Control Device:  InsComCmd:  Set Deadtime Timer", 1, 0x53, true, true, false, true, 0x6D, 0x295),
+                    new DaliCmdT((int)CDComInsCmd.Set_Deadtime_Timer, "Control Device:  InsComCmd:  Set Deadtime Timer", 1, 0x53, true, true, false, true, 0x6D, 0x295),
                     new DaliCmdT((int)CDComInsCmd.Set_Hystersis_Min, "Control Device:  InsComCmd:  Set Hystersis Min", 1, 0x54, true, true, false, true, 0x6D, 0x296),
                     new DaliCmdT((int)CDComInsCmd.Set_Alarm_Type, "Control Device:  InsComCmd:  Set Alram Type", 1, 0x55, true, true, false, true, 0x6D, 0x297),
                     new DaliCmdT((int)CDComInsCmd.Set_Magnitude, "Control Device:  InsComCmd:  Set Magnitude", 1, 0x56, true, true, false, true, 0x6D, 0x298),
                     new DaliCmdT((int)CDComInsCmd.Set_Alarm, "Control Device:  InsComCmd:  Set Alarm", 1, 0x57, true, true, false, true, 0x6D, 0x299),
                     new DaliCmdT((int)CDComInsCmd.Set_Alarm_Hystersis, "Control Device:  InsComCmd:  Set Alarm Hystersis", 1, 0x58, true, true, false, true, 0x6D, 0x29A),
                     new DaliCmdT((int)CDComInsCmd.Query_Hystersis_Min, "Control Device:  InsComCmd:  Query Hystersis Min", 1, 0x5A, true, false, true, false, 0x6D, 0x29B),
-                    new DaliCmdT((int)CDComInsCmd.Query_Deadtime_Min, "Control Device:  InsComCmd:  Query Deadtime Timer", 1, 0x5B, true, false, true, false, 0x6D, 0x29C),
+                    new DaliCmdT((int)CDComInsCmd.Query_Deadtime_Timer, "Control Device:  InsComCmd:  Query Deadtime Timer", 1, 0x5B, true, false, true, false, 0x6D, 0x29C),
                     new DaliCmdT((int)CDComInsCmd.Query_Report_Timer, "Control Device:  InsComCmd:  Query Report Timer", 1, 0x5C, true, false, true, false, 0x6D, 0x29D),
                     new DaliCmdT((int)CDComInsCmd.Query_Alarm_Report_Timer, "Control Device:  InsComCmd:  Query Alarm Report Timer", 1, 0x5D, true, false, true, false, 0x6D, 0x29E),
                     new DaliCmdT((int)CDComInsCmd.Query_Hystersis, "Control Device:  InsComCmd:  Query Hystersis", 1, 0x5E, true, false, true, false, 0x6D, 0x29F),

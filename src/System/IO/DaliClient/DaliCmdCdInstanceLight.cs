@@ -27,21 +27,21 @@ namespace System.IO.DaliClient
         //
         public static readonly DaliCmdT[] DaliCdInstanceLsCmd = new DaliCmdT[]
         {
-            new DaliCmdT((int) CDLsInsCmd.Ls_SetReportTimer, "Control Device:  InsLsCmd:  Set Report Timer",
+            new DaliCmdT((int) CDLsInsCmd.Set_Report_Timer, "Control Device:  InsLsCmd:  Set Report Timer",
                 1 /*1 Version*/, 0x30, true, true, false, true, 104, 612),
-            new DaliCmdT((int) CDLsInsCmd.Ls_SetHystersis, "Control Device:  InsLsCmd:  Set Hystersis",
+            new DaliCmdT((int) CDLsInsCmd.Set_Hystersis, "Control Device:  InsLsCmd:  Set Hystersis",
                 1 /*1 Version*/, 0x31, true, true, false, true, 104, 613),
-            new DaliCmdT((int) CDLsInsCmd.Ls_SetDeadtimeTimer, "Control Device:  InsLsCmd:  Set Deadtime Timer",
+            new DaliCmdT((int) CDLsInsCmd.Set_Deadtime_Timer, "Control Device:  InsLsCmd:  Set Deadtime Timer",
                 1 /*1 Version*/, 0x32, true, true, false, true, 104, 614),
-            new DaliCmdT((int) CDLsInsCmd.Ls_SetHystersisMin, "Control Device:  InsLsCmd:  Set HystersisMin",
+            new DaliCmdT((int) CDLsInsCmd.Set_HystersisMin, "Control Device:  InsLsCmd:  Set HystersisMin",
                 1 /*1 Version*/, 0x33, true, true, false, true, 104, 615),
-            new DaliCmdT((int) CDLsInsCmd.Ls_QueryHystersisMin, "Control Device:  InsLsCmd:  Query HystersisMin",
+            new DaliCmdT((int) CDLsInsCmd.QueryHystersisMin, "Control Device:  InsLsCmd:  Query HystersisMin",
                 1 /*1 Version*/, 0x3C, true, false, true, false, 104, 616),
-            new DaliCmdT((int) CDLsInsCmd.Ls_QueryDeadtimeTimer, "Control Device:  InsLsCmd:  Query Deadtime Timer",
+            new DaliCmdT((int) CDLsInsCmd.QueryDeadtime_Timer, "Control Device:  InsLsCmd:  Query Deadtime Timer",
                 1 /*1 Version*/, 0x3D, true, false, true, false, 104, 617),
-            new DaliCmdT((int) CDLsInsCmd.Ls_QueryReportTimer, "Control Device:  InsLsCmd:  Query Report Timer",
+            new DaliCmdT((int) CDLsInsCmd.QueryReport_Timer, "Control Device:  InsLsCmd:  Query Report Timer",
                 1 /*1 Version*/, 0x3E, true, false, true, false, 104, 618),
-            new DaliCmdT((int) CDLsInsCmd.Ls_QueryHystersis, "Control Device:  InsLsCmd:  Query Hystersis",
+            new DaliCmdT((int) CDLsInsCmd.QueryHystersis, "Control Device:  InsLsCmd:  Query Hystersis",
                 1 /*1 Version*/, 0x3F, true, false, true, false, 104, 619),
         };
 
@@ -72,7 +72,7 @@ namespace System.IO.DaliClient
 
             byte[] bytes = BitConverter.GetBytes( value );
             // Needs Ls_SetReportTimer to Ls_SetHystersisMin to stay contiguous in CDLsInsCmd.
-            if (cmd >= CDLsInsCmd.Ls_SetReportTimer && cmd <= CDLsInsCmd.Ls_SetHystersisMin)
+            if (cmd >= CDLsInsCmd.Set_Report_Timer && cmd <= CDLsInsCmd.Set_HystersisMin)
                 await WriteToCDDeviceAsync( busNo, addr, CDDevCmd.SetDtr0, bytes[ 1 ] );
             GenerateDaliCdAddress( addr, ref cmdAddr );
             return await SendCdCmd( busNo, cmdAddr, bytes[ 0 ], cmdCode, needAnswer, needRepeat );

@@ -26,23 +26,23 @@ namespace System.IO.DaliClient
         //
         public static readonly DaliCmdT[] DaliCdInstanceMsCmd = new DaliCmdT[]
         {
-            new DaliCmdT((int) CDMsInsCmd.Ms_CatchMovement, "Control Device:  InsMsCmd:  Catch Movement",
+            new DaliCmdT((int) CDMsInsCmd.Catch_Movement, "Control Device:  InsMsCmd:  Catch Movement",
                 1 /*1 Version*/, 0x20, true, false, false, false, 103, 603),
-            new DaliCmdT((int) CDMsInsCmd.Ms_SetHoldTimer, "Control Device:  InsMsCmd:  Set Hold Timer",
+            new DaliCmdT((int) CDMsInsCmd.Set_Hold_Timer, "Control Device:  InsMsCmd:  Set Hold Timer",
                 1 /*1 Version*/, 0x21, true, true, false, true, 103, 604),
-            new DaliCmdT((int) CDMsInsCmd.Ms_SetReportTimer, "Control Device:  InsMsCmd:  Set Report Timer",
+            new DaliCmdT((int) CDMsInsCmd.Set_Report_Timer, "Control Device:  InsMsCmd:  Set Report Timer",
                 1 /*1 Version*/, 0x22, true, true, false, true, 103, 605),
-            new DaliCmdT((int) CDMsInsCmd.Ms_SetDeadtimeTimer, "Control Device:  InsMsCmd:  Set Deadtime Timer",
+            new DaliCmdT((int) CDMsInsCmd.Set_Deadtime_Timer, "Control Device:  InsMsCmd:  Set Deadtime Timer",
                 1 /*1 Version*/, 0x23, true, true, false, true, 103, 606),
-            new DaliCmdT((int) CDMsInsCmd.Ms_CancelHoldTimer, "Control Device:  InsMsCmd:  Cancel Hold Timer",
+            new DaliCmdT((int) CDMsInsCmd.Cancel_Hold_Timer, "Control Device:  InsMsCmd:  Cancel Hold Timer",
                 1 /*1 Version*/, 0x24, true, false, false, false, 103, 607),
-            new DaliCmdT((int) CDMsInsCmd.Ms_QueryDeadtimeTimer, "Control Device:  InsMsCmd:  Query Deadtime Timer",
+            new DaliCmdT((int) CDMsInsCmd.QueryDeadtime_Timer, "Control Device:  InsMsCmd:  Query Deadtime Timer",
                 1 /*1 Version*/, 0x2C, true, false, true, false, 103, 608),
-            new DaliCmdT((int) CDMsInsCmd.Ms_QueryHoldTimer, "Control Device:  InsMsCmd:  Query Hold Timer",
+            new DaliCmdT((int) CDMsInsCmd.QueryHold_Timer, "Control Device:  InsMsCmd:  Query Hold Timer",
                 1 /*1 Version*/, 0x2D, true, false, true, false, 103, 609),
-            new DaliCmdT((int) CDMsInsCmd.Ms_QueryReportTimer, "Control Device:  InsMsCmd:  Query Report Timer",
+            new DaliCmdT((int) CDMsInsCmd.QueryReport_Timer, "Control Device:  InsMsCmd:  Query Report Timer",
                 1 /*1 Version*/, 0x2E, true, false, true, false, 103, 610),
-            new DaliCmdT((int) CDMsInsCmd.Ms_QueryCatching, "Control Device:  InsMsCmd:  Query Catching",
+            new DaliCmdT((int) CDMsInsCmd.QueryCatching, "Control Device:  InsMsCmd:  Query Catching",
                 1 /*1 Version*/, 0x2F, true, false, true, false, 103, 611),
         };
 
@@ -75,7 +75,7 @@ namespace System.IO.DaliClient
             byte[] bytes = BitConverter.GetBytes( value );
             // Covers hold, report and deadtime timers only, and relies on the three being adjacent
             // in CDMsInsCmd.
-            if (cmd >= CDMsInsCmd.Ms_SetHoldTimer && cmd <= CDMsInsCmd.Ms_SetDeadtimeTimer)
+            if (cmd >= CDMsInsCmd.Set_Hold_Timer && cmd <= CDMsInsCmd.Set_Deadtime_Timer)
                 await WriteToCDDeviceAsync( busNo, addr, CDDevCmd.SetDtr0, bytes[ 1 ] );
             // Turns the table's instance address byte into the bus address for addr, after DTR0
             // has been written.

@@ -23,16 +23,16 @@ namespace System.IO.DaliClient
 		//        Bit 24~27 = Need Repeat, 1: Need Repeat, 0: No Repeate and send once
 		//
 		public static readonly DaliCmdT[] DaliCdInstancePbCmd = new DaliCmdT[]{
-			new DaliCmdT((int)CDPbInsCmd.Pb_SetShortTimer, "Control Device:  InsPbCmd:  Set Short Timer", 1 /*1 Version*/, 0x00, true, true, false, true, 102, 593),
-			new DaliCmdT((int)CDPbInsCmd.Pb_SetDoubleTimer, "Control Device:  InsPbCmd:  Set Double Timer", 1 /*1 Version*/, 0x01, true, true, false, true, 102, 594),
-			new DaliCmdT((int)CDPbInsCmd.Pb_SetRepeatTimer, "Control Device:  InsPbCmd:  Set Repeat Timer", 1 /*1 Version*/, 0x02, true, true, false, true, 102, 595),
-			new DaliCmdT((int)CDPbInsCmd.Pb_SetStuckTimer, "Control Device:  InsPbCmd:  Set Stuck Timer", 1 /*1 Version*/, 0x03, true, true, false, true, 102, 596),
-			new DaliCmdT((int)CDPbInsCmd.Pb_QueryShortTimer, "Control Device:  InsPbCmd:  Query Short Timer", 1 /*1 Version*/, 0x0A, true, false, true, false, 102, 597),
-			new DaliCmdT((int)CDPbInsCmd.Pb_QueryShortTimerMin, "Control Device:  InsPbCmd:  Query Short Timer Min", 1 /*1 Version*/, 0x0B, true, false, true, false, 102, 598),
-			new DaliCmdT((int)CDPbInsCmd.Pb_QueryDoubleTimer, "Control Device:  InsPbCmd:  Query Double Timer", 1 /*1 Version*/, 0x0C, true, false, true, false, 102, 599),
-			new DaliCmdT((int)CDPbInsCmd.Pb_QueryDoubleTimerMin, "Control Device:  InsPbCmd:  Query Double Timer Min", 1 /*1 Version*/, 0x0D, true, false, true, false, 102, 600),
-			new DaliCmdT((int)CDPbInsCmd.Pb_QueryRepeatTimer, "Control Device:  InsPbCmd:  Query Repeat Timer", 1 /*1 Version*/, 0x0E, true, false, true, false, 102, 601),
-			new DaliCmdT((int)CDPbInsCmd.Pb_QueryStuckTimer, "Control Device:  InsPbCmd:  Query Stuck Timer", 1 /*1 Version*/, 0x0F, true, false, true, false, 102, 602),
+			new DaliCmdT((int)CDPbInsCmd.Set_Short_Timer, "Control Device:  InsPbCmd:  Set Short Timer", 1 /*1 Version*/, 0x00, true, true, false, true, 102, 593),
+			new DaliCmdT((int)CDPbInsCmd.Set_Double_Timer, "Control Device:  InsPbCmd:  Set Double Timer", 1 /*1 Version*/, 0x01, true, true, false, true, 102, 594),
+			new DaliCmdT((int)CDPbInsCmd.Set_Repeat_Timer, "Control Device:  InsPbCmd:  Set Repeat Timer", 1 /*1 Version*/, 0x02, true, true, false, true, 102, 595),
+			new DaliCmdT((int)CDPbInsCmd.Set_Stuck_Timer, "Control Device:  InsPbCmd:  Set Stuck Timer", 1 /*1 Version*/, 0x03, true, true, false, true, 102, 596),
+			new DaliCmdT((int)CDPbInsCmd.QueryShort_Timer, "Control Device:  InsPbCmd:  Query Short Timer", 1 /*1 Version*/, 0x0A, true, false, true, false, 102, 597),
+			new DaliCmdT((int)CDPbInsCmd.QueryShort_Timer_Min, "Control Device:  InsPbCmd:  Query Short Timer Min", 1 /*1 Version*/, 0x0B, true, false, true, false, 102, 598),
+			new DaliCmdT((int)CDPbInsCmd.QueryDouble_Timer, "Control Device:  InsPbCmd:  Query Double Timer", 1 /*1 Version*/, 0x0C, true, false, true, false, 102, 599),
+			new DaliCmdT((int)CDPbInsCmd.QueryDouble_Timer_Min, "Control Device:  InsPbCmd:  Query Double Timer Min", 1 /*1 Version*/, 0x0D, true, false, true, false, 102, 600),
+			new DaliCmdT((int)CDPbInsCmd.QueryRepeat_Timer, "Control Device:  InsPbCmd:  Query Repeat Timer", 1 /*1 Version*/, 0x0E, true, false, true, false, 102, 601),
+			new DaliCmdT((int)CDPbInsCmd.QueryStuck_Timer, "Control Device:  InsPbCmd:  Query Stuck Timer", 1 /*1 Version*/, 0x0F, true, false, true, false, 102, 602),
 		};
 #endregion
 
@@ -60,7 +60,7 @@ namespace System.IO.DaliClient
 			byte[] bytes = BitConverter.GetBytes(value);
 			// Short, Double, Repeat and Stuck Set commands must stay consecutive in CDPbInsCmd for
 			// this range test.
-			if (cmd >= CDPbInsCmd.Pb_SetShortTimer && cmd <= CDPbInsCmd.Pb_SetStuckTimer)
+			if (cmd >= CDPbInsCmd.Set_Short_Timer && cmd <= CDPbInsCmd.Set_Stuck_Timer)
 				await WriteToCDDeviceAsync(busNo, addr, CDDevCmd.SetDtr0, bytes[1]);
 			// Address merging comes after the DTR0 write, which does its own addressing.
 			GenerateDaliCdAddress( addr, ref cmdAddr );

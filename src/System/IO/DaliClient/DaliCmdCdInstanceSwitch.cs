@@ -26,15 +26,15 @@ namespace System.IO.DaliClient
         //
         public static readonly DaliCmdT[] DaliCdInstanceSwCmd = new DaliCmdT[]
         {
-            new DaliCmdT((int) CDSwInsCmd.Sw_SetReportTimer, "Control Device:  InsSwCmd:  Set Report Timer",
+            new DaliCmdT((int) CDSwInsCmd.Set_Report_Timer, "Control Device:  InsSwCmd:  Set Report Timer",
                 1 /*1 Version*/, 0x10, true, true, false, true, 105, 620),
-            new DaliCmdT((int) CDSwInsCmd.Sw_SetDeadtimeTimer, "Control Device:  InsSwCmd:  Set Deadtime Timer",
+            new DaliCmdT((int) CDSwInsCmd.Set_Deadtime_Timer, "Control Device:  InsSwCmd:  Set Deadtime Timer",
                 1 /*1 Version*/, 0x11, true, true, false, true, 105, 621),
-            new DaliCmdT((int) CDSwInsCmd.Sw_QueryDeadtimeTimer, "Control Device:  InsSwCmd:  Query Deadtime Timer",
+            new DaliCmdT((int) CDSwInsCmd.QueryDeadtime_Timer, "Control Device:  InsSwCmd:  Query Deadtime Timer",
                 1 /*1 Version*/, 0x1D, true, false, true, false, 105, 622),
-            new DaliCmdT((int) CDSwInsCmd.Sw_QueryReportTimer, "Control Device:  InsSwCmd:  Query Report Timer",
+            new DaliCmdT((int) CDSwInsCmd.QueryReport_Timer, "Control Device:  InsSwCmd:  Query Report Timer",
                 1 /*1 Version*/, 0x1E, true, false, true, false, 105, 623),
-            new DaliCmdT((int) CDSwInsCmd.Sw_QuerySwitch, "Control Device:  InsSwCmd:  Query Switch",
+            new DaliCmdT((int) CDSwInsCmd.QuerySwitch, "Control Device:  InsSwCmd:  Query Switch",
                 1 /*1 Version*/, 0x1F, true, false, true, false, 105, 624),
         };
 
@@ -65,7 +65,7 @@ namespace System.IO.DaliClient
 
             byte[] bytes = BitConverter.GetBytes( value );
             // Depends on Sw_SetReportTimer and Sw_SetDeadtimeTimer being adjacent in CDSwInsCmd.
-            if (cmd >= CDSwInsCmd.Sw_SetReportTimer && cmd <= CDSwInsCmd.Sw_SetDeadtimeTimer)
+            if (cmd >= CDSwInsCmd.Set_Report_Timer && cmd <= CDSwInsCmd.Set_Deadtime_Timer)
                 await WriteToCDDeviceAsync( busNo, addr, CDDevCmd.SetDtr0, bytes[ 1 ] );
             GenerateDaliCdAddress( addr, ref cmdAddr );
             return await SendCdCmd( busNo, cmdAddr, bytes[ 0 ], cmdCode, needAnswer, needRepeat );

@@ -38,11 +38,11 @@ namespace System.IO.DaliClient
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function5, "Control Gear:  Converter:  Reserved_Function5", 1 /*1 Version*/, 0xEB, true, false, false, false, 5, 0xEB),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function6, "Control Gear:  Converter:  Reserved_Function6", 1 /*1 Version*/, 0xEC, true, false, false, false, 5, 0xEC),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function7, "Control Gear:  Converter:  Reserved_Function7", 1 /*1 Version*/, 0xED, true, false, false, false, 5, 0xED),
-			new DaliCmdT((int)cg_dc_cmd.Query_DimCurve, "Control Gear:  Converter:  Query DimCurve", 1 /*1 Version*/, 0xEE, true, false, true, false, 5, 0xEE),
-			new DaliCmdT((int)cg_dc_cmd.Query_Output_Level, "Control Gear:  Converter:  Query Output Level", 1 /*1 Version*/, 0xEF, true, false, true, false, 5, 0xEF),
-			new DaliCmdT((int)cg_dc_cmd.Query_Feature, "Control Gear:  Converter:  Query Feature", 1 /*1 Version*/, 0xF0, true, false, true, false, 5, 0xF0),
-			new DaliCmdT((int)cg_dc_cmd.Query_Failure_Status, "Control Gear:  Converter:  Query Failure Status", 1 /*1 Version*/, 0xF1, true, false, true, false, 5, 0xF1),
-			new DaliCmdT((int)cg_dc_cmd.Query_Converter_Status, "Control Gear:  Converter:  Query Converter Status", 1 /*1 Version*/, 0xF2, true, false, true, false, 5, 0xF2),
+			new DaliCmdT((int)cg_dc_cmd.QueryDimCurve, "Control Gear:  Converter:  Query DimCurve", 1 /*1 Version*/, 0xEE, true, false, true, false, 5, 0xEE),
+			new DaliCmdT((int)cg_dc_cmd.QueryOutput_Level, "Control Gear:  Converter:  Query Output Level", 1 /*1 Version*/, 0xEF, true, false, true, false, 5, 0xEF),
+			new DaliCmdT((int)cg_dc_cmd.QueryFeature, "Control Gear:  Converter:  Query Feature", 1 /*1 Version*/, 0xF0, true, false, true, false, 5, 0xF0),
+			new DaliCmdT((int)cg_dc_cmd.QueryFailure_Status, "Control Gear:  Converter:  Query Failure Status", 1 /*1 Version*/, 0xF1, true, false, true, false, 5, 0xF1),
+			new DaliCmdT((int)cg_dc_cmd.QueryConverter_Status, "Control Gear:  Converter:  Query Converter Status", 1 /*1 Version*/, 0xF2, true, false, true, false, 5, 0xF2),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function8, "Control Gear:  Converter:  Reserved_Function8", 1 /*1 Version*/, 0xF3, true, false, false, false, 5, 0xF3),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function9, "Control Gear:  Converter:  Reserved_Function9", 1 /*1 Version*/, 0xF4, true, false, false, false, 5, 0xF4),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function10, "Control Gear:  Converter:  Reserved_Function10", 1 /*1 Version*/, 0xF5, true, false, false, false, 5, 0xF5),
@@ -55,7 +55,7 @@ namespace System.IO.DaliClient
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function17, "Control Gear:  Converter:  Reserved_Function17", 1 /*1 Version*/, 0xFC, true, false, false, false, 5, 0xFC),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function18, "Control Gear:  Converter:  Reserved Function18", 1 /*1 Version*/, 0xFD, true, false, false, false, 5, 0xFD),
 			new DaliCmdT((int)cg_dc_cmd.Reserved_Function19, "Control Gear:  Converter:  Reserved Function19", 1 /*1 Version*/, 0xFE, true, false, false, false, 5, 0xFE),
-			new DaliCmdT((int)cg_dc_cmd.Query_Parameters, "Control Gear:  Converter:  Query Parameters(Test)", 1 /*1 Version*/, 0xFE, true, false, false, false, 5, 1000),
+			new DaliCmdT((int)cg_dc_cmd.Test_QueryParameters, "Control Gear:  Converter:  Query Parameters(Test)", 1 /*1 Version*/, 0xFE, true, false, false, false, 5, 1000),
 		};
 #endregion
 

@@ -55,8 +55,8 @@ namespace System.IO.DaliClient
             // every member between SetMaxLevel and SetExtenedFadeTime, and between SetScene0 and
             // SetScene15, gets the preload. The recursion stops after one level as long as SetDtr0
             // stays outside these ranges and is not one of the two single values.
-            if (cmd >= CGStdCmd.SetMaxLevel && cmd <= CGStdCmd.SetExtenedFadeTime || 
-                cmd >= CGStdCmd.SetScene0 && cmd <= CGStdCmd.SetScene15 ||
+            if (cmd >= CGStdCmd.StoreTheDtrAsMaxLevel && cmd <= CGStdCmd.StoreTheDtrAsExtendFadeTime || 
+                cmd >= CGStdCmd.StoreDtrAsScene0 && cmd <= CGStdCmd.StoreDtrAsScene15 ||
                 cmd == CGStdCmd.SetOperationMode || cmd == CGStdCmd.StoreDtrAsShortAddr)
                 await WriteToCGStandardAsync(busNo, addr, CGStdCmd.SetDtr0, (byte)value);
                 
@@ -69,15 +69,15 @@ namespace System.IO.DaliClient
             // enum order just like the check above, so a new enum member inserted between these
             // bounds would silently start taking a data byte.
             if (cmd >= CGStdCmd.SetDtr0 && cmd <= CGStdCmd.Initialize ||
-                cmd >= CGStdCmd.SetSearchAddrH && cmd <= CGStdCmd.ProgramShortAddr ||
-                cmd >= CGStdCmd.EnableDeviceTypeX && cmd <= CGStdCmd.WriteMemoryLocation ||
+                cmd >= CGStdCmd.SetSearchAddressH && cmd <= CGStdCmd.ProgramShortAddress ||
+                cmd >= CGStdCmd.EnableDeviceType && cmd <= CGStdCmd.WriteMemoryLocation ||
                 cmd == CGStdCmd.ArcPower)
                 cmdCode |= (byte)value;
 
-            // Only commands in the ArcPower through DirectArcPowerControl range have the target
-            // address merged into cmdAddr. Every other command keeps the address byte exactly as
-            // the table gives it.
-            if(cmd >= CGStdCmd.ArcPower && cmd <= CGStdCmd.DirectArcPowerControl)
+            // Every addressed command, Off through ArcPower, has the target address merged into
+            // cmdAddr. The special commands after ArcPower keep the address byte as the table
+            // gives it.
+            if(cmd >= CGStdCmd.Off && cmd <= CGStdCmd.ArcPower)
                 GenerateDaliCgAddress(addr, ref cmdAddr);
 
             // The transport send gets the bus number and the final address and code, plus the two
@@ -101,7 +101,7 @@ namespace System.IO.DaliClient
         /// </summary>
         public static readonly DaliCmdT[] DaliCgStdCmd =
         {
-            new DaliCmdT((int) CGStdCmd.DirectArcPowerControl,
+            new DaliCmdT((int) CGStdCmd.ArcPower,
                 "Control Gear:  Direct Arc Power Control",
                 0, 0, true, true, false, false, 0, (int) CGStdCmd.WriteMemoryLocation),
 
@@ -145,101 +145,101 @@ namespace System.IO.DaliClient
                 "Control Gear:  Enable Dapc Sequence",
                 1, 9, true, false, false, false, 0, (int) CGStdCmd.EnableDapcSequence),
 
-            new DaliCmdT((int) CGStdCmd.GoToLastActiveLevel,
+            new DaliCmdT((int) CGStdCmd.GoToLastActiveValue,
                 "Control Gear:  Go To Last Active Value",
-                1, 10, true, false, false, false, 0, (int) CGStdCmd.GoToLastActiveLevel),
+                1, 10, true, false, false, false, 0, (int) CGStdCmd.GoToLastActiveValue),
 
-            new DaliCmdT((int) CGStdCmd.Reserved11,
+            new DaliCmdT((int) CGStdCmd.Reserved_11,
                 "Control Gear:  Reserved",
-                1, 11, true, false, false, false, 0, (int) CGStdCmd.Reserved11),
+                1, 11, true, false, false, false, 0, (int) CGStdCmd.Reserved_11),
 
-            new DaliCmdT((int) CGStdCmd.Reserved12,
+            new DaliCmdT((int) CGStdCmd.Reserved_12,
                 "Control Gear:  Reserved",
-                1, 12, true, false, false, false, 0, (int) CGStdCmd.Reserved12),
+                1, 12, true, false, false, false, 0, (int) CGStdCmd.Reserved_12),
 
-            new DaliCmdT((int) CGStdCmd.Reserved13,
+            new DaliCmdT((int) CGStdCmd.Reserved_13,
                 "Control Gear:  Reserved",
-                1, 13, true, false, false, false, 0, (int) CGStdCmd.Reserved13),
+                1, 13, true, false, false, false, 0, (int) CGStdCmd.Reserved_13),
 
-            new DaliCmdT((int) CGStdCmd.Reserved14,
+            new DaliCmdT((int) CGStdCmd.Reserved_14,
                 "Control Gear:  Reserved",
-                1, 14, true, false, false, false, 0, (int) CGStdCmd.Reserved14),
+                1, 14, true, false, false, false, 0, (int) CGStdCmd.Reserved_14),
 
-            new DaliCmdT((int) CGStdCmd.Reserved15,
+            new DaliCmdT((int) CGStdCmd.Reserved_15,
                 "Control Gear:  Reserved",
-                1, 15, true, false, false, false, 0, (int) CGStdCmd.Reserved15),
+                1, 15, true, false, false, false, 0, (int) CGStdCmd.Reserved_15),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene0,
+            new DaliCmdT((int) CGStdCmd.GoToScene_0,
                 "Control Gear:  Go To Scene  0",
-                1, 16, true, false, false, false, 0, (int) CGStdCmd.GoToScene0),
+                1, 16, true, false, false, false, 0, (int) CGStdCmd.GoToScene_0),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene1,
+            new DaliCmdT((int) CGStdCmd.GoToScene_1,
                 "Control Gear:  Go To Scene  1",
-                1, 17, true, false, false, false, 0, (int) CGStdCmd.GoToScene1),
+                1, 17, true, false, false, false, 0, (int) CGStdCmd.GoToScene_1),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene2,
+            new DaliCmdT((int) CGStdCmd.GoToScene_2,
                 "Control Gear:  Go To Scene  2",
-                1, 18, true, false, false, false, 0, (int) CGStdCmd.GoToScene2),
+                1, 18, true, false, false, false, 0, (int) CGStdCmd.GoToScene_2),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene3,
+            new DaliCmdT((int) CGStdCmd.GoToScene_3,
                 "Control Gear:  Go To Scene  3",
-                1, 19, true, false, false, false, 0, (int) CGStdCmd.GoToScene3),
+                1, 19, true, false, false, false, 0, (int) CGStdCmd.GoToScene_3),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene4,
+            new DaliCmdT((int) CGStdCmd.GoToScene_4,
                 "Control Gear:  Go To Scene  4",
-                1, 20, true, false, false, false, 0, (int) CGStdCmd.GoToScene4),
+                1, 20, true, false, false, false, 0, (int) CGStdCmd.GoToScene_4),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene5,
+            new DaliCmdT((int) CGStdCmd.GoToScene_5,
                 "Control Gear:  Go To Scene  5",
-                1, 21, true, false, false, false, 0, (int) CGStdCmd.GoToScene5),
+                1, 21, true, false, false, false, 0, (int) CGStdCmd.GoToScene_5),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene6,
+            new DaliCmdT((int) CGStdCmd.GoToScene_6,
                 "Control Gear:  Go To Scene  6",
-                1, 22, true, false, false, false, 0, (int) CGStdCmd.GoToScene6),
+                1, 22, true, false, false, false, 0, (int) CGStdCmd.GoToScene_6),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene7,
+            new DaliCmdT((int) CGStdCmd.GoToScene_7,
                 "Control Gear:  Go To Scene  7",
-                1, 23, true, false, false, false, 0, (int) CGStdCmd.GoToScene7),
+                1, 23, true, false, false, false, 0, (int) CGStdCmd.GoToScene_7),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene8,
+            new DaliCmdT((int) CGStdCmd.GoToScene_8,
                 "Control Gear:  Go To Scene  8",
-                1, 24, true, false, false, false, 0, (int) CGStdCmd.GoToScene8),
+                1, 24, true, false, false, false, 0, (int) CGStdCmd.GoToScene_8),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene9,
+            new DaliCmdT((int) CGStdCmd.GoToScene_9,
                 "Control Gear:  Go To Scene  9",
-                1, 25, true, false, false, false, 0, (int) CGStdCmd.GoToScene9),
+                1, 25, true, false, false, false, 0, (int) CGStdCmd.GoToScene_9),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene10,
+            new DaliCmdT((int) CGStdCmd.GoToScene_10,
                 "Control Gear:  Go To Scene 10",
-                1, 26, true, false, false, false, 0, (int) CGStdCmd.GoToScene10),
+                1, 26, true, false, false, false, 0, (int) CGStdCmd.GoToScene_10),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene11,
+            new DaliCmdT((int) CGStdCmd.GoToScene_11,
                 "Control Gear:  Go To Scene 11",
-                1, 27, true, false, false, false, 0, (int) CGStdCmd.GoToScene11),
+                1, 27, true, false, false, false, 0, (int) CGStdCmd.GoToScene_11),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene12,
+            new DaliCmdT((int) CGStdCmd.GoToScene_12,
                 "Control Gear:  Go To Scene 12",
-                1, 28, true, false, false, false, 0, (int) CGStdCmd.GoToScene12),
+                1, 28, true, false, false, false, 0, (int) CGStdCmd.GoToScene_12),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene13,
+            new DaliCmdT((int) CGStdCmd.GoToScene_13,
                 "Control Gear:  Go To Scene 13",
-                1, 29, true, false, false, false, 0, (int) CGStdCmd.GoToScene13),
+                1, 29, true, false, false, false, 0, (int) CGStdCmd.GoToScene_13),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene14,
+            new DaliCmdT((int) CGStdCmd.GoToScene_14,
                 "Control Gear:  Go To Scene 14",
-                1, 30, true, false, false, false, 0, (int) CGStdCmd.GoToScene14),
+                1, 30, true, false, false, false, 0, (int) CGStdCmd.GoToScene_14),
 
-            new DaliCmdT((int) CGStdCmd.GoToScene15,
+            new DaliCmdT((int) CGStdCmd.GoToScene_15,
                 "Control Gear:  Go To Scene 15",
-                1, 31, true, false, false, false, 0, (int) CGStdCmd.GoToScene15),
+                1, 31, true, false, false, false, 0, (int) CGStdCmd.GoToScene_15),
 
             new DaliCmdT((int) CGStdCmd.Reset,
                 "Control Gear:  Reset",
                 1, 32, true, false, false, true, 0, (int) CGStdCmd.Reset),
 
-            new DaliCmdT((int) CGStdCmd.StoreActualLevelInDtr0,
+            new DaliCmdT((int) CGStdCmd.StoreActualLevelInTheDtr,
                 "Control Gear:  Store Actual Level In Dtr0",
-                1, 33, true, false, false, true, 0, (int) CGStdCmd.StoreActualLevelInDtr0),
+                1, 33, true, false, false, true, 0, (int) CGStdCmd.StoreActualLevelInTheDtr),
 
             new DaliCmdT((int) CGStdCmd.SavePersistentVariables,
                 "Control Gear:  Save Persistent Variables",
@@ -253,177 +253,177 @@ namespace System.IO.DaliClient
                 "Control Gear:  Reset Memory Bank",
                 1, 36, true, false, false, true, 0, (int) CGStdCmd.ResetMemoryBank),
 
-            new DaliCmdT((int) CGStdCmd.IdentifyCG,
+            new DaliCmdT((int) CGStdCmd.IdentifyDevice,
                 "Control Gear:  Identify device",
-                1, 37, true, false, false, true, 0, (int) CGStdCmd.IdentifyCG),
+                1, 37, true, false, false, true, 0, (int) CGStdCmd.IdentifyDevice),
 
-            new DaliCmdT((int) CGStdCmd.Reserved38,
+            new DaliCmdT((int) CGStdCmd.Reserved_38,
                 "Control Gear:  Reserved",
-                1, 38, true, false, false, true, 0, (int) CGStdCmd.Reserved38),
+                1, 38, true, false, false, true, 0, (int) CGStdCmd.Reserved_38),
 
-            new DaliCmdT((int) CGStdCmd.Reserved39,
+            new DaliCmdT((int) CGStdCmd.Reserved_39,
                 "Control Gear:  Reserved",
-                1, 39, true, false, false, true, 0, (int) CGStdCmd.Reserved39),
+                1, 39, true, false, false, true, 0, (int) CGStdCmd.Reserved_39),
 
-            new DaliCmdT((int) CGStdCmd.Reserved40,
+            new DaliCmdT((int) CGStdCmd.Reserved_40,
                 "Control Gear:  Reserved",
-                1, 40, true, false, false, true, 0, (int) CGStdCmd.Reserved40),
+                1, 40, true, false, false, true, 0, (int) CGStdCmd.Reserved_40),
 
-            new DaliCmdT((int) CGStdCmd.Reserved41,
+            new DaliCmdT((int) CGStdCmd.Reserved_41,
                 "Control Gear:  Reserved",
-                1, 41, true, false, false, true, 0, (int) CGStdCmd.Reserved41),
+                1, 41, true, false, false, true, 0, (int) CGStdCmd.Reserved_41),
 
-            new DaliCmdT((int) CGStdCmd.SetMaxLevel,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsMaxLevel,
                 "Control Gear:  Store The Dtr As Max Level",
-                1, 42, true, true, false, true, 0, (int) CGStdCmd.SetMaxLevel),
+                1, 42, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsMaxLevel),
 
-            new DaliCmdT((int) CGStdCmd.SetMinLevel,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsMinLevel,
                 "Control Gear:  Store The Dtr As Min Level",
-                1, 43, true, true, false, true, 0, (int) CGStdCmd.SetMinLevel),
+                1, 43, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsMinLevel),
 
-            new DaliCmdT((int) CGStdCmd.SetSystemFailureLevel,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsSysFailLevel,
                 "Control Gear:  Store The Dtr As System Failure Level",
-                1, 44, true, true, false, true, 0, (int) CGStdCmd.SetSystemFailureLevel),
+                1, 44, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsSysFailLevel),
 
-            new DaliCmdT((int) CGStdCmd.SetPowerOnLevel,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsPowerOnLevel,
                 "Control Gear:   Store The Dtr As Power On Level",
-                1, 45, true, true, false, true, 0, (int) CGStdCmd.SetPowerOnLevel),
+                1, 45, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsPowerOnLevel),
 
-            new DaliCmdT((int) CGStdCmd.SetFadeTime,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsFadeTime,
                 "Control Gear:   Store The Dtr As Fade Time",
-                1, 46, true, true, false, true, 0, (int) CGStdCmd.SetFadeTime),
+                1, 46, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsFadeTime),
 
-            new DaliCmdT((int) CGStdCmd.SetFadeRate,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsFadeRate,
                 "Control Gear:   Store The Dtr As Fade Rate",
-                1, 47, true, true, false, true, 0, (int) CGStdCmd.SetFadeRate),
+                1, 47, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsFadeRate),
 
-            new DaliCmdT((int) CGStdCmd.SetExtenedFadeTime,
+            new DaliCmdT((int) CGStdCmd.StoreTheDtrAsExtendFadeTime,
                 "Control Gear:   Store The Dtr As Extend Fade Time",
-                1, 48, true, true, false, true, 0, (int) CGStdCmd.SetExtenedFadeTime),
+                1, 48, true, true, false, true, 0, (int) CGStdCmd.StoreTheDtrAsExtendFadeTime),
 
-            new DaliCmdT((int) CGStdCmd.Reserved49,
+            new DaliCmdT((int) CGStdCmd.Reserved_49,
                 "Control Gear:  Reserved",
-                1, 49, true, false, false, true, 0, (int) CGStdCmd.Reserved49),
+                1, 49, true, false, false, true, 0, (int) CGStdCmd.Reserved_49),
 
-            new DaliCmdT((int) CGStdCmd.Reserved50,
+            new DaliCmdT((int) CGStdCmd.Reserved_50,
                 "Control Gear:  Reserved",
-                1, 50, true, false, false, true, 0, (int) CGStdCmd.Reserved50),
+                1, 50, true, false, false, true, 0, (int) CGStdCmd.Reserved_50),
 
-            new DaliCmdT((int) CGStdCmd.Reserved51,
+            new DaliCmdT((int) CGStdCmd.Reserved_51,
                 "Control Gear:  Reserved",
-                1, 51, true, false, false, true, 0, (int) CGStdCmd.Reserved51),
+                1, 51, true, false, false, true, 0, (int) CGStdCmd.Reserved_51),
 
-            new DaliCmdT((int) CGStdCmd.Reserved52,
+            new DaliCmdT((int) CGStdCmd.Reserved_52,
                 "Control Gear:  Reserved",
-                1, 52, true, false, false, true, 0, (int) CGStdCmd.Reserved52),
+                1, 52, true, false, false, true, 0, (int) CGStdCmd.Reserved_52),
 
-            new DaliCmdT((int) CGStdCmd.Reserved53,
+            new DaliCmdT((int) CGStdCmd.Reserved_53,
                 "Control Gear:  Reserved",
-                1, 53, true, false, false, true, 0, (int) CGStdCmd.Reserved53),
+                1, 53, true, false, false, true, 0, (int) CGStdCmd.Reserved_53),
 
-            new DaliCmdT((int) CGStdCmd.Reserved54,
+            new DaliCmdT((int) CGStdCmd.Reserved_54,
                 "Control Gear:  Reserved",
-                1, 54, true, false, false, true, 0, (int) CGStdCmd.Reserved54),
+                1, 54, true, false, false, true, 0, (int) CGStdCmd.Reserved_54),
 
-            new DaliCmdT((int) CGStdCmd.Reserved55,
+            new DaliCmdT((int) CGStdCmd.Reserved_55,
                 "Control Gear:  Reserved",
-                1, 55, true, false, false, true, 0, (int) CGStdCmd.Reserved55),
+                1, 55, true, false, false, true, 0, (int) CGStdCmd.Reserved_55),
 
-            new DaliCmdT((int) CGStdCmd.Reserved56,
+            new DaliCmdT((int) CGStdCmd.Reserved_56,
                 "Control Gear:  Reserved",
-                1, 56, true, false, false, true, 0, (int) CGStdCmd.Reserved56),
+                1, 56, true, false, false, true, 0, (int) CGStdCmd.Reserved_56),
 
-            new DaliCmdT((int) CGStdCmd.Reserved57,
+            new DaliCmdT((int) CGStdCmd.Reserved_57,
                 "Control Gear:  Reserved",
-                1, 57, true, false, false, true, 0, (int) CGStdCmd.Reserved57),
+                1, 57, true, false, false, true, 0, (int) CGStdCmd.Reserved_57),
 
-            new DaliCmdT((int) CGStdCmd.Reserved58,
+            new DaliCmdT((int) CGStdCmd.Reserved_58,
                 "Control Gear:  Reserved",
-                1, 58, true, false, false, true, 0, (int) CGStdCmd.Reserved58),
+                1, 58, true, false, false, true, 0, (int) CGStdCmd.Reserved_58),
 
-            new DaliCmdT((int) CGStdCmd.Reserved59,
+            new DaliCmdT((int) CGStdCmd.Reserved_59,
                 "Control Gear:  Reserved",
-                1, 59, true, false, false, true, 0, (int) CGStdCmd.Reserved59),
+                1, 59, true, false, false, true, 0, (int) CGStdCmd.Reserved_59),
 
-            new DaliCmdT((int) CGStdCmd.Reserved60,
+            new DaliCmdT((int) CGStdCmd.Reserved_60,
                 "Control Gear:  Reserved",
-                1, 60, true, false, false, true, 0, (int) CGStdCmd.Reserved60),
+                1, 60, true, false, false, true, 0, (int) CGStdCmd.Reserved_60),
 
-            new DaliCmdT((int) CGStdCmd.Reserved61,
+            new DaliCmdT((int) CGStdCmd.Reserved_61,
                 "Control Gear:  Reserved",
-                1, 61, true, false, false, true, 0, (int) CGStdCmd.Reserved61),
+                1, 61, true, false, false, true, 0, (int) CGStdCmd.Reserved_61),
 
-            new DaliCmdT((int) CGStdCmd.Reserved62,
+            new DaliCmdT((int) CGStdCmd.Reserved_62,
                 "Control Gear:  Reserved",
-                1, 62, true, false, false, true, 0, (int) CGStdCmd.Reserved62),
+                1, 62, true, false, false, true, 0, (int) CGStdCmd.Reserved_62),
 
-            new DaliCmdT((int) CGStdCmd.Reserved63,
+            new DaliCmdT((int) CGStdCmd.Reserved_63,
                 "Control Gear:  Reserved",
-                1, 63, true, true, false, true, 0, (int) CGStdCmd.Reserved63),
+                1, 63, true, true, false, true, 0, (int) CGStdCmd.Reserved_63),
 
-            new DaliCmdT((int) CGStdCmd.SetScene0,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene0,
                 "Control Gear:  Store The Dtr As Scene  0",
-                1, 64, true, true, false, true, 0, (int) CGStdCmd.SetScene0),
+                1, 64, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene0),
 
-            new DaliCmdT((int) CGStdCmd.SetScene1,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene1,
                 "Control Gear:  Store The Dtr As Scene  1",
-                1, 65, true, true, false, true, 0, (int) CGStdCmd.SetScene1),
+                1, 65, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene1),
 
-            new DaliCmdT((int) CGStdCmd.SetScene2,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene2,
                 "Control Gear:  Store The Dtr As Scene  2",
-                1, 66, true, true, false, true, 0, (int) CGStdCmd.SetScene2),
+                1, 66, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene2),
 
-            new DaliCmdT((int) CGStdCmd.SetScene3,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene3,
                 "Control Gear:  Store The Dtr As Scene  3",
-                1, 67, true, true, false, true, 0, (int) CGStdCmd.SetScene3),
+                1, 67, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene3),
 
-            new DaliCmdT((int) CGStdCmd.SetScene4,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene4,
                 "Control Gear:  Store The Dtr As Scene  4",
-                1, 68, true, true, false, true, 0, (int) CGStdCmd.SetScene4),
+                1, 68, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene4),
 
-            new DaliCmdT((int) CGStdCmd.SetScene5,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene5,
                 "Control Gear:  Store The Dtr As Scene  5",
-                1, 69, true, true, false, true, 0, (int) CGStdCmd.SetScene5),
+                1, 69, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene5),
 
-            new DaliCmdT((int) CGStdCmd.SetScene6,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene6,
                 "Control Gear:  Store The Dtr As Scene  6",
-                1, 70, true, true, false, true, 0, (int) CGStdCmd.SetScene6),
+                1, 70, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene6),
 
-            new DaliCmdT((int) CGStdCmd.SetScene7,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene7,
                 "Control Gear:  Store The Dtr As Scene  7",
-                1, 71, true, true, false, true, 0, (int) CGStdCmd.SetScene7),
+                1, 71, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene7),
 
-            new DaliCmdT((int) CGStdCmd.SetScene8,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene8,
                 "Control Gear:  Store The Dtr As Scene  8",
-                1, 72, true, true, false, true, 0, (int) CGStdCmd.SetScene8),
+                1, 72, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene8),
 
-            new DaliCmdT((int) CGStdCmd.SetScene9,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene9,
                 "Control Gear:  Store The Dtr As Scene  9",
-                1, 73, true, true, false, true, 0, (int) CGStdCmd.SetScene9),
+                1, 73, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene9),
 
-            new DaliCmdT((int) CGStdCmd.SetScene10,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene10,
                 "Control Gear:  Store The Dtr As Scene 10",
-                1, 74, true, true, false, true, 0, (int) CGStdCmd.SetScene10),
+                1, 74, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene10),
 
-            new DaliCmdT((int) CGStdCmd.SetScene11,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene11,
                 "Control Gear:  Store The Dtr As Scene 11",
-                1, 75, true, true, false, true, 0, (int) CGStdCmd.SetScene11),
+                1, 75, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene11),
 
-            new DaliCmdT((int) CGStdCmd.SetScene12,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene12,
                 "Control Gear:  Store The Dtr As Scene 12",
-                1, 76, true, true, false, true, 0, (int) CGStdCmd.SetScene12),
+                1, 76, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene12),
 
-            new DaliCmdT((int) CGStdCmd.SetScene13,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene13,
                 "Control Gear:  Store The Dtr As Scene 13",
-                1, 77, true, true, false, true, 0, (int) CGStdCmd.SetScene13),
+                1, 77, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene13),
 
-            new DaliCmdT((int) CGStdCmd.SetScene14,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene14,
                 "Control Gear:  Store The Dtr As Scene 14",
-                1, 78, true, true, false, true, 0, (int) CGStdCmd.SetScene14),
+                1, 78, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene14),
 
-            new DaliCmdT((int) CGStdCmd.SetScene15,
+            new DaliCmdT((int) CGStdCmd.StoreDtrAsScene15,
                 "Control Gear:  Store The Dtr As Scene 15",
-                1, 79, true, true, false, true, 0, (int) CGStdCmd.SetScene15),
+                1, 79, true, true, false, true, 0, (int) CGStdCmd.StoreDtrAsScene15),
 
             new DaliCmdT((int) CGStdCmd.RemoveFromScene0,
                 "Control Gear:  Remove From Scene  0",
@@ -625,61 +625,61 @@ namespace System.IO.DaliClient
                 "Control Gear:  Enable Write Memory",
                 1, 129, true, false, false, true, 0, (int) CGStdCmd.EnableWriteMemory),
 
-            new DaliCmdT((int) CGStdCmd.Reserved130,
+            new DaliCmdT((int) CGStdCmd.Reserved_130,
                 "Control Gear:  Reserved",
-                1, 130, true, false, false, false, 0, (int) CGStdCmd.Reserved130),
+                1, 130, true, false, false, false, 0, (int) CGStdCmd.Reserved_130),
 
-            new DaliCmdT((int) CGStdCmd.Reserved131,
+            new DaliCmdT((int) CGStdCmd.Reserved_131,
                 "Control Gear:  Reserved",
-                1, 131, true, false, false, false, 0, (int) CGStdCmd.Reserved131),
+                1, 131, true, false, false, false, 0, (int) CGStdCmd.Reserved_131),
 
-            new DaliCmdT((int) CGStdCmd.Reserved132,
+            new DaliCmdT((int) CGStdCmd.Reserved_132,
                 "Control Gear:  Reserved",
-                1, 132, true, false, false, false, 0, (int) CGStdCmd.Reserved132),
+                1, 132, true, false, false, false, 0, (int) CGStdCmd.Reserved_132),
 
-            new DaliCmdT((int) CGStdCmd.Reserved133,
+            new DaliCmdT((int) CGStdCmd.Reserved_133,
                 "Control Gear:  Reserved",
-                1, 133, true, false, false, false, 0, (int) CGStdCmd.Reserved133),
+                1, 133, true, false, false, false, 0, (int) CGStdCmd.Reserved_133),
 
-            new DaliCmdT((int) CGStdCmd.Reserved134,
+            new DaliCmdT((int) CGStdCmd.Reserved_134,
                 "Control Gear:  Reserved",
-                1, 134, true, false, false, false, 0, (int) CGStdCmd.Reserved134),
+                1, 134, true, false, false, false, 0, (int) CGStdCmd.Reserved_134),
 
-            new DaliCmdT((int) CGStdCmd.Reserved135,
+            new DaliCmdT((int) CGStdCmd.Reserved_135,
                 "Control Gear:  Reserved",
-                1, 135, true, false, false, false, 0, (int) CGStdCmd.Reserved135),
+                1, 135, true, false, false, false, 0, (int) CGStdCmd.Reserved_135),
 
-            new DaliCmdT((int) CGStdCmd.Reserved136,
+            new DaliCmdT((int) CGStdCmd.Reserved_136,
                 "Control Gear:  Reserved",
-                1, 136, true, false, false, false, 0, (int) CGStdCmd.Reserved136),
+                1, 136, true, false, false, false, 0, (int) CGStdCmd.Reserved_136),
 
-            new DaliCmdT((int) CGStdCmd.Reserved137,
+            new DaliCmdT((int) CGStdCmd.Reserved_137,
                 "Control Gear:  Reserved",
-                1, 137, true, false, false, false, 0, (int) CGStdCmd.Reserved137),
+                1, 137, true, false, false, false, 0, (int) CGStdCmd.Reserved_137),
 
-            new DaliCmdT((int) CGStdCmd.Reserved138,
+            new DaliCmdT((int) CGStdCmd.Reserved_138,
                 "Control Gear:  Reserved",
-                1, 138, true, false, false, false, 0, (int) CGStdCmd.Reserved138),
+                1, 138, true, false, false, false, 0, (int) CGStdCmd.Reserved_138),
 
-            new DaliCmdT((int) CGStdCmd.Reserved139,
+            new DaliCmdT((int) CGStdCmd.Reserved_139,
                 "Control Gear:  Reserved",
-                1, 139, true, false, false, false, 0, (int) CGStdCmd.Reserved139),
+                1, 139, true, false, false, false, 0, (int) CGStdCmd.Reserved_139),
 
-            new DaliCmdT((int) CGStdCmd.Reserved140,
+            new DaliCmdT((int) CGStdCmd.Reserved_140,
                 "Control Gear:  Reserved",
-                1, 140, true, false, false, false, 0, (int) CGStdCmd.Reserved140),
+                1, 140, true, false, false, false, 0, (int) CGStdCmd.Reserved_140),
 
-            new DaliCmdT((int) CGStdCmd.Reserved141,
+            new DaliCmdT((int) CGStdCmd.Reserved_141,
                 "Control Gear:  Reserved",
-                1, 141, true, false, false, false, 0, (int) CGStdCmd.Reserved141),
+                1, 141, true, false, false, false, 0, (int) CGStdCmd.Reserved_141),
 
-            new DaliCmdT((int) CGStdCmd.Reserved142,
+            new DaliCmdT((int) CGStdCmd.Reserved_142,
                 "Control Gear:  Reserved",
-                1, 142, true, false, false, false, 0, (int) CGStdCmd.Reserved142),
+                1, 142, true, false, false, false, 0, (int) CGStdCmd.Reserved_142),
 
-            new DaliCmdT((int) CGStdCmd.Reserved143,
+            new DaliCmdT((int) CGStdCmd.Reserved_143,
                 "Control Gear:  Reserved",
-                1, 143, true, false, false, false, 0, (int) CGStdCmd.Reserved143),
+                1, 143, true, false, false, false, 0, (int) CGStdCmd.Reserved_143),
 
             new DaliCmdT((int) CGStdCmd.QueryStatus,
                 "Control Gear:  Query Status",
@@ -705,17 +705,17 @@ namespace System.IO.DaliClient
                 "Control Gear:  Query Reset State",
                 1, 149, true, false, true, false, 0, (int) CGStdCmd.QueryResetState),
 
-            new DaliCmdT((int) CGStdCmd.QueryMissingShortAddr,
+            new DaliCmdT((int) CGStdCmd.QueryMissingShortAddress,
                 "Control Gear:  Query Missing Short Address",
-                1, 150, true, false, true, false, 0, (int) CGStdCmd.QueryMissingShortAddr),
+                1, 150, true, false, true, false, 0, (int) CGStdCmd.QueryMissingShortAddress),
 
             new DaliCmdT((int) CGStdCmd.QueryVersionNumber,
                 "Control Gear:  Query Version Number",
                 1, 151, true, false, true, false, 0, (int) CGStdCmd.QueryVersionNumber),
 
-            new DaliCmdT((int) CGStdCmd.QueryContentInDtr0,
+            new DaliCmdT((int) CGStdCmd.QueryContentDtr0,
                 "Control Gear:  Query Content In Dtr0",
-                1, 152, true, false, true, false, 0, (int) CGStdCmd.QueryContentInDtr0),
+                1, 152, true, false, true, false, 0, (int) CGStdCmd.QueryContentDtr0),
 
             new DaliCmdT((int) CGStdCmd.QueryDeviceType,
                 "Control Gear:  Query Device Type",
@@ -741,9 +741,9 @@ namespace System.IO.DaliClient
                 "Control Gear:  Query Operation Mode",
                 1, 158, true, false, true, false, 0, (int) CGStdCmd.QueryOperationMode),
 
-            new DaliCmdT((int) CGStdCmd.QueryLightSourceType,
+            new DaliCmdT((int) CGStdCmd.QueryLightType,
                 "Control Gear:  Query Light Type",
-                1, 159, true, false, true, false, 0, (int) CGStdCmd.QueryLightSourceType),
+                1, 159, true, false, true, false, 0, (int) CGStdCmd.QueryLightType),
 
             new DaliCmdT((int) CGStdCmd.QueryActualLevel,
                 "Control Gear:  Query Actual Level",
@@ -765,9 +765,9 @@ namespace System.IO.DaliClient
                 "Control Gear:  Query System Failure Level",
                 1, 164, true, false, true, false, 0, (int) CGStdCmd.QuerySystemFailureLevel),
 
-            new DaliCmdT((int) CGStdCmd.QueryFadeTimeAndRate,
+            new DaliCmdT((int) CGStdCmd.QueryFadeTimeFadeRate,
                 "Control Gear:  Query Fade Time/Fade Rate",
-                1, 165, true, false, true, false, 0, (int) CGStdCmd.QueryFadeTimeAndRate),
+                1, 165, true, false, true, false, 0, (int) CGStdCmd.QueryFadeTimeFadeRate),
 
             new DaliCmdT((int) CGStdCmd.QueryManufactureSpecialMode,
                 "Control Gear:  Query Manufacture Special Mode",
@@ -777,37 +777,37 @@ namespace System.IO.DaliClient
                 "Control Gear:  Query Next Device Type",
                 1, 167, true, false, true, false, 0, (int) CGStdCmd.QueryNextDeviceType),
 
-            new DaliCmdT((int) CGStdCmd.QueryExtenedFadeTimeBase,
+            new DaliCmdT((int) CGStdCmd.QueryExtendFadeTime,
                 "Control Gear:  Query Extend Fade Time",
-                1, 168, true, false, true, false, 0, (int) CGStdCmd.QueryExtenedFadeTimeBase),
+                1, 168, true, false, true, false, 0, (int) CGStdCmd.QueryExtendFadeTime),
 
-            new DaliCmdT((int) CGStdCmd.Reserved169,
+            new DaliCmdT((int) CGStdCmd.Reserved_169,
                 "Control Gear:  Reserved",
-                1, 169, true, false, false, false, 0, (int) CGStdCmd.Reserved169),
+                1, 169, true, false, false, false, 0, (int) CGStdCmd.Reserved_169),
 
             new DaliCmdT((int) CGStdCmd.QueryControlGearFailure,
                 "Control Gear:  Query Control Gear Failure",
                 1, 170, true, false, true, false, 0, (int) CGStdCmd.QueryControlGearFailure),
 
-            new DaliCmdT((int) CGStdCmd.Reserved171,
+            new DaliCmdT((int) CGStdCmd.Reserved_171,
                 "Control Gear:  Reserved",
-                1, 170, true, false, false, false, 0, (int) CGStdCmd.Reserved171),
+                1, 170, true, false, false, false, 0, (int) CGStdCmd.Reserved_171),
 
-            new DaliCmdT((int) CGStdCmd.Reserved172,
+            new DaliCmdT((int) CGStdCmd.Reserved_172,
                 "Control Gear:  Reserved",
-                1, 171, true, false, false, false, 0, (int) CGStdCmd.Reserved172),
+                1, 171, true, false, false, false, 0, (int) CGStdCmd.Reserved_172),
 
-            new DaliCmdT((int) CGStdCmd.Reserved173,
+            new DaliCmdT((int) CGStdCmd.Reserved_173,
                 "Control Gear:  Reserved",
-                1, 172, true, false, false, false, 0, (int) CGStdCmd.Reserved173),
+                1, 172, true, false, false, false, 0, (int) CGStdCmd.Reserved_173),
 
-            new DaliCmdT((int) CGStdCmd.Reserved174,
+            new DaliCmdT((int) CGStdCmd.Reserved_174,
                 "Control Gear:  Reserved",
-                1, 173, true, false, false, false, 0, (int) CGStdCmd.Reserved174),
+                1, 173, true, false, false, false, 0, (int) CGStdCmd.Reserved_174),
 
-            new DaliCmdT((int) CGStdCmd.Reserved175,
+            new DaliCmdT((int) CGStdCmd.Reserved_175,
                 "Control Gear:  Reserved",
-                1, 174, true, false, false, false, 0, (int) CGStdCmd.Reserved175),
+                1, 174, true, false, false, false, 0, (int) CGStdCmd.Reserved_175),
 
             new DaliCmdT((int) CGStdCmd.QuerySceneLevel0,
                 "Control Gear:  Query Scene Level  0",
@@ -873,13 +873,13 @@ namespace System.IO.DaliClient
                 "Control Gear:  Query Scene Level 15",
                 1, 191, true, false, true, false, 0, (int) CGStdCmd.QuerySceneLevel15),
 
-            new DaliCmdT((int) CGStdCmd.QueryGroup07,
+            new DaliCmdT((int) CGStdCmd.QueryGroups_0_7,
                 "Control Gear:  Query Groups 0-7",
-                1, 192, true, false, true, false, 0, (int) CGStdCmd.QueryGroup07),
+                1, 192, true, false, true, false, 0, (int) CGStdCmd.QueryGroups_0_7),
 
-            new DaliCmdT((int) CGStdCmd.QueryGroup815,
+            new DaliCmdT((int) CGStdCmd.QueryGroups_8_15,
                 "Control Gear:  Query Groups 8-15",
-                1, 193, true, false, true, false, 0, (int) CGStdCmd.QueryGroup815),
+                1, 193, true, false, true, false, 0, (int) CGStdCmd.QueryGroups_8_15),
 
             new DaliCmdT((int) CGStdCmd.QueryRandomAddrH,
                 "Control Gear:  Query Random Address H",
@@ -897,233 +897,233 @@ namespace System.IO.DaliClient
                 "Control Gear:  Read Memory Location",
                 1, 197, true, false, true, false, 0, (int) CGStdCmd.ReadMemoryLocation),
 
-            new DaliCmdT((int) CGStdCmd.Reserved198,
+            new DaliCmdT((int) CGStdCmd.Reserved_198,
                 "Control Gear:  Reserved",
-                1, 198, true, false, false, false, 0, (int) CGStdCmd.Reserved198),
+                1, 198, true, false, false, false, 0, (int) CGStdCmd.Reserved_198),
 
-            new DaliCmdT((int) CGStdCmd.Reserved199,
+            new DaliCmdT((int) CGStdCmd.Reserved_199,
                 "Control Gear:  Reserved",
-                1, 199, true, false, false, false, 0, (int) CGStdCmd.Reserved199),
+                1, 199, true, false, false, false, 0, (int) CGStdCmd.Reserved_199),
 
-            new DaliCmdT((int) CGStdCmd.Reserved200,
+            new DaliCmdT((int) CGStdCmd.Reserved_200,
                 "Control Gear:  Reserved",
-                1, 200, true, false, false, false, 0, (int) CGStdCmd.Reserved200),
+                1, 200, true, false, false, false, 0, (int) CGStdCmd.Reserved_200),
 
-            new DaliCmdT((int) CGStdCmd.Reserved201,
+            new DaliCmdT((int) CGStdCmd.Reserved_201,
                 "Control Gear:  Reserved",
-                1, 201, true, false, false, false, 0, (int) CGStdCmd.Reserved201),
+                1, 201, true, false, false, false, 0, (int) CGStdCmd.Reserved_201),
 
-            new DaliCmdT((int) CGStdCmd.Reserved202,
+            new DaliCmdT((int) CGStdCmd.Reserved_202,
                 "Control Gear:  Reserved",
-                1, 202, true, false, false, false, 0, (int) CGStdCmd.Reserved202),
+                1, 202, true, false, false, false, 0, (int) CGStdCmd.Reserved_202),
 
-            new DaliCmdT((int) CGStdCmd.Reserved203,
+            new DaliCmdT((int) CGStdCmd.Reserved_203,
                 "Control Gear:  Reserved",
-                1, 203, true, false, false, false, 0, (int) CGStdCmd.Reserved203),
+                1, 203, true, false, false, false, 0, (int) CGStdCmd.Reserved_203),
 
-            new DaliCmdT((int) CGStdCmd.Reserved204,
+            new DaliCmdT((int) CGStdCmd.Reserved_204,
                 "Control Gear:  Reserved",
-                1, 204, true, false, false, false, 0, (int) CGStdCmd.Reserved204),
+                1, 204, true, false, false, false, 0, (int) CGStdCmd.Reserved_204),
 
-            new DaliCmdT((int) CGStdCmd.Reserved205,
+            new DaliCmdT((int) CGStdCmd.Reserved_205,
                 "Control Gear:  Reserved",
-                1, 205, true, false, false, false, 0, (int) CGStdCmd.Reserved205),
+                1, 205, true, false, false, false, 0, (int) CGStdCmd.Reserved_205),
 
-            new DaliCmdT((int) CGStdCmd.Reserved206,
+            new DaliCmdT((int) CGStdCmd.Reserved_206,
                 "Control Gear:  Reserved",
-                1, 206, true, false, false, false, 0, (int) CGStdCmd.Reserved206),
+                1, 206, true, false, false, false, 0, (int) CGStdCmd.Reserved_206),
 
-            new DaliCmdT((int) CGStdCmd.Reserved207,
+            new DaliCmdT((int) CGStdCmd.Reserved_207,
                 "Control Gear:  Reserved",
-                1, 207, true, false, false, false, 0, (int) CGStdCmd.Reserved207),
+                1, 207, true, false, false, false, 0, (int) CGStdCmd.Reserved_207),
 
-            new DaliCmdT((int) CGStdCmd.Reserved208,
+            new DaliCmdT((int) CGStdCmd.Reserved_208,
                 "Control Gear:  Reserved",
-                1, 208, true, false, false, false, 0, (int) CGStdCmd.Reserved208),
+                1, 208, true, false, false, false, 0, (int) CGStdCmd.Reserved_208),
 
-            new DaliCmdT((int) CGStdCmd.Reserved209,
+            new DaliCmdT((int) CGStdCmd.Reserved_209,
                 "Control Gear:  Reserved",
-                1, 209, true, false, false, false, 0, (int) CGStdCmd.Reserved209),
+                1, 209, true, false, false, false, 0, (int) CGStdCmd.Reserved_209),
 
-            new DaliCmdT((int) CGStdCmd.Reserved210,
+            new DaliCmdT((int) CGStdCmd.Reserved_210,
                 "Control Gear:  Reserved",
-                1, 210, true, false, false, false, 0, (int) CGStdCmd.Reserved210),
+                1, 210, true, false, false, false, 0, (int) CGStdCmd.Reserved_210),
 
-            new DaliCmdT((int) CGStdCmd.Reserved211,
+            new DaliCmdT((int) CGStdCmd.Reserved_211,
                 "Control Gear:  Reserved",
-                1, 211, true, false, false, false, 0, (int) CGStdCmd.Reserved211),
+                1, 211, true, false, false, false, 0, (int) CGStdCmd.Reserved_211),
 
-            new DaliCmdT((int) CGStdCmd.Reserved212,
+            new DaliCmdT((int) CGStdCmd.Reserved_212,
                 "Control Gear:  Reserved",
-                1, 212, true, false, false, false, 0, (int) CGStdCmd.Reserved212),
+                1, 212, true, false, false, false, 0, (int) CGStdCmd.Reserved_212),
 
-            new DaliCmdT((int) CGStdCmd.Reserved213,
+            new DaliCmdT((int) CGStdCmd.Reserved_213,
                 "Control Gear:  Reserved",
-                1, 213, true, false, false, false, 0, (int) CGStdCmd.Reserved213),
+                1, 213, true, false, false, false, 0, (int) CGStdCmd.Reserved_213),
 
-            new DaliCmdT((int) CGStdCmd.Reserved214,
+            new DaliCmdT((int) CGStdCmd.Reserved_214,
                 "Control Gear:  Reserved",
-                1, 214, true, false, false, false, 0, (int) CGStdCmd.Reserved214),
+                1, 214, true, false, false, false, 0, (int) CGStdCmd.Reserved_214),
 
-            new DaliCmdT((int) CGStdCmd.Reserved215,
+            new DaliCmdT((int) CGStdCmd.Reserved_215,
                 "Control Gear:  Reserved",
-                1, 215, true, false, false, false, 0, (int) CGStdCmd.Reserved215),
+                1, 215, true, false, false, false, 0, (int) CGStdCmd.Reserved_215),
 
-            new DaliCmdT((int) CGStdCmd.Reserved216,
+            new DaliCmdT((int) CGStdCmd.Reserved_216,
                 "Control Gear:  Reserved",
-                1, 216, true, false, false, false, 0, (int) CGStdCmd.Reserved216),
+                1, 216, true, false, false, false, 0, (int) CGStdCmd.Reserved_216),
 
-            new DaliCmdT((int) CGStdCmd.Reserved217,
+            new DaliCmdT((int) CGStdCmd.Reserved_217,
                 "Control Gear:  Reserved",
-                1, 217, true, false, false, false, 0, (int) CGStdCmd.Reserved217),
+                1, 217, true, false, false, false, 0, (int) CGStdCmd.Reserved_217),
 
-            new DaliCmdT((int) CGStdCmd.Reserved218,
+            new DaliCmdT((int) CGStdCmd.Reserved_218,
                 "Control Gear:  Reserved",
-                1, 218, true, false, false, false, 0, (int) CGStdCmd.Reserved218),
+                1, 218, true, false, false, false, 0, (int) CGStdCmd.Reserved_218),
 
-            new DaliCmdT((int) CGStdCmd.Reserved219,
+            new DaliCmdT((int) CGStdCmd.Reserved_219,
                 "Control Gear:  Reserved",
-                1, 219, true, false, false, false, 0, (int) CGStdCmd.Reserved219),
+                1, 219, true, false, false, false, 0, (int) CGStdCmd.Reserved_219),
 
-            new DaliCmdT((int) CGStdCmd.Reserved220,
+            new DaliCmdT((int) CGStdCmd.Reserved_220,
                 "Control Gear:  Reserved",
-                1, 220, true, false, false, false, 0, (int) CGStdCmd.Reserved220),
+                1, 220, true, false, false, false, 0, (int) CGStdCmd.Reserved_220),
 
-            new DaliCmdT((int) CGStdCmd.Reserved221,
+            new DaliCmdT((int) CGStdCmd.Reserved_221,
                 "Control Gear:  Reserved",
-                1, 221, true, false, false, false, 0, (int) CGStdCmd.Reserved221),
+                1, 221, true, false, false, false, 0, (int) CGStdCmd.Reserved_221),
 
-            new DaliCmdT((int) CGStdCmd.Reserved222,
+            new DaliCmdT((int) CGStdCmd.Reserved_222,
                 "Control Gear:  Reserved",
-                1, 222, true, false, false, false, 0, (int) CGStdCmd.Reserved222),
+                1, 222, true, false, false, false, 0, (int) CGStdCmd.Reserved_222),
 
-            new DaliCmdT((int) CGStdCmd.Reserved223,
+            new DaliCmdT((int) CGStdCmd.Reserved_223,
                 "Control Gear:  Reserved",
-                1, 223, true, false, false, false, 0, (int) CGStdCmd.Reserved223),
+                1, 223, true, false, false, false, 0, (int) CGStdCmd.Reserved_223),
 
-            new DaliCmdT((int) CGStdCmd.Reserved224,
+            new DaliCmdT((int) CGStdCmd.AppExtended224,
                 "Control Gear:  Application Extended Cmd0",
-                1, 224, true, false, false, false, 0, (int) CGStdCmd.Reserved224),
+                1, 224, true, false, false, false, 0, (int) CGStdCmd.AppExtended224),
 
-            new DaliCmdT((int) CGStdCmd.Reserved225,
+            new DaliCmdT((int) CGStdCmd.AppExtended225,
                 "Control Gear:  Application Extended Cmd1",
-                1, 225, true, false, false, false, 0, (int) CGStdCmd.Reserved225),
+                1, 225, true, false, false, false, 0, (int) CGStdCmd.AppExtended225),
 
-            new DaliCmdT((int) CGStdCmd.Reserved226,
+            new DaliCmdT((int) CGStdCmd.AppExtended226,
                 "Control Gear:  Application Extended Cmd2",
-                1, 226, true, false, false, false, 0, (int) CGStdCmd.Reserved226),
+                1, 226, true, false, false, false, 0, (int) CGStdCmd.AppExtended226),
 
-            new DaliCmdT((int) CGStdCmd.Reserved227,
+            new DaliCmdT((int) CGStdCmd.AppExtended227,
                 "Control Gear:  Application Extended Cmd3",
-                1, 227, true, false, false, false, 0, (int) CGStdCmd.Reserved227),
+                1, 227, true, false, false, false, 0, (int) CGStdCmd.AppExtended227),
 
-            new DaliCmdT((int) CGStdCmd.Reserved228,
+            new DaliCmdT((int) CGStdCmd.AppExtended228,
                 "Control Gear:  Application Extended Cmd4",
-                1, 228, true, false, false, false, 0, (int) CGStdCmd.Reserved228),
+                1, 228, true, false, false, false, 0, (int) CGStdCmd.AppExtended228),
 
-            new DaliCmdT((int) CGStdCmd.Reserved229,
+            new DaliCmdT((int) CGStdCmd.AppExtended229,
                 "Control Gear:  Application Extended Cmd5",
-                1, 229, true, false, false, false, 0, (int) CGStdCmd.Reserved229),
+                1, 229, true, false, false, false, 0, (int) CGStdCmd.AppExtended229),
 
-            new DaliCmdT((int) CGStdCmd.Reserved230,
+            new DaliCmdT((int) CGStdCmd.AppExtended230,
                 "Control Gear:  Application Extended Cmd6",
-                1, 230, true, false, false, false, 0, (int) CGStdCmd.Reserved230),
+                1, 230, true, false, false, false, 0, (int) CGStdCmd.AppExtended230),
 
-            new DaliCmdT((int) CGStdCmd.Reserved231,
+            new DaliCmdT((int) CGStdCmd.AppExtended231,
                 "Control Gear:  Application Extended Cmd7",
-                1, 231, true, false, false, false, 0, (int) CGStdCmd.Reserved231),
+                1, 231, true, false, false, false, 0, (int) CGStdCmd.AppExtended231),
 
-            new DaliCmdT((int) CGStdCmd.Reserved232,
+            new DaliCmdT((int) CGStdCmd.AppExtended232,
                 "Control Gear:  Application Extended Cmd8",
-                1, 232, true, false, false, false, 0, (int) CGStdCmd.Reserved232),
+                1, 232, true, false, false, false, 0, (int) CGStdCmd.AppExtended232),
 
-            new DaliCmdT((int) CGStdCmd.Reserved233,
+            new DaliCmdT((int) CGStdCmd.AppExtended233,
                 "Control Gear:  Application Extended Cmd9",
-                1, 233, true, false, false, false, 0, (int) CGStdCmd.Reserved233),
+                1, 233, true, false, false, false, 0, (int) CGStdCmd.AppExtended233),
 
-            new DaliCmdT((int) CGStdCmd.Reserved234,
+            new DaliCmdT((int) CGStdCmd.AppExtended234,
                 "Control Gear:  Application Extended Cmd10",
-                1, 234, true, false, false, false, 0, (int) CGStdCmd.Reserved234),
+                1, 234, true, false, false, false, 0, (int) CGStdCmd.AppExtended234),
 
-            new DaliCmdT((int) CGStdCmd.Reserved235,
+            new DaliCmdT((int) CGStdCmd.AppExtended235,
                 "Control Gear:  Application Extended Cmd11",
-                1, 235, true, false, false, false, 0, (int) CGStdCmd.Reserved235),
+                1, 235, true, false, false, false, 0, (int) CGStdCmd.AppExtended235),
 
-            new DaliCmdT((int) CGStdCmd.Reserved236,
+            new DaliCmdT((int) CGStdCmd.AppExtended236,
                 "Control Gear:  Application Extended Cmd12",
-                1, 236, true, false, false, false, 0, (int) CGStdCmd.Reserved236),
+                1, 236, true, false, false, false, 0, (int) CGStdCmd.AppExtended236),
 
-            new DaliCmdT((int) CGStdCmd.Reserved237,
+            new DaliCmdT((int) CGStdCmd.AppExtended237,
                 "Control Gear:  Application Extended Cmd13",
-                1, 237, true, false, false, false, 0, (int) CGStdCmd.Reserved237),
+                1, 237, true, false, false, false, 0, (int) CGStdCmd.AppExtended237),
 
-            new DaliCmdT((int) CGStdCmd.Reserved238,
+            new DaliCmdT((int) CGStdCmd.AppExtended238,
                 "Control Gear:  Application Extended Cmd14",
-                1, 238, true, false, false, false, 0, (int) CGStdCmd.Reserved238),
+                1, 238, true, false, false, false, 0, (int) CGStdCmd.AppExtended238),
 
-            new DaliCmdT((int) CGStdCmd.Reserved239,
+            new DaliCmdT((int) CGStdCmd.AppExtended239,
                 "Control Gear:  Application Extended Cmd15",
-                1, 239, true, false, false, false, 0, (int) CGStdCmd.Reserved239),
+                1, 239, true, false, false, false, 0, (int) CGStdCmd.AppExtended239),
 
-            new DaliCmdT((int) CGStdCmd.Reserved240,
+            new DaliCmdT((int) CGStdCmd.AppExtended240,
                 "Control Gear:  Application Extended Cmd16",
-                1, 240, true, false, false, false, 0, (int) CGStdCmd.Reserved240),
+                1, 240, true, false, false, false, 0, (int) CGStdCmd.AppExtended240),
 
-            new DaliCmdT((int) CGStdCmd.Reserved241,
+            new DaliCmdT((int) CGStdCmd.AppExtended241,
                 "Control Gear:  Application Extended Cmd17",
-                1, 241, true, false, false, false, 0, (int) CGStdCmd.Reserved241),
+                1, 241, true, false, false, false, 0, (int) CGStdCmd.AppExtended241),
 
-            new DaliCmdT((int) CGStdCmd.Reserved242,
+            new DaliCmdT((int) CGStdCmd.AppExtended242,
                 "Control Gear:  Application Extended Cmd18",
-                1, 242, true, false, false, false, 0, (int) CGStdCmd.Reserved242),
+                1, 242, true, false, false, false, 0, (int) CGStdCmd.AppExtended242),
 
-            new DaliCmdT((int) CGStdCmd.Reserved243,
+            new DaliCmdT((int) CGStdCmd.AppExtended243,
                 "Control Gear:  Application Extended Cmd19",
-                1, 243, true, false, false, false, 0, (int) CGStdCmd.Reserved243),
+                1, 243, true, false, false, false, 0, (int) CGStdCmd.AppExtended243),
 
-            new DaliCmdT((int) CGStdCmd.Reserved244,
+            new DaliCmdT((int) CGStdCmd.AppExtended244,
                 "Control Gear:  Application Extended Cmd20",
-                1, 244, true, false, false, false, 0, (int) CGStdCmd.Reserved244),
+                1, 244, true, false, false, false, 0, (int) CGStdCmd.AppExtended244),
 
-            new DaliCmdT((int) CGStdCmd.Reserved245,
+            new DaliCmdT((int) CGStdCmd.AppExtended245,
                 "Control Gear:  Application Extended Cmd21",
-                1, 245, true, false, false, false, 0, (int) CGStdCmd.Reserved245),
+                1, 245, true, false, false, false, 0, (int) CGStdCmd.AppExtended245),
 
-            new DaliCmdT((int) CGStdCmd.Reserved246,
+            new DaliCmdT((int) CGStdCmd.AppExtended246,
                 "Control Gear:  Application Extended Cmd22",
-                1, 246, true, false, false, false, 0, (int) CGStdCmd.Reserved246),
+                1, 246, true, false, false, false, 0, (int) CGStdCmd.AppExtended246),
 
-            new DaliCmdT((int) CGStdCmd.Reserved247,
+            new DaliCmdT((int) CGStdCmd.AppExtended247,
                 "Control Gear:  Application Extended Cmd23",
-                1, 247, true, false, false, false, 0, (int) CGStdCmd.Reserved247),
+                1, 247, true, false, false, false, 0, (int) CGStdCmd.AppExtended247),
 
-            new DaliCmdT((int) CGStdCmd.Reserved248,
+            new DaliCmdT((int) CGStdCmd.AppExtended248,
                 "Control Gear:  Application Extended Cmd24",
-                1, 248, true, false, false, false, 0, (int) CGStdCmd.Reserved248),
+                1, 248, true, false, false, false, 0, (int) CGStdCmd.AppExtended248),
 
-            new DaliCmdT((int) CGStdCmd.Reserved249,
+            new DaliCmdT((int) CGStdCmd.AppExtended249,
                 "Control Gear:  Application Extended Cmd25",
-                1, 249, true, false, false, false, 0, (int) CGStdCmd.Reserved249),
+                1, 249, true, false, false, false, 0, (int) CGStdCmd.AppExtended249),
 
-            new DaliCmdT((int) CGStdCmd.Reserved250,
+            new DaliCmdT((int) CGStdCmd.AppExtended250,
                 "Control Gear:  Application Extended Cmd26",
-                1, 250, true, false, false, false, 0, (int) CGStdCmd.Reserved250),
+                1, 250, true, false, false, false, 0, (int) CGStdCmd.AppExtended250),
 
-            new DaliCmdT((int) CGStdCmd.Reserved251,
+            new DaliCmdT((int) CGStdCmd.AppExtended251,
                 "Control Gear:  Application Extended Cmd27",
-                1, 251, true, false, false, false, 0, (int) CGStdCmd.Reserved251),
+                1, 251, true, false, false, false, 0, (int) CGStdCmd.AppExtended251),
 
-            new DaliCmdT((int) CGStdCmd.Reserved252,
+            new DaliCmdT((int) CGStdCmd.AppExtended252,
                 "Control Gear:  Application Extended Cmd28",
-                1, 252, true, false, false, false, 0, (int) CGStdCmd.Reserved252),
+                1, 252, true, false, false, false, 0, (int) CGStdCmd.AppExtended252),
 
-            new DaliCmdT((int) CGStdCmd.Reserved253,
+            new DaliCmdT((int) CGStdCmd.AppExtended253,
                 "Control Gear:  Application Extended Cmd29",
-                1, 253, true, false, false, false, 0, (int) CGStdCmd.Reserved253),
+                1, 253, true, false, false, false, 0, (int) CGStdCmd.AppExtended253),
 
-            new DaliCmdT((int) CGStdCmd.Reserved254,
+            new DaliCmdT((int) CGStdCmd.AppExtended254,
                 "Control Gear:  Application Extended Cmd30",
-                1, 254, true, false, false, false, 0, (int) CGStdCmd.Reserved254),
+                1, 254, true, false, false, false, 0, (int) CGStdCmd.AppExtended254),
 
             new DaliCmdT((int) CGStdCmd.QueryExtendedVersionNum,
                 "Control Gear:  Query Extended Version Num",
@@ -1131,7 +1131,7 @@ namespace System.IO.DaliClient
 
             new DaliCmdT((int) CGStdCmd.Terminate,
                 "Control Gear:  Terminate",
-                161, 0, false, false, false, false, 0, (int) CGStdCmd.DirectArcPowerControl),
+                161, 0, false, false, false, false, 0, (int) CGStdCmd.ArcPower),
 
             new DaliCmdT((int) CGStdCmd.SetDtr0,
                 "Control Gear:  Set Dtr0",
@@ -1153,53 +1153,53 @@ namespace System.IO.DaliClient
                 "Control Gear:  Withdraw",
                 171, 0, false, false, false, false, 0, (int) CGStdCmd.Compare),
 
-            new DaliCmdT((int) CGStdCmd.Reserved262,
+            new DaliCmdT((int) CGStdCmd.Reserved_262,
                 "Control Gear:  Reserved",
                 1, 0, false, false, false, false, 0, (int) CGStdCmd.Withdraw),
 
-            new DaliCmdT((int) CGStdCmd.Reserved263, 
+            new DaliCmdT((int) CGStdCmd.Reserved_263, 
                 "Control Gear:  Reserved",
-                1, 0, false, false, false, false, 0, (int) CGStdCmd.Reserved262),
+                1, 0, false, false, false, false, 0, (int) CGStdCmd.Reserved_262),
 
-            new DaliCmdT((int) CGStdCmd.SetSearchAddrH,
+            new DaliCmdT((int) CGStdCmd.SetSearchAddressH,
                 "Control Gear:  Set SearchAddrH",
-                177, 0, false, true, false, false, 0, (int) CGStdCmd.Reserved263),
+                177, 0, false, true, false, false, 0, (int) CGStdCmd.Reserved_263),
 
-            new DaliCmdT((int) CGStdCmd.SetSearchAddrM,
+            new DaliCmdT((int) CGStdCmd.SetSearchAddressM,
                 "Control Gear:  Set SearchAddrM",
-                179, 0, false, true, false, false, 0, (int) CGStdCmd.SetSearchAddrH),
+                179, 0, false, true, false, false, 0, (int) CGStdCmd.SetSearchAddressH),
 
-            new DaliCmdT((int) CGStdCmd.SetSearchAddrL,
+            new DaliCmdT((int) CGStdCmd.SetSearchAddressL,
                 "Control Gear:  Set SearchAddrL",
-                181, 0, false, true, false, false, 0, (int) CGStdCmd.SetSearchAddrM),
+                181, 0, false, true, false, false, 0, (int) CGStdCmd.SetSearchAddressM),
 
-            new DaliCmdT((int) CGStdCmd.ProgramShortAddr,
+            new DaliCmdT((int) CGStdCmd.ProgramShortAddress,
                 "Control Gear:  Program Short Address",
-                183, 0, false, true, false, false, 0, (int) CGStdCmd.SetSearchAddrL),
+                183, 0, false, true, false, false, 0, (int) CGStdCmd.SetSearchAddressL),
 
-            new DaliCmdT((int) CGStdCmd.VerifyShortAddr,
+            new DaliCmdT((int) CGStdCmd.VerifyShortAddress,
                 "Control Gear:  Verify Short Address",
-                185, 0, false, false, true, false, 0, (int) CGStdCmd.ProgramShortAddr),
+                185, 0, false, false, true, false, 0, (int) CGStdCmd.ProgramShortAddress),
 
-            new DaliCmdT((int) CGStdCmd.QueryShortAddr,
+            new DaliCmdT((int) CGStdCmd.QueryShortAddress,
                 "Control Gear:  Query Short Address",
-                187, 0, false, false, true, false, 0, (int) CGStdCmd.VerifyShortAddr),
+                187, 0, false, false, true, false, 0, (int) CGStdCmd.VerifyShortAddress),
 
             new DaliCmdT((int) CGStdCmd.PhysicalSelection,
                 "Control Gear:  Physical Selection",
-                189, 0, false, false, false, false, 0, (int) CGStdCmd.QueryShortAddr),
+                189, 0, false, false, false, false, 0, (int) CGStdCmd.QueryShortAddress),
 
-            new DaliCmdT((int) CGStdCmd.Reserved272,
+            new DaliCmdT((int) CGStdCmd.Reserved_271,
                 "Control Gear:  Reserved",
                 1, 0, false, false, false, false, 0, (int) CGStdCmd.PhysicalSelection),
 
-            new DaliCmdT((int) CGStdCmd.EnableDeviceTypeX,
+            new DaliCmdT((int) CGStdCmd.EnableDeviceType,
                 "Control Gear:  Enable Device Type X",
-                193, 0, false, true, false, false, 0, (int) CGStdCmd.Reserved272),
+                193, 0, false, true, false, false, 0, (int) CGStdCmd.Reserved_271),
 
             new DaliCmdT((int) CGStdCmd.SetDtr1,
                 "Control Gear:  Set Dtr1",
-                195, 0, false, true, false, false, 0, (int) CGStdCmd.EnableDeviceTypeX),
+                195, 0, false, true, false, false, 0, (int) CGStdCmd.EnableDeviceType),
 
             new DaliCmdT((int) CGStdCmd.SetDtr2,
                 "Control Gear:  Set Dtr2",

@@ -3,8 +3,6 @@ using System.Linq;
 
 namespace System.IO.DaliClient
 {
-    public enum DaliCmdType { CdCmd = 0, MiriVan = 1 };
-
     /// <summary>
     /// One frame to send on a bus. It holds ten payload bytes, the command kind and the bus number.
     /// </summary>

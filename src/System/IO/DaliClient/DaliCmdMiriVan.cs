@@ -68,7 +68,6 @@ namespace System.IO.DaliClient
             new DaliCmdT( 11, "BEG Cmd:  Step Down And Off", 0x01, 0x0B, true, false, false, false, 20, 288),
             new DaliCmdT( 12, "BEG Cmd:  On And Step Up", 0x01, 0x0C, true, false, false, false, 20, 289),
             new DaliCmdT( 13, "BEG Cmd:  GoTo Scene0", 0x01, 0x0D, true, false, false, false, 20, 290),
-            new DaliCmdT( 13, "BEG Cmd:  GoTo Scene0", 0x01, 0x0D, true, false, false, false, 20, 290),
             new DaliCmdT( 14, "BEG Cmd:  GoTo Scene1", 0x01, 0x0E, true, false, false, false, 20, 291),
             new DaliCmdT( 15, "BEG Cmd:  GoTo Scene2", 0x01, 0x0F, true, false, false, false, 20, 292),
             new DaliCmdT( 16, "BEG Cmd:  GoTo Scene3", 0x01, 0x10, true, false, false, false, 20, 293),

@@ -1,5 +1,3 @@
-using MireNia;
-
 namespace System.IO.DaliClient
 {
     /// <summary>
@@ -23,7 +21,7 @@ namespace System.IO.DaliClient
         /// address, value, answer and repeat, the type, and the filter index. A table row has to
         /// keep this order.
         /// </summary>
-        public DaliCmdT(int p1, string p2, byte p3, byte p4, bool p5, bool p6, bool p7, bool p8, int p9, int p10)
+        public DaliCmdT(int p1, string p2, byte p3, byte p4, bool p5, bool p6, bool p7, bool p8, int p9, int p10 = 0)
         {
             DaliCmdNumber = p1;
             DaliCmdName = p2;

@@ -1,20 +1,5 @@
 namespace System.IO.DaliClient
 {
-    public enum DaliAnswerType
-    {
-        Answer_Received_Normal= 0x84,
-        Answer_Received_Collision= 0x88,
-        Answer_Received_Select_FALSE= 0x81,
-        Answer_Transmit_Error= 0x82,
-        Answer_Transmit_Normal= 0x83,
-    };
-
-    public class DaliAnswer
-    {
-        public bool AnswerFlag;
-        public DaliAnswerType AnswerType;
-        public byte[] AnswerData;
-    }
     public class DaliExpectAnswerForControl : DaliExpectAnswer
     {
         public DaliExpectAnswerForControl(ClientInterface.IDaliTransport transport) : base(transport)

@@ -1,10 +1,5 @@
 using System;
-using System.Windows;
-using KnxUtils = System.IO.KnxUtils;
-using System.Windows.Controls;
-using System.IO.ParameterInfomation;
 using System.IO.ClientInterface;
-using System.IO.ProgressInfomation;
 using Nito.AsyncEx;
 using System.IO.DaliClient;
 

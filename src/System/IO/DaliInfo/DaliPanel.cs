@@ -1,17 +1,7 @@
 using System.Collections.Generic;
-using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using Knx.Ets.Sdk;
-using Knx.Ets.Sdk.ComObject;
-using Knx.Ets.Sdk.Device;
 using System.IO.ClientInterface;
 using System.IO.DaliInfo;
-using System.IO.KnxUtils;
-using System.IO.ParameterInfomation;
-using Newtonsoft.Json;
-using Switch = System.IO.ParameterInfomation.Switch;
-using System.IO.ProgressInfomation;
 
 namespace System.IO.DaliInfo
 {
