@@ -1,7 +1,6 @@
 using MireNia.View;
 using MireNia.ViewModel;
 
-using Knx.Ets.Common.Types;
 using Knx.Ets.Sdk;
 using Knx.Ets.Sdk.AddIns.AddInViews;
 using Knx.Ets.Sdk.Network;

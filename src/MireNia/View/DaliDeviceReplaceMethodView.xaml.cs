@@ -1,4 +1,3 @@
-using MireNia.Model;
 using System.Windows;
 using System.Windows.Controls;
 using System.IO.DaliClient;

@@ -3,10 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using MireNia.Common;
-using MireNia.Data;
-using MireNia.Util;
-using MireNia.ViewModel;
 using Application = System.Windows.Application;
 
 namespace MireNia.View

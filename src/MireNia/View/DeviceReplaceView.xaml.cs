@@ -1,11 +1,7 @@
 using MahApps.Metro.Controls;
 using System.Windows.Threading;
-using MireNia.Common;
 using System.Windows;
-using MireNia.Util;
-using MireNia.ViewModel;
 using System.Windows.Controls;
-using MireNia.Data;
 
 namespace MireNia.View
 {

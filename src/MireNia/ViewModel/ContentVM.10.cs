@@ -1,15 +1,5 @@
-using MireNia.CommonDevice;
-using MireNia.CommonLanguage;
-using MireNia.CommonRTU;
-using MireNia.Entity;
 using MireNia.View;
-using MireNia.ViewModel.Mod;
-using Controls;
-using Knx.Ets.Sdk.AddIns.KnxUI.BuildingView.Devices;
-using Knx.Ets.Types;
-using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Win32;
-using PropertyTools.DataAnnotations;
 using PropertyTools.Wpf;
 using System;
 using System.Collections.Generic;
@@ -21,7 +11,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using Utility;
 
 namespace MireNia.ViewModel
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System.ComponentModel;
-using MireNia.DataModel;
 using System.IO.Compression;
 using System.Drawing.Imaging;
 using System.Windows.Controls;

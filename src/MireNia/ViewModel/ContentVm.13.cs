@@ -21,7 +21,6 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using UseLanguageXML;
 
 using static UseLanguageXML.LanguageSwitch;
 using static System.AppDomain;

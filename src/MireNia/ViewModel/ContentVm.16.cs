@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
-using System.IO.BACnet;
 using System.IO.Compression;
 using System.IO.DaliClient;
 using System.Linq;
@@ -18,16 +17,12 @@ using System.Windows.Media;
 using System.Windows.Resources;
 using System.Windows.Threading;
 using MireNia.ClassContent;
-using MireNia.Utils;
 using Microsoft.Win32;
 using MahApps.Metro.Controls;
 using PdfSharp;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf.IO;
 using AcceptanceTest;
-using SPKParser.Model;
-using static MireNia.ClassContent.ParaTypeJson;
-using ConvertFunc = System.Func<AcceptanceTest.Model.Parameter, byte>;
 using PropertyTools.Wpf;
 
 namespace MireNia.ViewModel

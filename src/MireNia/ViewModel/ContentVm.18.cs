@@ -1,12 +1,10 @@
 using MireNia.ClassContent;
-using MireNia.EtsAddIn;
 using MireNia.Properties;
 using Knx.Ets.Sdk.Project;
 using Newtonsoft.Json;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
-using PropertyTools.DataAnnotations;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -24,8 +22,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using static MireNia.ClassContent.ButtonShortLongcs;
-using static MireNia.EnumData;
 using Timer = System.Timers.Timer;
 
 namespace MireNia.ViewModel

@@ -13,13 +13,10 @@ using System.Windows.Threading;
 using MireNia.ClassContent;
 using MireNia.Properties;
 using MireNia.View;
-using MireNia.ViewModel.GroupBehavior;
 using Knx.Ets.Sdk.AddIns.AddInViews;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using UserInterface;
 
 namespace MireNia.ViewModel
 {

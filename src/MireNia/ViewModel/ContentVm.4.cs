@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Media;
-using MireNia.AcceptanceTest;
 using MireNia.ClassContent;
 using MireNia.Properties;
 using MireNia.ViewModel.PropertyGridTemp;

@@ -4,13 +4,8 @@ using System.Linq;
 using System.ComponentModel;
 using System.Text.RegularExpressions;
 using System.Windows;
-using MireNia.Tools;
-using MireNia.Command;
 using System.IO;
-using MahApps.Metro.Controls.Dialogs;
 using System.Data;
-using MireNia.Entity;
-using Properties = MireNia.Langeuage.Properties;
 using System.Windows.Media;
 using Path = System.IO.Path;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using MireNia.ViewModel;
-using PropertyTools.DataAnnotations;
 
 namespace MireNia.ViewModel
 {

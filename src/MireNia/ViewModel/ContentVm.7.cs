@@ -1,10 +1,3 @@
-using MireNia.Business;
-using MireNia.Controls;
-using MireNia.Module;
-using MireNia.Resources.Languages;
-using Knx.Ets.Sdk.AddIns.GroupAddressConfig;
-using Knx.Ets.Sdk.Controls;
-using Knx.Ets.Sdk.ViewModels;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using PropertyTools.Wpf;

@@ -1,10 +1,6 @@
-using Knx.Ets.Sdk.AddIns.AddInViews.MvvmLight.ViewModel;
-using Knx.Ets.Sdk.DomainModel.ManagementModel;
 using Knx.Ets.Sdk.AddIns.AddInViews;
 using System.ComponentModel;
 using System.Data;
-using System.IO.BEGProductDatabase;
-using System.IO.ConfigTool;
 using System;
 using System.Drawing.Imaging;
 using System.Runtime.CompilerServices;
@@ -16,7 +12,6 @@ using JsonConvert = Newtonsoft.Json.JsonConvert;
 using MessageBox = System.Windows.MessageBox;
 using Newtonsoft.Json;
 using System.IO.DaliInfo;
-using System.DaliDatabase;
 
 namespace MireNia.ViewModel
 {

@@ -10,7 +10,6 @@ using PdfSharp.Pdf;
 using PdfSharp;
 using Microsoft.Win32;
 using System.Xaml.Permissions;
-using MahApps.Metro.Controls.Dialogs;
 using System.Diagnostics;
 using MireNia.ClassContent;
 namespace MireNia.ViewModel

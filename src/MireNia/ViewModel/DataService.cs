@@ -1,6 +1,5 @@
 using MireNia.View;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using MainEquipmentUpdate;
 using System;
 using System.Collections.ObjectModel;
