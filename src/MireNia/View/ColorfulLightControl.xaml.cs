@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using DaliClient = System.IO.DaliClient;
 
 namespace MireNia.View
 {

@@ -3,6 +3,7 @@ using System;
 using System.IO.DaliClient;
 using System.Threading.Tasks;
 using System.Windows;
+using EmLight = System.IO.DaliInfo.DEV_CG_EMLIGHT_INFO;
 
 namespace MireNia.View
 {

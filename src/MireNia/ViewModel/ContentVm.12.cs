@@ -12,6 +12,7 @@ using System.Net.Sockets;
 using System.Windows.Threading;
 using System.Data;
 using DataTable = System.Data.DataTable;
+using DaliInfo = System.IO.DaliInfo;
 
 namespace MireNia.ViewModel
 {

@@ -22,7 +22,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 
-using static UseLanguageXML.LanguageSwitch;
+using LanguageSwitch;
+using EmLight = System.IO.DaliInfo.DEV_CG_EMLIGHT_INFO;
 using static System.AppDomain;
 using static System.IO.Path;
 using static System.DateTime;

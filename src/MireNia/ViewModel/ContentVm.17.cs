@@ -36,7 +36,7 @@ namespace MireNia.ViewModel
 		{
 			// The status text and the progress timer belong to the UI thread, so they are set
 			// through the dispatcher before any bus traffic starts.
-			App.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, (System.Action)delegate
+			Application.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, (System.Action)delegate
 			{
 				CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") + ": \r\n" + daliDevice.DisplayName;
 				currentDeviceName = daliDevice.DisplayName;

@@ -1,5 +1,6 @@
 using MireNia.ClassContent;
 using MireNia.Properties;
+using LanguageSwitch;
 using Knx.Ets.Sdk.Project;
 using Newtonsoft.Json;
 using PdfSharp.Drawing;

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using MireNia.ViewModel;
+using MireNia.ClassContent;
 
 namespace MireNia.ViewModel
 {
