@@ -1,4 +1,4 @@
-using AcceptanceTest.Comm;
+using static AcceptanceTest.Comm;
 using MireNia.ViewModel;
 using MahApps.Metro.Controls;
 using PropertyTools.Wpf;

@@ -41,6 +41,16 @@ namespace MireNia.View
         }
 
 
+        /// <summary>
+        /// The gateway screen's content for one gateway device: its ContentVm is the DataContext,
+        /// and loading the view loads the device's data.
+        /// </summary>
+        public Content(Knx.Ets.Sdk.Project.Project proj, Knx.Ets.Sdk.Project.Device device) : this(proj, device, null)
+        {
+            DataContext = new ContentVm(proj, device);
+            Loaded += (sender, e) => ((ContentVm)DataContext).ContentViewLoaded.Execute(null);
+        }
+
         public Content()
         {
             InitializeComponent();

@@ -29,15 +29,9 @@ namespace MireNia.ViewModel
 {
     public partial class ContentVm : ViewModelBase, INotifyPropertyChanged
     {
-        private DaliChannel selectDaliChannel;
-        public Dictionary<int, DaliDevice> DeviceList;
-        private List<Parameter> missingParaList;
-        private string currentDeviceName;
-        private Dictionary<Parameter, ModDaliCommand> _commandsToWrite;
         public static DaliDevice selectDaliDeviceItem;
         public static Boolean IsWritingReading;
         public static Boolean IsDcaProjectChanged;
-        public ObservableCollection<Property> PropertyCollection { get; set; }
         public bool ParaNotWrittenChecked { get; set; }
         public bool ProgressIndeterminate { get; set; }
         public int Progressing { get; set; }

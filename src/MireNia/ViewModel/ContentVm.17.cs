@@ -205,7 +205,7 @@ namespace MireNia.ViewModel
 								filterValue = 1;
 							}
 							interfacePara.writeCmd._writeData = new List<uint> { (uint)((filterValue << 8) | instanceNumber) };
-							interfacePara.writeCmd.Write(interfacePara.writeCmd._writeData, daliDevice.belongto_ch, daliDevice.short_address, isCg: false);
+							interfacePara.writeCmd.Write(interfacePara.writeCmd._writeData, daliDevice.belongto_ch, daliDevice.short_address, isCgBeg: false);
 						}
 						// Parameters without DCA support skip all the instance commands that
 						// follow. Only the filter write above can still happen.
@@ -333,7 +333,7 @@ namespace MireNia.ViewModel
 									}
 									AcceptanceTest.Comm.ConnectedComm?.WriteToCDDevice(daliDevice.belongto_ch, (CDAddr)(byte)daliDevice.short_address, CDDevCmd.SetDtr2, (uint)dtr2Value);
 								}
-								interfacePara.writeCmd.Write(interfacePara.writeCmd._writeData, daliDevice.belongto_ch, daliDevice.short_address, isCg: false);
+								interfacePara.writeCmd.Write(interfacePara.writeCmd._writeData, daliDevice.belongto_ch, daliDevice.short_address, isCgBeg: false);
 							}
 						}
 					}

@@ -512,8 +512,8 @@ namespace MireNia.ViewModel
         #region PdfSharp       
 
         // Pdf 导出内容相关的一些变量
-        XFont fontHeader = new XFont("Tahoma", 20, XFontStyle.BoldItalic);
-        XFont fontNormal = new XFont("Tahoma", 12, XFontStyle.Regular);
+        XFont fontHeader = new XFont("Tahoma", 20, XFontStyleEx.BoldItalic);
+        XFont fontNormal = new XFont("Tahoma", 12, XFontStyleEx.Regular);
         int parameterTotalLines = 0;
         bool isFirstShowMessageBox = true;
         /// <summary>

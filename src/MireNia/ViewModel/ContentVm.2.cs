@@ -1011,7 +1011,7 @@ namespace MireNia.ViewModel
                         }
                         else
                         {
-                            DaliDeviceReplaceView replaceDaliDevices = new DaliDeviceReplaceView();
+                            DeviceReplaceView replaceDaliDevices = new DeviceReplaceView();
                             replaceDaliDevices.DataContext = this;
                             WaitVisibility = Visibility.Visible;
                             //回到中间弹出

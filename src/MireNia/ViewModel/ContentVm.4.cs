@@ -9,6 +9,7 @@ using System.Windows.Media;
 using MireNia.ClassContent;
 using MireNia.Properties;
 using MireNia.ViewModel.PropertyGridTemp;
+using AcceptanceTest;
 using LanguageSwitch;
 using PropertyTools.Wpf;
 

@@ -27,11 +27,19 @@ namespace MireNia.ViewModel
     /// <summary>
     /// ViewModel for the Content
     /// </summary>
-    public class ContentVm : ViewModelBase
+    public partial class ContentVm : ViewModelBase
     {
         #region Property
 
-        public ObservableCollection<Property> PropertyCollection { get; set; }
+        public ObservableCollection<Property> PropertyCollection
+        {
+            get { return _propertyCollection; }
+            set
+            {
+                _propertyCollection = value;
+                OnPropertyChanged(o => o.PropertyCollection);
+            }
+        }
 
         #endregion
         /// <summary>

@@ -311,7 +311,7 @@ namespace MireNia.ViewModel
                         DaliChannel daliChannel = mainEquipment.ItemDaliChannel[i];
                         top += headerFontSize + rowSpace;
                         // Null channel names are drawn as empty text.
-                        gfx.DrawString(daliChannel.DisplayName ?? "", new XFont("Tahoma", 12, XFontStyle.Bold), XBrushes.Black, left, top, XStringFormats.TopLeft);
+                        gfx.DrawString(daliChannel.DisplayName ?? "", new XFont("Tahoma", 12, XFontStyleEx.Bold), XBrushes.Black, left, top, XStringFormats.TopLeft);
                         List<int> addrs = new List<int>();
                         for (int daliDeviceindex = 0; daliDeviceindex < daliChannel.ItemCgDevice[0].ItemDaliDevice.Count; daliDeviceindex++)
                         {
