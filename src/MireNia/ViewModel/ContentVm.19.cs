@@ -2,14 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.IO;
 using System.IO.DaliClient;
 using System.Linq.Expressions;
+using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
 using AcceptanceTest;
 using Knx.Ets.Sdk.Project;
 using MireNia.ClassContent;
+using MireNia.Properties;
 using MireNia.View;
 using PdfSharp.Fonts;
 using PdfSharp.Snippets.Font;
@@ -322,16 +325,161 @@ namespace MireNia.ViewModel
         #region Database
 
         /// <summary>
-        /// Loads the product tables and the project.
+        /// The folder of the product tables that ship with the add-in: main_device.csv,
+        /// product_name.csv, command.csv and parameter.csv.
+        /// </summary>
+        private static readonly string DatabaseFolder = Path.Combine(DcaVm.DirectoryPath, "Database");
+
+        /// <summary>
+        /// The backup of this ETS device's project, the file SaveBackUpFile writes.
+        /// </summary>
+        private string BackUpFilePath
+        {
+            get
+            {
+                string name = string.Concat((etsDevice?.Id ?? "BackUp").Split(Path.GetInvalidFileNameChars()));
+                return Path.Combine(BackUpFolder, name + ".proj");
+            }
+        }
+
+        /// <summary>
+        /// Loads the product tables and fills the command dictionaries (commands that answer read
+        /// parameters back, the others write them), then the project of the ETS device: its backup
+        /// when there is one, otherwise a new project holding the gateway the device is. Runs on a
+        /// worker thread (ContentViewLoaded), so the shown collections change on the UI thread; a
+        /// cancelled token stops it between steps.
         /// </summary>
         private void LoadDatabase(CancellationToken token)
         {
-            throw new NotImplementedException("issue 5");
+            try
+            {
+                DataTableMainDevice = ClassCsvToDatatable.GetDataTableFromFile(Path.Combine(DatabaseFolder, "main_device.csv"));
+                DataTableProductName = ClassCsvToDatatable.GetDataTableFromFile(Path.Combine(DatabaseFolder, "product_name.csv"));
+                DataTableCommand = ClassCsvToDatatable.GetDataTableFromFile(Path.Combine(DatabaseFolder, "command.csv"));
+                DataTableParameter = ClassCsvToDatatable.GetDataTableFromFile(Path.Combine(DatabaseFolder, "parameter.csv"));
+                token.ThrowIfCancellationRequested();
+
+                Dictionary<string, ModDaliCommand> readCommands = new Dictionary<string, ModDaliCommand>();
+                Dictionary<string, ModDaliCommand> writeCommands = new Dictionary<string, ModDaliCommand>();
+                foreach (DataRow row in DataTableCommand.Rows)
+                {
+                    Dictionary<string, ModDaliCommand> commands = int.Parse(row["need_answer"].ToString()) != 0 ? readCommands : writeCommands;
+                    commands[row["name"].ToString()] = new ModDaliCommand(row);
+                }
+                _readCommands = readCommands;
+                _writeCommands = writeCommands;
+                token.ThrowIfCancellationRequested();
+
+                ProjectItem project = LoadBackUpProject(token);
+                if (project == null)
+                {
+                    project = new ProjectItem { Id = 0, Date = DateTime.Now };
+                    project.Name = string.Format("{0} {1}",
+                        LanguageSwitch.XmlLangDictionary.Get("LNG_MENU_PROJECT", "Project"), project.Id);
+                    project.ItemMainEquipments.Add(DcaAddMainEquipment(project.Id, 0));
+                }
+                token.ThrowIfCancellationRequested();
+                Application.Current.Dispatcher.Invoke(new Action(() => ShowLoadedProject(project)));
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            catch (Exception exception)
+            {
+                WriteLog.WritingLog("Load the database", exception.Message);
+            }
+            finally
+            {
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                {
+                    isLoadingData = false;
+                    ProgressIndeterminate = false;
+                }));
+            }
         }
 
+        /// <summary>
+        /// The project of the ETS device's backup file, or null when there is none or it cannot be
+        /// read (the failure is logged).
+        /// </summary>
+        private ProjectItem LoadBackUpProject(CancellationToken token)
+        {
+            if (!File.Exists(BackUpFilePath))
+            {
+                return null;
+            }
+            try
+            {
+                ProjectItem project = JsonToProject(token, File.ReadAllText(BackUpFilePath, Encoding.UTF8));
+                return project.ItemMainEquipments.Count > 0 ? project : null;
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
+            }
+            catch (Exception exception)
+            {
+                WriteLog.WritingLog("Load the backup file", exception.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Shows the loaded project as the only one, with its first gateway and that gateway's
+        /// first channel selected, as opening a project file does; the loaded state counts as
+        /// unchanged.
+        /// </summary>
+        private void ShowLoadedProject(ProjectItem project)
+        {
+            TreeViewItemsProject.Clear();
+            selectProjItem = project;
+            ToSaveProjectItem = project;
+            TreeViewItemsProject.Add(project);
+            selectMainEquipItem = null;
+            selectDaliChannel = null;
+            foreach (MainEquipment mainEquipment in project.ItemMainEquipments)
+            {
+                if (mainEquipment.IsDaliEquip)
+                {
+                    selectMainEquipItem = mainEquipment;
+                    selectDaliChannel = mainEquipment.ItemDaliChannel.Count > 0 ? mainEquipment.ItemDaliChannel[0] : null;
+                    break;
+                }
+            }
+            selectDaliDeviceItem = null;
+            SortDaliDevice(Settings.Default.SortIndex);
+            IsDcaProjectChanged = false;
+        }
+
+        /// <summary>
+        /// The gateway the ETS device is, as main equipment id of project projId: its type,
+        /// hardware version, name and channels come from the DataTableMainDevice row whose
+        /// program_id the device's application program id contains (as JsonToGateway matches it).
+        /// It is real equipment at the device's individual address; without a matching row it has
+        /// no channels.
+        /// </summary>
         private MainEquipment DcaAddMainEquipment(int projId, int id)
         {
-            throw new NotImplementedException("issue 5");
+            MainEquipment mainEquipment = new MainEquipment
+            {
+                Id = id,
+                ProjId = projId,
+                IsOnline = true,
+                IsVirtual = false,
+                Ip = etsDevice.IndividualAddressString
+            };
+            string programId = etsDevice.Hardware2Program.Id;
+            foreach (DataRow dataRow in DataTableMainDevice.Rows)
+            {
+                if (programId.Contains(dataRow["program_id"].ToString()))
+                {
+                    mainEquipment.MainEquipType = int.Parse(dataRow["type"].ToString());
+                    mainEquipment.HwVersion = dataRow["hw_version"].ToString();
+                    AddNewGatewayCh(dataRow, mainEquipment);
+                    break;
+                }
+            }
+            return mainEquipment;
         }
 
         #endregion
