@@ -2,6 +2,7 @@
 // members the add-in uses, it carries DALI frames between the add-in's transport and the gateway
 // stand-in (SendDaliFrame / DaliFrameReceived).
 using System;
+using Knx.Ets.Sdk.AddIns.AddInViews;
 using KnxDaliGateway;
 
 namespace Knx.Ets.Sdk.Network
@@ -60,6 +61,7 @@ namespace Knx.Ets.Sdk.Network
                     _gateway.FrameSent += OnGatewayFrameSent;
                     _connected = true;
                 }
+                ConnectedDevice.Connection = this;
             }
             TryChangeAuthorization(_key, 0);
         }
@@ -115,9 +117,30 @@ namespace Knx.Ets.Sdk.Network
                     _gateway.FrameSent -= OnGatewayFrameSent;
                     _connected = false;
                 }
+                if (ConnectedDevice.Connection == this)
+                {
+                    ConnectedDevice.Connection = null;
+                }
                 AccessLevel = NoAccess;
                 _disposed = true;
             }
+        }
+
+        /// <summary>
+        /// The host's connected device, whose property service reaches the gateway this connection
+        /// was last opened to.
+        /// </summary>
+        private static ConnectedDevice ConnectedDevice
+        {
+            get { return EtsService.ConnectFeatureService.ConnectFeatureService.ConnectedDevice; }
+        }
+
+        /// <summary>
+        /// The gateway this connection reaches.
+        /// </summary>
+        internal DaliGateway Gateway
+        {
+            get { return _gateway; }
         }
 
         private void OnGatewayFrameSent(byte[] frame)

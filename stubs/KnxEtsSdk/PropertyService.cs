@@ -1,7 +1,10 @@
 // Stand-in for the ETS SDK (host program): the interface-object property service of the connected
-// device, as far as group identify uses it (src/MireNia/ViewModel/ContentVm.3.cs:380-384).
+// device, as far as group identify uses it (src/MireNia/ViewModel/ContentVm.3.cs:380-384 and the
+// SetDaliProperties it calls). The connected device is the gateway stand-in a device management
+// connection was last opened to.
 using System;
 using System.Collections.Generic;
+using KnxDaliGateway;
 
 namespace Knx.Ets.Sdk.AddIns.AddInViews
 {
@@ -34,7 +37,18 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
     /// </summary>
     public class ConnectedDevice
     {
-        public PropertiesService PropertiesService { get; } = new PropertiesService();
+        public ConnectedDevice()
+        {
+            PropertiesService = new PropertiesService(this);
+        }
+
+        public PropertiesService PropertiesService { get; }
+
+        /// <summary>
+        /// The device management connection last opened (Connect sets it, its Dispose clears it);
+        /// null while there is none.
+        /// </summary>
+        internal Knx.Ets.Sdk.Network.DeviceManagement Connection { get; set; }
     }
 
     /// <summary>
@@ -42,9 +56,32 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
     /// </summary>
     public class PropertiesService
     {
+        private readonly ConnectedDevice _device;
+
+        internal PropertiesService(ConnectedDevice device)
+        {
+            _device = device;
+        }
+
         /// <summary>
-        /// Resets the given properties. The stand-in's device has no interface-object properties,
-        /// so this checks its arguments and changes nothing.
+        /// Writes the values to the connected device's properties.
+        /// </summary>
+        /// <param name="propertiesToSet">the properties and their values</param>
+        public void Set(IEnumerable<PropertyToSet> propertiesToSet)
+        {
+            if (propertiesToSet == null)
+            {
+                throw new ArgumentNullException(nameof(propertiesToSet));
+            }
+            DaliGateway gateway = Gateway();
+            foreach (var property in propertiesToSet)
+            {
+                gateway.SetProperty(property.Instance.Name, property.Value);
+            }
+        }
+
+        /// <summary>
+        /// Resets the given properties of the connected device to their defaults.
         /// </summary>
         /// <param name="properties">the properties to reset</param>
         /// <param name="mode">passed by the add-in as 2; the stand-in does not use it</param>
@@ -54,6 +91,21 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
             {
                 throw new ArgumentNullException(nameof(properties));
             }
+            DaliGateway gateway = Gateway();
+            foreach (var property in properties)
+            {
+                gateway.ResetProperty(property.Name);
+            }
+        }
+
+        private DaliGateway Gateway()
+        {
+            var connection = _device.Connection;
+            if (connection == null)
+            {
+                throw new InvalidOperationException("No device is connected.");
+            }
+            return connection.Gateway;
         }
     }
 
@@ -62,6 +114,10 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
     /// </summary>
     public interface IPropertyInstance
     {
+        /// <summary>
+        /// The property's name, e.g. "DaliGroup".
+        /// </summary>
+        string Name { get; }
     }
 
     /// <summary>
@@ -69,10 +125,16 @@ namespace Knx.Ets.Sdk.AddIns.AddInViews
     /// </summary>
     public static class PropertyInstances
     {
-        public static IPropertyInstance DaliGroup { get; } = new PropertyInstance();
+        public static IPropertyInstance DaliGroup { get; } = new PropertyInstance("DaliGroup");
 
         private class PropertyInstance : IPropertyInstance
         {
+            public PropertyInstance(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; }
         }
     }
 

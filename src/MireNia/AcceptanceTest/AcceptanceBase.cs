@@ -70,10 +70,16 @@ namespace AcceptanceTest
             _deviceManagement.SendDaliFrame(buffer);
         }
 
+        /// <summary>
+        /// Closing the transport closes the device management it was built over.
+        /// </summary>
         public override void DisposeAdditionalOperation()
         {
             if (_deviceManagement != null)
+            {
                 _deviceManagement.DaliFrameReceived -= EventRaise;
+                _deviceManagement.Dispose();
+            }
         }
     }
 }

@@ -10,6 +10,16 @@ namespace MireNia.View
         /// ReplaceAddrMethod to this value before showing the dialog; a chosen method is one of
         /// the method codes (ContentVm's default is 0x03), so the value is outside their range.
         /// </summary>
-        DEVICE_REPLACE_METHOD = 0xFF
+        DEVICE_REPLACE_METHOD = 0xFF,
+
+        /// <summary>
+        /// The project device takes the short address the new device has.
+        /// </summary>
+        DEVICE_REPLACE_KEEP_ADDRESS = 0x01,
+
+        /// <summary>
+        /// The new device gets the lost device's short address on the bus (ContentVm's default).
+        /// </summary>
+        DEVICE_REPLACE_COPY_ADDRESS = 0x03
     }
 }

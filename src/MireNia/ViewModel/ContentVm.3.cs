@@ -119,7 +119,7 @@ namespace MireNia.ViewModel
         private async Task StopGroupIdentify(int? groupNum)
         {
             _groupIdentifyCancellationTokenSource?.Cancel();
-            await SendGroupStopMessages(groupNum);
+            await SendGroupStopMessages(groupNum).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -133,9 +133,11 @@ namespace MireNia.ViewModel
             {
                 _groupIdentifyTimeoutTimer?.Cancel();
             }
+            // ConfigureAwait(false) down to the stop messages: DisconnectDaliComm waits for this on
+            // the UI thread.
             if (currentGroupNum != -1)
             {
-                await StopGroupIdentify(currentGroupNum);
+                await StopGroupIdentify(currentGroupNum).ConfigureAwait(false);
                 currentGroupNum = -1;
             }
         }
@@ -377,12 +379,20 @@ namespace MireNia.ViewModel
                 SetDaliProperties(StandardPropertyLists.DaliGroupOff,
                     new List<PropertyToSet> { new PropertyToSet(PropertyInstances.DaliGroup, 0) }, groupNum);
                 Thread.Sleep(0);
-                EtsService.ConnectFeatureService.ConnectFeatureService.ConnectedDevice.PropertiesService.Reset(
-                    new List<IPropertyInstance> { PropertyInstances.DaliGroup }, 2);
+                try
+                {
+                    EtsService.ConnectFeatureService.ConnectFeatureService.ConnectedDevice.PropertiesService.Reset(
+                        new List<IPropertyInstance> { PropertyInstances.DaliGroup }, 2);
+                }
+                catch (Exception exception)
+                {
+                    // No gateway connected (the stop that follows a disconnect): nothing to reset.
+                    WriteLog.WritingLog("SendGroupStopMessages____Exception:", exception.ToString());
+                }
                 // Undoes the cdIndex = 16 set for group 16, so the next start uses the normal
                 // seven steps.
                 cdIndex = 7;
-            });
+            }).ConfigureAwait(false);
         }
 
         public Visibility ContextMenuGroupIdentifyVisibility

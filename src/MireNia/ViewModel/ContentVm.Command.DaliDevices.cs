@@ -534,7 +534,8 @@ namespace MireNia.ViewModel
 
         private async System.Threading.Tasks.Task SearchViewStopIdentify()
         {
-            await StopAllDevicesIdentify();
+            // ConfigureAwait(false): DaliDeviceAddCommand waits for this on the UI thread.
+            await StopAllDevicesIdentify().ConfigureAwait(false);
             isStartIdentify = false;
         }
 
