@@ -7,7 +7,7 @@ namespace KnxDaliGateway
     /// <summary>
     /// The device's variables and how it acts on a 24-bit forward frame. -1 means no answer.
     /// </summary>
-    public class ControlDevice
+    public partial class ControlDevice
     {
         public const byte Mask = 0xFF;
         private const int NoAnswer = -1;
@@ -87,6 +87,7 @@ namespace KnxDaliGateway
             }
             switch (opcode)
             {
+                case 0x00: Identify(); return NoAnswer;
                 case 0x30:
                     return (ShortAddress == Mask ? 0x04 : 0) | (ResetState ? 0x40 : 0);
                 case 0x33: return ShortAddress == Mask ? Mask : NoAnswer;

@@ -8,7 +8,7 @@ namespace KnxDaliGateway
     /// The gear's variables and how it acts on a 16-bit forward frame. An answer is a byte value;
     /// -1 means the gear stays silent (no backward frame, which is also DALI's "NO").
     /// </summary>
-    public class ControlGear
+    public partial class ControlGear
     {
         public const byte Mask = 0xFF;
         private const int NoAnswer = -1;
@@ -258,6 +258,11 @@ namespace KnxDaliGateway
                 MinLevel = Math.Max(MinLevel, PhysicalMinLevel);
                 return NoAnswer;
             }
+            if (deviceType == 1 && opcode == 0xF0)
+            {
+                Identify();
+                return NoAnswer;
+            }
             if (deviceType == 1 && opcode == 0xF2)
                 return Dtr0 >= 4 && Dtr0 <= 7 ? ExtendedValue((byte)(0xE8 + Dtr0)) : 0;
             for (int i = 0; i < DtStores.GetLength(0); i++)
@@ -349,18 +354,30 @@ namespace KnxDaliGateway
 
     /// <summary>
     /// The memory banks of a gear or device: bank 0 is read-only, byte 0 of a bank is its last
-    /// location. READ and WRITE MEMORY LOCATION use DTR1 as bank and DTR0 as location, then
-    /// increment DTR0.
+    /// location; bank 1 and the manufacturer banks 2 to 15 can be written while their lock byte
+    /// (location 2) holds 0x55, the lock byte itself whenever writing is enabled. READ and WRITE
+    /// MEMORY LOCATION use DTR1 as bank and DTR0 as location, then increment DTR0.
     /// </summary>
     public class MemoryBanks
     {
+        private const int BankCount = 16;
+        private const byte LockByte = 2;
+        private const byte Unlocked = 0x55;
+
         private readonly List<byte[]> _banks = new List<byte[]> { new byte[0x1B], new byte[0x10] };
 
         public MemoryBanks()
         {
             _banks[0][0] = 0x1A;
-            _banks[0][2] = 1;
+            _banks[0][2] = BankCount - 1;
             _banks[1][0] = 0x0F;
+            for (int bank = 2; bank < BankCount; bank++)
+            {
+                _banks.Add(new byte[0xFF]);
+                _banks[bank][0] = 0xFE;
+            }
+            for (int bank = 1; bank < BankCount; bank++)
+                _banks[bank][LockByte] = 0xFF;
         }
 
         public byte[] this[int bank]
@@ -376,7 +393,7 @@ namespace KnxDaliGateway
         {
             if (bank >= _banks.Count || location > _banks[bank][0] || location >= _banks[bank].Length)
                 return -1;
-            if (data.HasValue && (!WriteEnabled || bank == 0 || location == 0))
+            if (data.HasValue && (!WriteEnabled || bank == 0 || location == 0 || (location != LockByte && _banks[bank][LockByte] != Unlocked)))
                 return -1;
             if (data.HasValue)
                 _banks[bank][location] = data.Value;

@@ -11,7 +11,7 @@ namespace KnxDaliGateway
     /// Takes the client's 10-byte frames, plays the forward frames on a simulated bus of control
     /// gear and control devices, and answers after Receive has returned, from another thread.
     /// </summary>
-    public class DaliGateway
+    public partial class DaliGateway
     {
         private const int IdCommand = 1;
         private const int IdControl = 3;
@@ -29,7 +29,8 @@ namespace KnxDaliGateway
 
         private readonly object _lock = new object();
         private readonly Dictionary<byte, DaliBus> _buses = new Dictionary<byte, DaliBus>();
-        private readonly byte[] _eeprom = new byte[1024];
+        /// <summary>The gateway's EEPROM, the 16-bit address range of its read and write codes.</summary>
+        private readonly byte[] _eeprom = new byte[0x10000];
         private readonly BlockingCollection<List<byte[]>> _outbox = new BlockingCollection<List<byte[]>>();
 
         public DaliGateway()
@@ -191,7 +192,11 @@ namespace KnxDaliGateway
 
         #region Vendor (BEG) frames
 
-        /// <summary>[A, C] vendor command or [A, C, v0, v1, v2] vendor value, A addressed as in 102.</summary>
+        /// <summary>
+        /// [A, C] vendor command or [A, C, v0, v1, v2] vendor value, A addressed as in 102. With
+        /// bit 0 of A set (the form for control devices) the control devices at A answer the
+        /// device-type query too, with their vendor device type.
+        /// </summary>
         private static void Vendor(DaliBus bus, byte[] payload, bool twice, List<byte[]> output)
         {
             AddConfirmations(bus.Number, TypeVendorTransmit, payload, twice, output);
@@ -205,6 +210,8 @@ namespace KnxDaliGateway
                 else if (code == VendorQueryDeviceType)
                     answers.Add(gear.DeviceType);
             }
+            if ((payload[0] & 1) != 0 && payload.Length == 2 && code == VendorQueryDeviceType)
+                answers.AddRange(bus.Devices.Where(d => d.IsAddressed(a)).Select(d => (int)d.DeviceType));
             if (payload.Length == 2 && code == VendorQueryDeviceType)
                 output.Add(AnswerFrame(bus.Number, TypeVendorAnswer, answers, payload[0], code, 0xFF));
         }
@@ -222,6 +229,7 @@ namespace KnxDaliGateway
             byte[] result = null;
             switch (payload[1])
             {
+                case 0x00: case 0x01: Addressing(bus, payload[1] == 0x00, output); break;
                 case 0x04: result = FirmwareVersion; break;
                 case 0x08: result = new[] { bus.Status }; break;
                 case 0x0B: result = new[] { (byte)(bus.PbGroupAddress >> 8), (byte)bus.PbGroupAddress }; break;

@@ -24,7 +24,8 @@ namespace MireNia.ViewModel
         /// </summary>
         /// <param name="daliClient"></param>
         /// <param name="daliDevice"></param>
-        private void ReadSingleDevice(DaliClient daliClient, DaliDevice daliDevice)
+        /// <returns>false when the read stopped early (cancelled, or the device type did not match)</returns>
+        private bool ReadSingleDevice(DaliClient daliClient, DaliDevice daliDevice)
         {
             // Reads one device's stored settings into daliDevice.Paras. The whole read runs with
             // broadcast quiescent mode and configuration mode held open on the channel. Every exit
@@ -54,7 +55,7 @@ namespace MireNia.ViewModel
 
                 ProgressIndeterminate = false;
 
-                return;
+                return false;
             }
 
             // A false result ends the read with a warning on the UI thread. This path does not
@@ -66,7 +67,7 @@ namespace MireNia.ViewModel
                     MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_DEVICE_TYPE_NOT_MATCH") + ": " + daliDevice.DisplayName, "", MessageBoxButton.OK, MessageBoxImage.Warning);
                 }));
 
-                return;
+                return false;
             }
 
             if (!IsWritingReading)
@@ -79,7 +80,7 @@ namespace MireNia.ViewModel
 
                 ProgressIndeterminate = false;
 
-                return;
+                return false;
             }
 
             // The extended query time is requested again before the instance reads, as it was at
@@ -98,7 +99,7 @@ namespace MireNia.ViewModel
 
                 ProgressIndeterminate = false;
 
-                return;
+                return false;
             }
 
             // h1 and h2 hold the high and low memory address last loaded into DTR1/DTR0, kept
@@ -121,7 +122,7 @@ namespace MireNia.ViewModel
 
                     ProgressIndeterminate = false;
 
-                    return;
+                    return false;
                 }
 
                 // The branch order matters. The empty first branch still falls through to the SBA
@@ -395,7 +396,7 @@ namespace MireNia.ViewModel
 
                         ProgressIndeterminate = false;
 
-                        return;
+                        return false;
                     }
 
                     ReadCrLight(daliClient, daliDevice, p);
@@ -414,7 +415,7 @@ namespace MireNia.ViewModel
 
                             ProgressIndeterminate = false;
 
-                            return;
+                            return false;
                         }
 
                         tmpStr = p.Name;
@@ -448,6 +449,7 @@ namespace MireNia.ViewModel
             // saved on this path.
             daliClient?.WriteToCDDevice(daliDevice.belongto_ch, CDAddr.Broadcast, CDDevCmd.Stop_Quiescent_Mode, 0);
             daliClient?.WriteToMiriVan(daliDevice.belongto_ch, CGAddr.Broadcast, MiriVan.BraviVo_Stop, true);
+            return true;
         }
 
         /// <summary>

@@ -397,6 +397,9 @@ namespace MireNia.ViewModel
 					{
 						memoryBank = interfacePara2.ByteLength[0] / 1000;
 						UnlockMemoryBank(daliDevice.belongto_ch, daliDevice.short_address, daliDevice.IsCgDevice, (uint)memoryBank);
+						// Unlocking wrote the lock byte at offset 2, so the device now points at
+						// offset 3 of the new bank.
+						lastOffset = 2;
 					}
 					// Multi-byte bank values are written one byte at a time. DTR1 and DTR0 are
 					// sent again only when the bank changes or the offset does not follow the
