@@ -175,8 +175,9 @@ namespace MireNia.ViewModel
                 selectProjItem.ItemMainEquipments[0].IsVirtual = false;
                 selectMainEquipItem = selectProjItem.ItemMainEquipments[0];
                 selectDaliChannel = selectMainEquipItem.ItemDaliChannel[0];
+                // Orders the devices and rebuilds DeviceList and the device tree from the selected
+                // gateway.
                 SortDaliDevice(Settings.Default.SortIndex);
-                DeviceList.Clear();
                 selectDaliDeviceItem = null;
                 IsDcaProjectChanged = true;
             }
@@ -205,9 +206,8 @@ namespace MireNia.ViewModel
             }
         }
         /// <summary>
-        /// Builds the project JSON by string concatenation. Field values are not escaped, so a
-        /// quote or backslash in a name or description makes invalid JSON. A null project gives an
-        /// empty string.
+        /// Builds the project JSON by string concatenation; the texts are escaped (JsonText). A
+        /// null project gives an empty string.
         /// </summary>
         public string ProjectToJson(ProjectItem projectItem, Device device)
         {
@@ -217,13 +217,13 @@ namespace MireNia.ViewModel
             strJson.Append("{");
             strJson.Append(
                 "\"Id\":\"" + projectItem.Id.ToString() +
-                "\",\"Name\":\"" + projectItem.Name +
+                "\",\"Name\":\"" + JsonText(projectItem.Name) +
                 "\",\"Date\":\"" + projectItem.Date.ToString() +
-                "\",\"Customer\":\"" + projectItem.Customer +
-                "\",\"IntegratorCompany\":\"" + projectItem.IntegratorCompany +
-                "\",\"IntegratorPerson\":\"" + projectItem.IntegratorPerson +
-                "\",\"ProgrammingVersion\":\"" + projectItem.ProgrammingVersion +
-                "\",\"Description\":\"" + projectItem.Description +
+                "\",\"Customer\":\"" + JsonText(projectItem.Customer) +
+                "\",\"IntegratorCompany\":\"" + JsonText(projectItem.IntegratorCompany) +
+                "\",\"IntegratorPerson\":\"" + JsonText(projectItem.IntegratorPerson) +
+                "\",\"ProgrammingVersion\":\"" + JsonText(projectItem.ProgrammingVersion) +
+                "\",\"Description\":\"" + JsonText(projectItem.Description) +
                 "\",\"Devices\":[");
 
             // Only timers (MainEquipType 1) and DALI equipment are written. The comma test
@@ -438,12 +438,16 @@ namespace MireNia.ViewModel
                     selectDaliChannel = selectMainEquipItem.ItemDaliChannel[0];
                 }
 
-                // Loading a gateway file replaces the devices of the selected channel and empties
-                // DeviceList. Only the CG group at index 0 and the CD group at index 0 are
-                // cleared.
-                selectDaliChannel.ItemCgDevice[0].ItemDaliDevice.Clear();
-                if (selectDaliChannel.ItemCdDevice.Count > 0)
-                    selectDaliChannel.ItemCdDevice[0].ItemDaliDevice.Clear();
+                // Loading a gateway file replaces the devices it holds and empties DeviceList: a
+                // .bin file holds the selected channel, the JSON files every channel of the
+                // gateway. Only the CG group at index 0 and the CD group at index 0 are cleared.
+                foreach (DaliChannel channel in selectMainEquipItem.ItemDaliChannel)
+                {
+                    if (GetExtension(path) == ".bin" && channel != selectDaliChannel) continue;
+                    channel.ItemCgDevice[0].ItemDaliDevice.Clear();
+                    if (channel.ItemCdDevice.Count > 0)
+                        channel.ItemCdDevice[0].ItemDaliDevice.Clear();
+                }
                 DeviceList.Clear();
                 if (GetExtension(path) == ".bin")
                 {
@@ -538,8 +542,9 @@ namespace MireNia.ViewModel
         }
         /// <summary>
         /// Writes the gateway header fields, then every device from all channels (CG first, then CD
-        /// per channel) as a serialized "devices" array. The header is concatenated without
-        /// escaping. A null equipment gives "{}".
+        /// per channel) as a serialized "devices" array, each device's parameter values copied into
+        /// its "parameters" text first. The header's texts are escaped (JsonText). A null equipment
+        /// gives "{}".
         /// </summary>
         public string GatewayToJson(MainEquipment mainEquipment, Device device)
         {
@@ -557,18 +562,18 @@ namespace MireNia.ViewModel
             }
 
             strJson.Append(
-                "\"name\":\"" + mainEquipment.Name +
+                "\"name\":\"" + JsonText(mainEquipment.Name) +
                 "\",\"MainEquipType\":\"" + mainEquipment.MainEquipType.ToString() +
-                "\",\"sub_name\":\"" + mainEquipment.Description +
+                "\",\"sub_name\":\"" + JsonText(mainEquipment.Description) +
                 "\",\"IsOnline\":\"" + mainEquipment.IsOnline.ToString() +
                 "\",\"IsVirtual\":\"" + mainEquipment.IsVirtual.ToString() +
-                "\",\"version\":\"" + mainEquipment.version +
-                "\",\"hwVersion\":\"" + mainEquipment.HwVersion +
-                "\",\"Ip\":\"" + mainEquipment.Ip +
-                "\",\"id\":\"" + mainEquipment.Mac +
+                "\",\"version\":\"" + JsonText(mainEquipment.version) +
+                "\",\"hwVersion\":\"" + JsonText(mainEquipment.HwVersion) +
+                "\",\"Ip\":\"" + JsonText(mainEquipment.Ip) +
+                "\",\"id\":\"" + JsonText(mainEquipment.Mac) +
                 "\",\"isFromBle\":\"" + isFromBle +
-                "\",\"SavedSceneName\":\"" + string.Join(",", mainEquipment.SavedSceneName) +
-                "\",\"uuid\":\"" + mainEquipment.Mac + "\",");
+                "\",\"SavedSceneName\":\"" + JsonText(string.Join(",", mainEquipment.SavedSceneName)) +
+                "\",\"uuid\":\"" + JsonText(mainEquipment.Mac) + "\",");
             strJson.Append("\"devices\":");
 
             var daliDevices = new List<DaliDevice>();
@@ -576,6 +581,7 @@ namespace MireNia.ViewModel
             {
                 foreach (var dev in chan.ItemCgDevice[0].ItemDaliDevice)
                 {
+                    SaveDevicePara(dev);
                     daliDevices.Add(dev);
                 }
 
@@ -583,6 +589,7 @@ namespace MireNia.ViewModel
                 {
                     foreach (var cdDev in chan.ItemCdDevice[0].ItemDaliDevice)
                     {
+                        SaveDevicePara(cdDev);
                         daliDevices.Add(cdDev);
                     }
                 }
@@ -673,6 +680,8 @@ namespace MireNia.ViewModel
                     parameters = (string)dev["parameters"],
                     isVirtual = (bool)dev["isVirtual"],
                     isExisting = false,
+                    isNewCg = dev["isNewCg"] != null && (bool)dev["isNewCg"],
+                    isNewCd = dev["isNewCd"] != null && (bool)dev["isNewCd"],
                     CgEmLightInfo = JsonConvert.DeserializeObject<EmLight>(dev["CgEmLightInfo"].ToString())
                 };
                 // instanceType is kept only when it is present, not empty and not the literal text
@@ -705,6 +714,7 @@ namespace MireNia.ViewModel
                         daliDevice);
 
                 GenerateGroupStr(daliDevice);
+                GenerateSceneStr(daliDevice);
 
                 // The flag is reset after parsing so that loading is not counted as a user edit.
                 daliDevice.hasParaChanged = false;

@@ -99,10 +99,10 @@ namespace MireNia.ViewModel
                         // least 20 entries for this controller's Id or the indexer throws.
                         for (int i = 0; i < 20; i++)
                         {
-                            string isActive = SpecialDayDictionary[mainEquip.Id][i].Active ? LanguageSwitch.XmlLangDictionary.Get("LNG_PROP_ACTIVE") : LanguageSwitch.XmlLangDictionary.Get("LNG_PARAM_DEACTIVE");
+                            string isActive = HolidayDictionary[mainEquip.Id][i].Active ? LanguageSwitch.XmlLangDictionary.Get("LNG_PROP_ACTIVE") : LanguageSwitch.XmlLangDictionary.Get("LNG_PARAM_DEACTIVE");
                             content.Add(string.Format("{0}: {1}", i, isActive));
                             content.Add(" " + LanguageSwitch.XmlLangDictionary.Get("LNG_PROP_START_DATE") + ": " + HolidayDictionary[mainEquip.Id][i].StartDate.ToString("yyyy-MM-dd")
-                           + "  " + LanguageSwitch.XmlLangDictionary.Get("LNG_PROP_END_DATE") + ": " + HolidayDictionary[mainEquip.Id][i].EndDate.ToString("yyyy-MM-dd") + "  " + LanguageSwitch.XmlLangDictionary.Get("LNG_PROP_DESCRIPTION") + ": " + SpecialDayDictionary[mainEquip.Id][i].Description);
+                           + "  " + LanguageSwitch.XmlLangDictionary.Get("LNG_PROP_END_DATE") + ": " + HolidayDictionary[mainEquip.Id][i].EndDate.ToString("yyyy-MM-dd"));
                         }
                         // Runs Count + 1 times. Line 0 draws the heading, and line n draws
                         // content[n - 1].
