@@ -25,10 +25,18 @@ namespace MireNia
         private List<string> commands;
         private List<int> deviceList = new List<int> { 21, 22, 101, 103, 104, 107, 108, 110, 254 };
 
-        private ModSpecialCommand(DaliDevice daliDevice)
+        public ModSpecialCommand(DaliDevice daliDevice)
         {
             device = daliDevice;
             _initCommands();
+        }
+
+        /// <summary>
+        /// Names (ModSpecialCommandName) of the commands the device offers.
+        /// </summary>
+        public List<string> Commands
+        {
+            get { return commands; }
         }
 
         private void _initCommands()

@@ -126,6 +126,9 @@ public partial class DaliCommandSequence : UserControl
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            // Loaded comes again each time the tab is shown; the list, the table and the timer
+            // are set up once, on the first.
+            if (!isLoading) return;
             // The full command list is saved before any filtering, because selectCombobox clears
             // the combo box and rebuilds it from this list.
             _listDaliCmdSource = getComboboxItems(comboBox_DaliCmds);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.IO.DaliClient;
+using System.IO.DaliInfo;
 using AcceptanceTest;
 using Knx.Ets.Sdk.Network;
 using Knx.Ets.Sdk.Dialogs;
@@ -283,6 +285,98 @@ namespace MireNia.View
         }
 
         /// <summary>
+        /// A drop on the group, scene or device-number tree ends the drag: the dragged device goes
+        /// into the group, scene or device number the drop point is on.
+        /// </summary>
+        private void TreeViewDeviceGroup_Drop(object sender, DragEventArgs e)
+        {
+            ((ContentVm)DataContext).DropDeviceToGroup(DropTarget<GroupDataItem>(TreeViewDeviceGroup, e));
+            ContentVm.DragDevice = null;
+            e.Handled = true;
+        }
+
+        private void TreeViewDeviceScene_Drop(object sender, DragEventArgs e)
+        {
+            ((ContentVm)DataContext).DropDeviceToScene(DropTarget<SceneDataItem>(TreeViewDeviceScene, e));
+            ContentVm.DragDevice = null;
+            e.Handled = true;
+        }
+
+        private void TreeViewDeviceNumber_Drop(object sender, DragEventArgs e)
+        {
+            ((ContentVm)DataContext).DropDeviceToDeviceNum(DropTarget<DeviceNumDataItem>(TreeViewDeviceNumber, e));
+            ContentVm.DragDevice = null;
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// The node of type T the drop point is on, or the one holding the device node it is on.
+        /// </summary>
+        private static T DropTarget<T>(TreeView tree, DragEventArgs e) where T : class
+        {
+            HitTestResult result = VisualTreeHelper.HitTest(tree, e.GetPosition(tree));
+            TreeViewItem item = result == null ? null : Utils.FindVisualParent<TreeViewItem>(result.VisualHit);
+            while (item != null && !(item.DataContext is T))
+            {
+                item = Utils.FindVisualParent<TreeViewItem>(VisualTreeHelper.GetParent(item));
+            }
+            return item?.DataContext as T;
+        }
+
+        /// <summary>
+        /// A right click selects the node under the mouse, so that its menu acts on that node.
+        /// </summary>
+        private void TreeView_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            TreeViewItem item = Utils.FindVisualParent<TreeViewItem>(e.OriginalSource as Visual);
+            if (item != null)
+            {
+                item.IsSelected = true;
+            }
+        }
+
+        /// <summary>
+        /// The group and scene trees and the device-number tree are filled from the devices each
+        /// time their view is chosen.
+        /// </summary>
+        private void RadioButtonDaliSet_Checked(object sender, RoutedEventArgs e)
+        {
+            (DataContext as ContentVm)?.UpdateGroupSceneTrees();
+        }
+
+        /// <summary>
+        /// A double click on a scene shows its devices in the scene settings.
+        /// </summary>
+        private void TreeViewDeviceScene_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            ((ContentVm)DataContext).OpenSceneSetting(TreeViewDeviceScene.SelectedItem as SceneDataItem);
+        }
+
+        #region Device menu
+
+        private void MenuItemDeviceControl_Click(object sender, RoutedEventArgs e)
+        {
+            ((ContentVm)DataContext).OpenDeviceControl(ContentVm.selectDaliDeviceItem);
+        }
+
+        private void MenuItemSpecialCommand_Click(object sender, RoutedEventArgs e)
+        {
+            ((ContentVm)DataContext).SendSpecialCommand(ContentVm.selectDaliDeviceItem, (string)((MenuItem)sender).Tag);
+        }
+
+        private void MenuItemCopy_Click(object sender, RoutedEventArgs e)
+        {
+            ((ContentVm)DataContext).CopyDeviceSettings(ContentVm.selectDaliDeviceItem);
+        }
+
+        private void MenuItemPaste_Click(object sender, RoutedEventArgs e)
+        {
+            ((ContentVm)DataContext).PasteDeviceSettings(ContentVm.selectDaliDeviceItem);
+        }
+
+        #endregion
+
+        /// <summary>
         /// Any mouse-up in a tree ends a pending drag and releases capture taken in the
         /// MouseLeftButtonDown handlers.
         /// </summary>
@@ -372,6 +466,10 @@ namespace MireNia.View
         {
             TreeView tv = sender as TreeView;
             GroupDataItem tvi = tv?.SelectedItem as GroupDataItem;
+            // A group offers its identify, a device in a group its removal.
+            ContentVm vm = (ContentVm)DataContext;
+            vm.ContextMenuGroupIdentifyVisibility = tvi != null ? Visibility.Visible : Visibility.Collapsed;
+            vm.ContextMenuGroupDeleteVisibility = tvi != null ? Visibility.Collapsed : Visibility.Visible;
             if(tvi != null)
             {
             }
@@ -450,6 +548,7 @@ namespace MireNia.View
 
             ///<summary>选择短地址右键菜单</summary>
             ///
+            if (ContentVm.selectDaliDeviceItem == null) return;
             List<int> addrlist = new List<int>();
             // Only a non-CG device on a gateway with IsSelectGatewayNewHw set is offered 16
             // addresses (A0–A15), minus those already used by CD devices. Every other case is
@@ -485,6 +584,15 @@ namespace MireNia.View
             }
 
             ContextMenu menu = (ContextMenu)sender;
+            // Colour-light and emergency-light control only for those devices, and of the service
+            // commands (the entries with a Tag) only those ModSpecialCommand offers the device.
+            List<string> commands = new ModSpecialCommand(ContentVm.selectDaliDeviceItem).Commands;
+            ((MenuItem)menu.Items[0]).Visibility = ContentVm.selectDaliDeviceItem.IsColorControl ? Visibility.Visible : Visibility.Collapsed;
+            ((MenuItem)menu.Items[1]).Visibility = ContentVm.selectDaliDeviceItem.device_type == (int)daliDev.EmergencyLight ? Visibility.Visible : Visibility.Collapsed;
+            foreach (MenuItem item in menu.Items.OfType<MenuItem>().Where(i => i.Tag is string))
+            {
+                item.Visibility = commands.Contains((string)item.Tag) ? Visibility.Visible : Visibility.Collapsed;
+            }
             // The index 13 is the "Short address" item, which comes after the thirteen Separators
             // in the ContextMenuStripControl XAML. Adding, removing or reordering entries there
             // without changing this index breaks the lookup.
@@ -705,10 +813,13 @@ namespace MireNia.View
             (sender as MyTreeView).RaiseEvent(mwEventArg);
         }
 
+        /// <summary>
+        /// The device chosen in the device tree is the selected device, whose parameters the
+        /// property grid shows.
+        /// </summary>
         private void TreeViewAllItems_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            var newValue = e.NewValue;
-            var oldValue = e.OldValue;
+            (DataContext as ContentVm)?.SelectDaliDevice(e.NewValue as DaliDevice);
         }
         internal static class Utils
         {

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace MireNia.View
@@ -11,6 +12,11 @@ namespace MireNia.View
         {
             // Named toolbar buttons stay null until this call creates them.
             InitializeComponent();
+        }
+
+        private void MenuItemAbout_Click(object sender, RoutedEventArgs e)
+        {
+            new About { Owner = Window.GetWindow(this) }.ShowDialog();
         }
     }
 }

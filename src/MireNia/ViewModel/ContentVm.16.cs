@@ -33,8 +33,24 @@ namespace MireNia.ViewModel
         public static Boolean IsWritingReading;
         public static Boolean IsDcaProjectChanged;
         public bool ParaNotWrittenChecked { get; set; }
-        public bool ProgressIndeterminate { get; set; }
-        public int Progressing { get; set; }
+        public bool ProgressIndeterminate
+        {
+            get { return _progressIndeterminate; }
+            set
+            {
+                _progressIndeterminate = value;
+                OnPropertyChanged(o => o.ProgressIndeterminate);
+            }
+        }
+        public int Progressing
+        {
+            get { return _progressing; }
+            set
+            {
+                _progressing = value;
+                OnPropertyChanged(o => o.Progressing);
+            }
+        }
         public String CanvasTextWait { get; set; }
 
         /// <summary>

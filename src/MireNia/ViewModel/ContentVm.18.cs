@@ -547,6 +547,8 @@ namespace MireNia.ViewModel
             {
                 paraCollection = etsDevice.ParameterInstanceRefs;
             }
+            // The language menu shows the language the settings hold.
+            UpdateLanguageChecked();
           }
         #endregion
         #region NoIdea

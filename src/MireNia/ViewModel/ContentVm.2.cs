@@ -88,6 +88,7 @@ namespace MireNia.ViewModel
                         // the project is marked changed and backed up either way.
                         IsSubmenuItemOpen = false;
                         IsDcaProjectChanged = true;
+                        SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                         SaveBackUpFile();
                     }
                     catch (Exception)
@@ -146,6 +147,7 @@ namespace MireNia.ViewModel
                         }
                         IsSubmenuItemOpen = false;
                         IsDcaProjectChanged = true;
+                        SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                         SaveBackUpFile();
                     }
                     catch (Exception)
@@ -202,6 +204,7 @@ namespace MireNia.ViewModel
                         }
                         IsSubmenuItemOpen = false;
                         IsDcaProjectChanged = true;
+                        SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                         SaveBackUpFile();
                     }
                     catch (Exception)
@@ -258,6 +261,7 @@ namespace MireNia.ViewModel
                         }
                         IsSubmenuItemOpen = false;
                         IsDcaProjectChanged = true;
+                        SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                         SaveBackUpFile();
                     }
                     catch (Exception)
@@ -314,6 +318,7 @@ namespace MireNia.ViewModel
                         }
                         IsSubmenuItemOpen = false;
                         IsDcaProjectChanged = true;
+                        SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                         SaveBackUpFile();
                     }
                     catch (Exception)
@@ -374,6 +379,7 @@ namespace MireNia.ViewModel
                         }
                         IsSubmenuItemOpen = false;
                         IsDcaProjectChanged = true;
+                        SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                         SaveBackUpFile();
                     }
                     catch (Exception)
@@ -535,6 +541,15 @@ namespace MireNia.ViewModel
                         TimerHolidayCollection.Clear();
                         TimerSpecialDayCollection.Clear();
                         AddNewTimerDetails(selectProjItem.Id, mainEquipment);
+                        // The grids show the new timer's holidays and special days.
+                        foreach (TimerHoliday holiday in HolidayDictionary[mainEquipment.Id])
+                        {
+                            TimerHolidayCollection.Add(holiday);
+                        }
+                        foreach (TimerSpecialDay specialDay in SpecialDayDictionary[mainEquipment.Id])
+                        {
+                            TimerSpecialDayCollection.Add(specialDay);
+                        }
                     }
                     catch (Exception)
                     {
@@ -766,8 +781,16 @@ namespace MireNia.ViewModel
             }
         }
 
-        private void ConnectDaliComm()
+        /// <summary>
+        /// Connects as every job that needs the gateway does (CheckAndCreatConnection), showing the
+        /// connecting text meanwhile.
+        /// </summary>
+        private async void ConnectDaliComm()
         {
+            CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_CONNETTING");
+            ProgressIndeterminate = true;
+            await CheckAndCreatConnection();
+            ProgressIndeterminate = false;
         }
 
 
@@ -887,10 +910,16 @@ namespace MireNia.ViewModel
         {
             get
             {
-                return _openMonitorCommand ?? (_openMonitorCommand = new RelayCommand(o =>
+                return _openMonitorCommand ?? (_openMonitorCommand = new RelayCommand(async o =>
                 {
                     try
                     {
+                        // The monitor lists the frames of the connection, made first when there is
+                        // none, for as long as it is open.
+                        if (!await CheckAndCreatConnection())
+                            return;
+                        DaliMonitorView monitorView = new DaliMonitorView(Comm.ConnectedComm.Transport);
+                        monitorView.Show();
                     }
                     catch (Exception)
                     {
@@ -999,8 +1028,9 @@ namespace MireNia.ViewModel
                             // the replace window is not opened.
                             ReplaceAddrMethod = (uint)DialogResult.DEVICE_REPLACE_METHOD;
                             DaliDeviceReplaceMethodView replaceMethodView = new DaliDeviceReplaceMethodView();
-                            replaceMethodView.ShowDialog();
+                            replaceMethodView.DataContext = this;
                             replaceMethodView.Topmost = true;
+                            replaceMethodView.ShowDialog();
                         }
 
                         // Every other case, including type 5 when the method was changed, opens
@@ -1150,13 +1180,13 @@ namespace MireNia.ViewModel
         {
             get
             {
-                return _syncDeviceNumCommand ?? (_syncDeviceNumCommand = new RelayCommand(o =>
+                return _syncDeviceNumCommand ?? (_syncDeviceNumCommand = new RelayCommand(async o =>
                 {
                     try
                     {
                         // The count is synced for the selected device's channel. This needs a
                         // selected device.
-                        DownLoadDeviceNum(selectDaliDeviceItem.belongto_ch);
+                        await DownLoadDeviceNum(selectDaliDeviceItem.belongto_ch);
                     }
                     catch (Exception ex)
                     {

@@ -419,7 +419,8 @@ namespace MireNia.ViewModel
                 {
                     for (int k = 0; k < pa.RadioValue.Count; ++k)
                     {
-                        if (pa.RadioValue[k].Name == pt.DisplayProperty.DisplayName)
+                        // The check box shows the choice's text, the choice holds its language key.
+                        if (LanguageSwitch.XmlLangDictionary.Get(pa.RadioValue[k].Name, pa.RadioValue[k].Name) == pt.DisplayProperty.DisplayName)
                         {
                             if (boolvalue)
                             {

@@ -537,6 +537,7 @@ namespace MireNia.ViewModel
                             // command, not once per device. This also happens when the limit
                             // allowed no devices to be added.
                             IsDcaProjectChanged = true;
+                            SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                             SaveBackUpFile();
                             IsSubmenuItemOpen = false;
                         }
@@ -589,6 +590,7 @@ namespace MireNia.ViewModel
                                    DeviceList[dAadd.id] = dAadd;
                                }
                                IsDcaProjectChanged = true;
+                               SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                SaveBackUpFile();
                                IsSubmenuItemOpen = false;
                            }
@@ -639,6 +641,7 @@ namespace MireNia.ViewModel
                                     DeviceList[dAadd.id] = dAadd;
                                 }
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                                 IsSubmenuItemOpen = false;
                             }
@@ -692,6 +695,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -744,6 +748,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -805,6 +810,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -858,6 +864,7 @@ namespace MireNia.ViewModel
                             }
                             IsSubmenuItemOpen = false;
                             IsDcaProjectChanged = true;
+                            SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                             SaveBackUpFile();
                         }
                     }
@@ -916,6 +923,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -973,6 +981,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -1028,6 +1037,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -1083,6 +1093,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -1137,6 +1148,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -1191,6 +1203,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }
@@ -1245,6 +1258,7 @@ namespace MireNia.ViewModel
                                 }
                                 IsSubmenuItemOpen = false;
                                 IsDcaProjectChanged = true;
+                                SortDaliDevice(MireNia.Properties.Settings.Default.SortIndex);
                                 SaveBackUpFile();
                             }
                         }

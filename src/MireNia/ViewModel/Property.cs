@@ -392,6 +392,31 @@ namespace MireNia.ViewModel
             return property;
         }
 
+        /// <summary>
+        /// An SBA reaction row: the reaction value with its blind and slat positions.
+        /// </summary>
+        public static Property BuildComboValue(int id, string name, string sectionName, int value, DisplayProperty displayProperty,
+            ComboValueProperty comboValueProperty, int blindValue, int slatValue)
+        {
+            Property property = Build(id, name, sectionName, PropertyType.ComboValueType, displayProperty);
+            property._value = value;
+            property._blindValue = blindValue;
+            property._slatValue = slatValue;
+            property.ComboValueProperty = comboValueProperty;
+            return property;
+        }
+
+        /// <summary>
+        /// A colour row: RGB colour and white value.
+        /// </summary>
+        public static Property BuildColor(int id, string name, string sectionName, Color rgbValue, int wValue, DisplayProperty displayProperty)
+        {
+            Property property = Build(id, name, sectionName, PropertyType.ColorType, displayProperty);
+            property._rgbValue = rgbValue;
+            property._wValue = wValue;
+            return property;
+        }
+
         private static Property Build(int id, string name, string sectionName, PropertyType propertyType, DisplayProperty displayProperty)
         {
             return new Property
