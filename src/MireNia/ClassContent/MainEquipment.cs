@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Newtonsoft.Json;
@@ -126,6 +127,16 @@ namespace MireNia.ClassContent
         /// Special days of a timer.
         /// </summary>
         public ObservableCollection<TimerSpecialDay> ItemTimerSpecialDay { get; } = new ObservableCollection<TimerSpecialDay>();
+
+        /// <summary>
+        /// The channels the project tree lists under the equipment: a gateway's DALI channels or
+        /// a timer's timer channels.
+        /// </summary>
+        [JsonIgnore]
+        public IEnumerable ItemChannels
+        {
+            get { return IsDaliEquip ? (IEnumerable)ItemDaliChannel : ItemTimerChannel; }
+        }
         #endregion
 
         #region INotifyPropertyChanged

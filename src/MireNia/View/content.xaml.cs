@@ -821,6 +821,11 @@ namespace MireNia.View
         {
             (DataContext as ContentVm)?.SelectDaliDevice(e.NewValue as DaliDevice);
         }
+
+        private void TreeViewProject_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            (DataContext as ContentVm)?.SelectProjectNode(e.NewValue);
+        }
         internal static class Utils
         {
             /// <summary>

@@ -532,6 +532,7 @@ namespace MireNia.ViewModel
                             Id = (selectProjItem.ItemMainEquipments.Count == 0) ? (0) : (selectProjItem.ItemMainEquipments[selectProjItem.ItemMainEquipments.Count - 1].Id + 1),
                             ProjId = selectProjItem.Id,
                             MainEquipType = 1,
+                            Name = "Timer",
                             IsOnline = false,
                             IsVirtual = true
                         };
@@ -674,6 +675,7 @@ namespace MireNia.ViewModel
             // next line throws, and the equipment is never added to the project.
             AddNewGatewayDetails(selectProjItem.Id, mainEquipment);
             selectDaliChannel = mainEquipment.ItemDaliChannel[0];
+            selectMainEquipItem = mainEquipment;
             // The equipment is added to the project only after its channels have been built.
             selectProjItem.ItemMainEquipments.Add(mainEquipment);
         }

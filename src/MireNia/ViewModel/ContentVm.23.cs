@@ -16,9 +16,9 @@ using MireNia.ViewModel.PropertyGridTemp;
 namespace MireNia.ViewModel
 {
     /// <summary>
-    /// The parameter rules and labels the content view shows, and what the content view's device
-    /// tree, property grid, group, scene and device-number trees and device menu ask of the view
-    /// model.
+    /// The parameter rules and labels the content view shows, and what the content view's project
+    /// tree, device tree, property grid, group, scene and device-number trees and device menu ask
+    /// of the view model.
     /// </summary>
     public partial class ContentVm
     {
@@ -132,6 +132,129 @@ namespace MireNia.ViewModel
 
         #endregion
 
+        #region Project tree
+
+        /// <summary>
+        /// Makes the project tree's node (a project, main equipment, DALI channel, timer channel or
+        /// timer time) the selection the commands act on, with the project and main equipment it
+        /// belongs to, and shows what it holds: the device tree and the group, scene and
+        /// device-number trees of the DALI channel (a gateway shows its first channel, as loading
+        /// a project does; a timer none), the timer's holidays and special days, and the timer
+        /// time's parameters in the property grid. A project only becomes the one equipment is
+        /// added to.
+        /// </summary>
+        public void SelectProjectNode(object node)
+        {
+            if (node is ProjectItem)
+            {
+                selectProjItem = (ProjectItem)node;
+                return;
+            }
+            TimerTime timerTime = node as TimerTime;
+            foreach (ProjectItem project in TreeViewItemsProject)
+            {
+                MainEquipment mainEquipment = project.ItemMainEquipments.FirstOrDefault(m => m == node || m.ItemDaliChannel.Contains(node as DaliChannel)
+                    || m.ItemTimerChannel.Any(c => c == node || c.ItemTimerTime.Contains(timerTime)));
+                if (mainEquipment == null) continue;
+                selectProjItem = project;
+                selectMainEquipItem = mainEquipment;
+                selectDaliChannel = node as DaliChannel ?? mainEquipment.ItemDaliChannel.FirstOrDefault();
+                selectTimerTime = timerTime;
+                selectTimerChannel = node as TimerChannel ?? mainEquipment.ItemTimerChannel.FirstOrDefault(c => c.ItemTimerTime.Contains(timerTime));
+                AddChannelVisibility = mainEquipment.IsDaliEquip ? Visibility.Collapsed : Visibility.Visible;
+                AddTimeVisibility = selectTimerChannel == null ? Visibility.Collapsed : Visibility.Visible;
+                SelectDaliDevice(null);
+                SortDaliDevice(Settings.Default.SortIndex);
+                UpdateGroupSceneTrees();
+                // Holidays and special days are kept by the timer's id (AddNewTimerDetails).
+                TimerHolidayCollection.Clear();
+                TimerSpecialDayCollection.Clear();
+                ObservableCollection<TimerHoliday> holidays;
+                ObservableCollection<TimerSpecialDay> specialDays;
+                if (mainEquipment.MainEquipType == 1 && HolidayDictionary.TryGetValue(mainEquipment.Id, out holidays)
+                    && SpecialDayDictionary.TryGetValue(mainEquipment.Id, out specialDays))
+                {
+                    foreach (TimerHoliday holiday in holidays)
+                    {
+                        TimerHolidayCollection.Add(holiday);
+                    }
+                    foreach (TimerSpecialDay specialDay in specialDays)
+                    {
+                        TimerSpecialDayCollection.Add(specialDay);
+                    }
+                }
+                return;
+            }
+        }
+
+        public Visibility AddChannelVisibility
+        {
+            get { return _addChannelVisibility; }
+            set
+            {
+                _addChannelVisibility = value;
+                OnPropertyChanged(o => o.AddChannelVisibility);
+            }
+        }
+
+        public Visibility AddTimeVisibility
+        {
+            get { return _addTimeVisibility; }
+            set
+            {
+                _addTimeVisibility = value;
+                OnPropertyChanged(o => o.AddTimeVisibility);
+            }
+        }
+
+        /// <summary>
+        /// Adds a channel to the selected timer.
+        /// </summary>
+        public ICommand AddTimerChannelCommand
+        {
+            get
+            {
+                return _addTimerChannelCommand ?? (_addTimerChannelCommand = new RelayCommand(o =>
+                {
+                    if (selectMainEquipItem == null || selectMainEquipItem.IsDaliEquip) return;
+                    selectMainEquipItem.ItemTimerChannel.Add(new TimerChannel
+                    {
+                        DisplayName = string.Format("{0} {1}", LanguageSwitch.XmlLangDictionary.Get("LNG_MENU_CHANNEL", "Channel"),
+                            selectMainEquipItem.ItemTimerChannel.Count + 1)
+                    });
+                    IsDcaProjectChanged = true;
+                    SaveBackUpFile();
+                }));
+            }
+        }
+
+        /// <summary>
+        /// Adds a switching time to the selected timer channel, up to the 20 a channel holds.
+        /// </summary>
+        public ICommand AddTimerTimeCommand
+        {
+            get
+            {
+                return _addTimerTimeCommand ?? (_addTimerTimeCommand = new RelayCommand(o =>
+                {
+                    if (selectMainEquipItem == null || selectTimerChannel == null || selectTimerChannel.ItemTimerTime.Count >= 20) return;
+                    selectTimerChannel.ItemTimerTime.Add(new TimerTime
+                    {
+                        Id = selectTimerChannel.ItemTimerTime.Count,
+                        BelongToChannel = (byte)selectMainEquipItem.ItemTimerChannel.IndexOf(selectTimerChannel),
+                        BelongToMain = selectMainEquipItem.Id,
+                        BelongToProject = selectMainEquipItem.ProjId
+                    });
+                    SaveBackUpFile();
+                }));
+            }
+        }
+
+        private ICommand _addTimerChannelCommand;
+        private ICommand _addTimerTimeCommand;
+
+        #endregion
+
         #region Property grid
 
         /// <summary>
@@ -139,7 +262,8 @@ namespace MireNia.ViewModel
         /// (PropertyCollection): one row for each parameter (the instance parameters through
         /// LoadInstanceToCollection), whose edits paraChanged handles, with the availability rules
         /// applied to every parameter. The short addresses in use on the channel are gathered for
-        /// the short-address menu. Null clears the grid.
+        /// the short-address menu. A device takes the place of a selected timer time; null shows
+        /// the selected timer time's parameters (selectTimerTime) or, with none, clears the grid.
         /// </summary>
         public void SelectDaliDevice(DaliDevice device)
         {
@@ -150,12 +274,17 @@ namespace MireNia.ViewModel
                 viewModels = new ObservableCollection<Property>();
                 if (device != null)
                 {
+                    selectTimerTime = null;
                     ExistingCgShortAddrList = ItemTreeDaliDevices.Where(d => d.IsCgDevice && d.short_address < 64).Select(d => d.short_address).ToList();
                     ExistingCdShortAddrList = ItemTreeDaliDevices.Where(d => !d.IsCgDevice && d.short_address < 64).Select(d => d.short_address).ToList();
                     // The 2.0 gateway addresses its control devices A0-A15 (its add commands take 16).
                     IsSelectGatewayNewHw = selectMainEquipItem != null && selectMainEquipItem.HwVersion == "2.0";
-                    LoadParaToCollection(device);
+                    LoadParaToCollection(device, device.Paras);
                     LoadInstanceToCollection(device);
+                }
+                else if (selectTimerTime != null)
+                {
+                    LoadParaToCollection(null, selectTimerTime.Paras);
                 }
                 PropertyCollection = viewModels;
                 if (device != null)
@@ -165,6 +294,7 @@ namespace MireNia.ViewModel
                         ResetAvailable(device, parameter);
                     }
                 }
+                ResetTimerAvailable();
             }
             catch (Exception ex)
             {
@@ -177,15 +307,15 @@ namespace MireNia.ViewModel
         }
 
         /// <summary>
-        /// Adds a row to viewModels for each parameter of the device that is not an instance
-        /// parameter, with the editor its UiType names (as LoadInstanceToCollection does for the
-        /// instance parameters), and prepares the parameter's write command. Rows are coloured as
-        /// there: a yellow background for a value off its default, brown text for a value not yet
-        /// written.
+        /// Adds a row to viewModels for each parameter in paras, the device's or (device null) a
+        /// timer time's, that is not an instance parameter, with the editor its UiType names (as
+        /// LoadInstanceToCollection does for the instance parameters), and prepares the
+        /// parameter's write command. Rows are coloured as there: a yellow background for a value
+        /// off its default, brown text for a device's value not yet written.
         /// </summary>
-        private void LoadParaToCollection(DaliDevice device)
+        private void LoadParaToCollection(DaliDevice device, Dictionary<string, Parameter> paras)
         {
-            foreach (Parameter item in device.Paras.Values.ToList())
+            foreach (Parameter item in paras.Values.ToList())
             {
                 if ((Settings.Default.IsDca && !item.DcaAvaliable) || item.Name.Contains("_INSTANCE_"))
                 {
@@ -277,7 +407,7 @@ namespace MireNia.ViewModel
                 foreach (Property row in rows)
                 {
                     row.DisplayProperty.BackGroundColor = IsParaChangeChecked && item.Value != item.DefaultValue ? Brushes.LightYellow : Brushes.White;
-                    row.DisplayProperty.ForeGroundColor = ParaNotWrittenChecked && device.ParasBackUp.TryGetValue(item.SectionName + item.Name, out written)
+                    row.DisplayProperty.ForeGroundColor = ParaNotWrittenChecked && device != null && device.ParasBackUp.TryGetValue(item.SectionName + item.Name, out written)
                         && item.Value != written.Value ? Brushes.SaddleBrown : Brushes.DarkBlue;
                     row.PropertyChanged += paraChanged;
                     viewModels.Add(row);

@@ -414,8 +414,9 @@ namespace MireNia.ViewModel
             else if (pt.PropertyType == PropertyType.BooleanType)
             {
                 bool boolvalue = (bool)pt.Value;
-                // Timer parameters always take the bit-per-checkbox path.
-                if (pa.Name.Contains("LNG_PARAM_INSTANCE_FILTER") || pa.Name.Contains("LNG_PARAM_INSTANCE_GROUP") || (pa.Name.Contains("LNG_PARAM_GROUP") && selectDaliDeviceItem.IsSba) || (selectTimerTime != null))
+                // A timer's choices (the weekdays) take the bit-per-checkbox path, its Active switch
+                // is set whole.
+                if (pa.Name.Contains("LNG_PARAM_INSTANCE_FILTER") || pa.Name.Contains("LNG_PARAM_INSTANCE_GROUP") || (pa.Name.Contains("LNG_PARAM_GROUP") && selectDaliDeviceItem.IsSba) || (selectTimerTime != null && pa.RadioValue.Count > 0))
                 {
                     for (int k = 0; k < pa.RadioValue.Count; ++k)
                     {
