@@ -51,6 +51,8 @@ public partial class DaliCommandSequence : UserControl
            isLoading = true ;
            
            InitializeComponent();
+           // A repeat runs on its own timer: it stops when the view is unloaded (tab left, window closed).
+           Unloaded += (sender, e) => _timerRepeat.Stop();
            button_CmdStart.IsEnabled = true;
            button_CmdStop.IsEnabled = false;
 
@@ -154,6 +156,8 @@ public partial class DaliCommandSequence : UserControl
 
         private void button_DaliCommandsSend_Click(object sender, RoutedEventArgs e)
         {
+            // Typing in the command box to filter it clears the selection; nothing is sent then.
+            if (comboBox_DaliCmds.SelectedItem == null) return;
             if (checkBox_DaliRepeat.IsChecked.GetValueOrDefault())
             {
                 // When Repeat is checked, Send only starts the timer. The first send happens on
@@ -560,14 +564,15 @@ public partial class DaliCommandSequence : UserControl
             // WriteToCDDevice, along with the Offset/DTR value from the second field.
             if (selected.DaliCmdNumber >= 125 && selected.DaliCmdNumber <= 127) //special command
             {
+                // The controls are read on the UI thread: the repeat timer sends from a pool thread.
                 AcceptanceTest.Comm.ConnectedComm?.WriteToCDDevice(busNo, (CDAddr)daliAddr, (CDDevCmd)selected.DaliCmdNumber, dtrValue,
-                    (byte) numericUpDown_SpecialValue.Value);
+                    Dispatcher.Invoke(() => (byte) numericUpDown_SpecialValue.Value));
             }
             else if (selected.DaliCmdType == 21) //special command
             {
                 // Only the low byte of dtrValue is sent here, as the first of the three BEG bytes.
                 AcceptanceTest.Comm.ConnectedComm?.WriteToBEGValue(busNo, (CGAddr)daliAddr, (BEGValueType)selected.DaliCmdNumber, (byte)dtrValue,
-                    byte1, byte0,checkBoxMiriVanForCd.IsChecked.GetValueOrDefault());
+                    byte1, byte0, Dispatcher.Invoke(() => checkBoxMiriVanForCd.IsChecked.GetValueOrDefault()));
             }
             else
             {
@@ -577,7 +582,7 @@ public partial class DaliCommandSequence : UserControl
                 {
                     case 20:
                         _daliAnswer = AcceptanceTest.Comm.ConnectedComm?.WriteToMiriVan(busNo, (CGAddr)daliAddr,
-                            (MiriVan)selected.DaliCmdNumber,checkBoxMiriVanForCd.IsChecked.GetValueOrDefault());
+                            (MiriVan)selected.DaliCmdNumber, Dispatcher.Invoke(() => checkBoxMiriVanForCd.IsChecked.GetValueOrDefault()));
                         break;
                     case 100:
                         _daliAnswer = AcceptanceTest.Comm.ConnectedComm?.WriteToCDDevice(busNo, (CDAddr)daliAddr,
@@ -718,16 +723,16 @@ public partial class DaliCommandSequence : UserControl
         }
         
         /// <summary>
-        /// System.Timers.Timer raises Elapsed on a thread-pool thread every 100 ms. The numeric
-        /// controls are read directly here, outside the dispatcher call.
+        /// System.Timers.Timer raises Elapsed on a thread-pool thread every 100 ms, so the
+        /// controls are read through the dispatcher.
         /// </summary>
         private void timerRepeat_Tick(object sender, ElapsedEventArgs e)
         {
             DaliCommandSendingInfo();
             if (_sendingCmd.DaliCmdType == 21)
             {
-                DaliCommandSend(_busNo, _sendingCmd, _daliAddr, (byte)numericUpDown_Byte2.Value, (byte)numericUpDown_Byte1.Value,
-                (byte)numericUpDown_Byte0.Value);
+                byte[] begBytes = Dispatcher.Invoke(() => new[] { (byte)numericUpDown_Byte2.Value, (byte)numericUpDown_Byte1.Value, (byte)numericUpDown_Byte0.Value });
+                DaliCommandSend(_busNo, _sendingCmd, _daliAddr, begBytes[0], begBytes[1], begBytes[2]);
             }
             else
             {
@@ -746,6 +751,7 @@ public partial class DaliCommandSequence : UserControl
             string addr = "";
             string instance = "";
             var command = (DaliCmdT) comboBox_DaliCmds.SelectedItem;
+            if (command == null) return;
             var value = "";
             if (dataGridView_CmdSequence.Items.Count != 0)
             {

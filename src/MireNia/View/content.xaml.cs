@@ -720,7 +720,9 @@ namespace MireNia.View
             // "A12" becomes 12. A header without the leading letter would lose its first digit or
             // fail to parse.
             int changingAddr = int.Parse(shortAddr.Remove(0, 1));
-            if (AcceptanceBase.GetDaliCommStatus(Comm.ConnectedComm) == "Ok")
+            // A device without an address (255) has none to change on the bus; only its project
+            // entry takes the new one.
+            if (AcceptanceBase.GetDaliCommStatus(Comm.ConnectedComm) == "Ok" && ContentVm.selectDaliDeviceItem.short_address < 64)
             {
                 if (ContentVm.selectDaliDeviceItem.IsCgDevice)
                 {
@@ -739,7 +741,9 @@ namespace MireNia.View
             // the device's number assignment.
             if(ContentVm.selectDaliDeviceItem.device_number != 0)
             {
-                DeviceNumDataItem devicenumitem = TreeViewDeviceNumber.Items[ContentVm.selectDaliDeviceItem.device_number-1] as DeviceNumDataItem;
+                // The device-number tree is empty until its view or a channel is first chosen.
+                DeviceNumDataItem devicenumitem = TreeViewDeviceNumber.Items.Count >= ContentVm.selectDaliDeviceItem.device_number
+                    ? TreeViewDeviceNumber.Items[ContentVm.selectDaliDeviceItem.device_number-1] as DeviceNumDataItem : null;
                 // The node's children are cleared only while the device-number view is the active
                 // one.
                 if (RadioButtonDaliSetDeviceNum.IsChecked == true && devicenumitem != null) devicenumitem.Items.Clear();

@@ -678,6 +678,9 @@ namespace MireNia.ViewModel
             selectMainEquipItem = mainEquipment;
             // The equipment is added to the project only after its channels have been built.
             selectProjItem.ItemMainEquipments.Add(mainEquipment);
+            // The screen shows the new equipment (its empty device tree, no device in the grid),
+            // which the device list and selection above already belong to.
+            SelectProjectNode(mainEquipment);
         }
 
         public ICommand AddGatewayCommand
@@ -1186,9 +1189,9 @@ namespace MireNia.ViewModel
                 {
                     try
                     {
-                        // The count is synced for the selected device's channel. This needs a
-                        // selected device.
-                        await DownLoadDeviceNum(selectDaliDeviceItem.belongto_ch);
+                        // The count is synced for the selected device's channel, or the selected
+                        // channel's when no device is selected.
+                        await DownLoadDeviceNum(selectDaliDeviceItem != null ? selectDaliDeviceItem.belongto_ch : selectDaliChannel.Id);
                     }
                     catch (Exception ex)
                     {

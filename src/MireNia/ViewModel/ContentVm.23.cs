@@ -375,6 +375,12 @@ namespace MireNia.ViewModel
                                 device.IsSba ? Visibility.Visible : Visibility.Collapsed, false),
                             new List<string> { "Dimming value", "Colour" }, colorValue, item.TcValue ?? device.TcMax,
                             Color.FromRgb(rgb[0], rgb[1], rgb[2]), item.WValue, item.SlatValue));
+                        if (device.IsSba)
+                        {
+                            // An SBA scene is active by its flag (GenerateDeviceSceneList); its value
+                            // is the blind position.
+                            rows[0].SceneChecked = item.SceneActive == 1;
+                        }
                         break;
                     case "COMBOVALUE":
                         rows.Add(Property.BuildComboValue(item.Id, item.Name, item.SectionName, value, display(item.Name), new ComboValueProperty(),
@@ -469,6 +475,15 @@ namespace MireNia.ViewModel
                     if (device.SceneItems[i].IsActive)
                     {
                         sceneItem.DaliDeviceItems.Add(device);
+                    }
+                }
+                // A sensor is listed under the group it controls, so group identify reaches it
+                // (GroupMsList takes the control devices of the group).
+                foreach (DaliDevice device in ItemTreeDaliDevices.Where(d => !d.IsLight))
+                {
+                    if (device.Paras.TryGetValue("LNG_PARAM_COMMON_PARAMETERSLNG_PARAM_TARGET_GROUP", out flag) && flag.Value == i)
+                    {
+                        groupItem.Items.Add(device);
                     }
                 }
                 TreeViewGroupItems.Add(groupItem);

@@ -128,7 +128,7 @@ namespace MireNia.ViewModel
         /// </summary>
         public async Task StopAllGroupsIdentify()
         {
-            isDeviceIdentifyStart = false;
+            isGroupIdentifyStart = false;
             lock (_lockObject)
             {
                 _groupIdentifyTimeoutTimer?.Cancel();

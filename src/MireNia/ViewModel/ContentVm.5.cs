@@ -228,6 +228,9 @@ namespace MireNia.ViewModel
                 if (pt.SceneChecked)
                 {
                     pa.SceneActive = 1;
+                    // Ticked at 101 (not active) the level becomes the full level, as dropping a
+                    // light into the scene gives.
+                    if (pt.ScrollValue > 100) pt.ScrollValue = 100;
                     pa.Value = Convert.ToUInt32(pt.ScrollValue);
                 }
                 else

@@ -487,15 +487,16 @@ namespace MireNia.ViewModel
         {
             get
             {
-                return _startSearchViewIdentifyCommand ?? (_startSearchViewIdentifyCommand = new RelayCommand(o =>
+                return _startSearchViewIdentifyCommand ?? (_startSearchViewIdentifyCommand = new RelayCommand(async o =>
                 {
                     try
                     {
                         DaliDevice dd;
                         if (isDeviceDiscoverSelected) dd = daliDeviceDiscover;
                         else dd = daliDeviceIsBind;
-                        // Virtual devices have no real hardware to flash.
-                        if (dd == null || dd.isVirtual) return;
+                        // Virtual devices have no real hardware to flash. A project device may be
+                        // identified before any search has connected.
+                        if (dd == null || dd.isVirtual || !await CheckAndCreatConnection()) return;
                         isStartIdentify = true;
                         SwitchDeviceIdentify(dd);
                     }
