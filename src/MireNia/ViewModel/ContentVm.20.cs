@@ -201,7 +201,7 @@ namespace MireNia.ViewModel
                     // New initialisation deletes every short address on the bus, so the project's
                     // devices of the channel (and those added in the search window) are planned
                     // entries again, to be bound anew.
-                    foreach (DaliDevice device in ChannelDevices(_searchChannel).Concat(ItemTreeDaliDevices).Distinct().Where(d => d.isExisting).ToList())
+                    foreach (DaliDevice device in ChannelDevices(_searchChannel).Concat(ItemTreeDaliDevices).Distinct().Where(d => !d.isVirtual).ToList())
                     {
                         device.isExisting = false;
                         device.isVirtual = true;
@@ -461,12 +461,12 @@ namespace MireNia.ViewModel
         }
 
         /// <summary>
-        /// Whether a project device is the reported one: found on the bus before (existing), of
-        /// the same kind, at the same short address, with the same random address.
+        /// Whether a project device is the reported one: bound (not virtual), of the same kind, at
+        /// the same short address, with the same random address.
         /// </summary>
         private static bool IsSameDevice(DaliDevice projectDevice, DaliDevice reported)
         {
-            return projectDevice.isExisting && !projectDevice.isVirtual && projectDevice.IsCgDevice == reported.IsCgDevice
+            return !projectDevice.isVirtual && projectDevice.IsCgDevice == reported.IsCgDevice
                 && projectDevice.short_address == reported.short_address && projectDevice.randomH == reported.randomH
                 && projectDevice.randomM == reported.randomM && projectDevice.randomL == reported.randomL;
         }
@@ -734,7 +734,7 @@ namespace MireNia.ViewModel
 
         /// <summary>
         /// After a search in the replace window: the devices found and not in the project are the
-        /// new ones, the existing project devices of the channel not found are the lost ones.
+        /// new ones, the bound project devices of the channel not found are the lost ones.
         /// </summary>
         private void FillReplaceLists()
         {
@@ -744,7 +744,7 @@ namespace MireNia.ViewModel
                 ItemNewDevices.Add(device);
             }
             ItemLostDevices.Clear();
-            foreach (DaliDevice device in ChannelDevices(_searchChannel).Where(d => d.isExisting && !d.isVirtual))
+            foreach (DaliDevice device in ChannelDevices(_searchChannel).Where(d => !d.isVirtual))
             {
                 if (!_reportedDevices.Any(r => IsSameDevice(device, r)))
                 {
@@ -837,6 +837,7 @@ namespace MireNia.ViewModel
                 await Task.Run(() =>
                 {
                     StartQuiescent(busNo);
+                    _commandsToWrite.Clear();
                     WriteToSingleDevice(lost, true);
                     StopQuiescent(busNo);
                 });

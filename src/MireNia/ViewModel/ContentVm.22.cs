@@ -123,10 +123,12 @@ namespace MireNia.ViewModel
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MireNia", "BackUp");
 
         /// <summary>
-        /// Writes the project as a project file (ProjectToJson) to the backup folder, one file per
-        /// ETS device ("device id.proj"), so the state after each change can be opened again with
-        /// "open project". Called after changes on the UI thread and from the write and read
-        /// workers, so the writes are serialised; a failure is logged and never stops the caller.
+        /// Writes the project of this ETS device's gateway as a project file (ProjectToJson) to the
+        /// backup folder, one file per ETS device ("device id.proj"), so the state after each
+        /// change can be opened again with "open project". That project is the tree's first: the
+        /// one loaded at start or opened from a file; new projects come after it. Called after
+        /// changes on the UI thread and from the write and read workers, so the writes are
+        /// serialised; a failure is logged and never stops the caller.
         /// </summary>
         private void SaveBackUpFile()
         {
@@ -134,7 +136,7 @@ namespace MireNia.ViewModel
             {
                 lock (syncObj)
                 {
-                    string strJson = ProjectToJson(selectProjItem, etsDevice);
+                    string strJson = ProjectToJson(TreeViewItemsProject.FirstOrDefault(), etsDevice);
                     if (strJson == "") return;
                     Directory.CreateDirectory(BackUpFolder);
                     File.WriteAllText(BackUpFilePath, strJson, Encoding.UTF8);
