@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using Newtonsoft.Json;
 
 namespace MireNia.ClassContent
@@ -30,16 +31,19 @@ namespace MireNia.ClassContent
         /// <summary>
         /// Channel number, 0-based; the bus number of every command sent to the channel.
         /// </summary>
+        [Browsable(false)]
         public byte Id { get; }
 
         /// <summary>
         /// Id of the gateway (MainEquipment) the channel belongs to.
         /// </summary>
+        [Browsable(false)]
         public int BelongToMain { get; }
 
         /// <summary>
         /// Id of the project the channel belongs to.
         /// </summary>
+        [Browsable(false)]
         public int BelongToProject { get; }
 
         /// <summary>

@@ -21,27 +21,32 @@ namespace MireNia.ClassContent
         #endregion
 
         #region Properties
+        [Browsable(false)]
         public int Id { get; set; }
 
         /// <summary>
         /// Id of the project the equipment belongs to.
         /// </summary>
+        [Browsable(false)]
         public int ProjId { get; set; }
 
         /// <summary>
         /// 1 timer; 2, 3, 4 gateways; 5 USB interface.
         /// </summary>
+        [Browsable(false)]
         public int MainEquipType { get; set; }
 
         /// <summary>
         /// Hardware version of a gateway ("1.1", "1.2", "2.0", "2.1", "2.2"); it decides how many
         /// devices a channel takes. Empty for the timer and the USB interface.
         /// </summary>
+        [Browsable(false)]
         public string HwVersion { get; set; } = "";
 
         /// <summary>
         /// Firmware version text.
         /// </summary>
+        [Browsable(false)]
         public string version { get; set; } = "";
 
         public string Name
@@ -60,6 +65,7 @@ namespace MireNia.ClassContent
         /// Address of the gateway; saving a gateway file sets it to the ETS device's individual
         /// address.
         /// </summary>
+        [Browsable(false)]
         public string Ip
         {
             get { return _ip; }
@@ -69,11 +75,13 @@ namespace MireNia.ClassContent
         /// <summary>
         /// Hardware (MAC) id of the gateway.
         /// </summary>
+        [Browsable(false)]
         public string Mac { get; set; } = "";
 
         /// <summary>
         /// Connected at present.
         /// </summary>
+        [Browsable(false)]
         public bool IsOnline
         {
             get { return _isOnline; }
@@ -83,6 +91,7 @@ namespace MireNia.ClassContent
         /// <summary>
         /// Planned only, with no real equipment behind it.
         /// </summary>
+        [Browsable(false)]
         public bool IsVirtual
         {
             get { return _isVirtual; }
@@ -92,11 +101,13 @@ namespace MireNia.ClassContent
         /// <summary>
         /// The gateway's data came from the Bluetooth app.
         /// </summary>
+        [Browsable(false)]
         public bool IsFromBle { get; set; }
 
         /// <summary>
         /// A DALI gateway or the USB interface (types 2-5), which hold DALI channels.
         /// </summary>
+        [Browsable(false)]
         [JsonIgnore]
         public bool IsDaliEquip
         {
@@ -106,6 +117,7 @@ namespace MireNia.ClassContent
         /// <summary>
         /// Names the user gave the scenes of the gateway.
         /// </summary>
+        [Browsable(false)]
         public string[] SavedSceneName { get; set; } = new string[0];
 
         /// <summary>

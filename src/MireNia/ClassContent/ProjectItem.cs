@@ -16,6 +16,7 @@ namespace MireNia.ClassContent
         #endregion
 
         #region Properties
+        [Browsable(false)]
         public int Id { get; set; }
 
         public string Name

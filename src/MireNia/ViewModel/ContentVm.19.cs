@@ -258,6 +258,7 @@ namespace MireNia.ViewModel
             {
                 _waitVisibility = value;
                 OnPropertyChanged(o => o.WaitVisibility);
+                OnPropertyChanged(o => o.CanvasTextWait);
             }
         }
 

@@ -748,6 +748,7 @@ namespace MireNia.ViewModel
             }
             Progressing = (writeTotalTime - WriteRemainTime) * 100 / Math.Max(1, writeTotalTime);
             CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") + ": \r\n" + currentDeviceName + "\r\n" + string.Format("{0}s", WriteRemainTime);
+            OnPropertyChanged(o => o.CanvasTextWait);
         }
 
         /// <summary>
