@@ -352,6 +352,7 @@ namespace MireNia.ViewModel
             if (jObject["IsOnline"] != null) mainEquipment.IsOnline = bool.Parse((string)jObject["IsOnline"]);
             if (jObject["IsVirtual"] != null) mainEquipment.IsVirtual = bool.Parse((string)jObject["IsVirtual"]);
             if (jObject["version"] != null) mainEquipment.version = (string)jObject["version"];
+            if (jObject["hwVersion"] != null) mainEquipment.HwVersion = (string)jObject["hwVersion"];
             if (jObject["Ip"] != null) mainEquipment.Ip = (string)jObject["Ip"];
             if (jObject["id"] != null) mainEquipment.Mac = (string)jObject["id"];
 
