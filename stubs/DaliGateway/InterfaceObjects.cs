@@ -7,19 +7,10 @@ namespace KnxDaliGateway
 {
     public partial class DaliGateway
     {
-        private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
-
         /// <summary>
         /// The properties written and not reset since, by name, with the value last written.
         /// </summary>
-        public IDictionary<string, object> InterfaceProperties
-        {
-            get
-            {
-                lock (_lock)
-                    return new Dictionary<string, object>(_properties);
-            }
-        }
+        private readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
 
         /// <summary>Writes a property.</summary>
         public void SetProperty(string name, object value)

@@ -364,16 +364,6 @@ namespace MireNia.View
             ((ContentVm)DataContext).SendSpecialCommand(ContentVm.selectDaliDeviceItem, (string)((MenuItem)sender).Tag);
         }
 
-        private void MenuItemCopy_Click(object sender, RoutedEventArgs e)
-        {
-            ((ContentVm)DataContext).CopyDeviceSettings(ContentVm.selectDaliDeviceItem);
-        }
-
-        private void MenuItemPaste_Click(object sender, RoutedEventArgs e)
-        {
-            ((ContentVm)DataContext).PasteDeviceSettings(ContentVm.selectDaliDeviceItem);
-        }
-
         #endregion
 
         /// <summary>

@@ -723,55 +723,6 @@ namespace MireNia.ViewModel
             }
         }
 
-        /// <summary>
-        /// Remembers the device as the source of a later paste: its id and its scenes.
-        /// </summary>
-        public void CopyDeviceSettings(DaliDevice device)
-        {
-            if (device == null) return;
-            copyDeviceIdList = new List<int> { device.id };
-            copySceneList = device.SceneItems.Select(s => new SceneDataItem
-            {
-                Num = s.Num, IsActive = s.IsActive, SceneValue = s.SceneValue, IsTcEnabled = s.IsTcEnabled, SceneTcValue = s.SceneTcValue,
-                SceneRgbValue = s.SceneRgbValue, SceneWValue = s.SceneWValue, SceneBlindValue = s.SceneBlindValue, SceneSlatValue = s.SceneSlatValue
-            }).ToList();
-        }
-
-        /// <summary>
-        /// Gives the device the parameters of the copied device and the scenes it had when copied.
-        /// Only a device of the copied device's type takes them.
-        /// </summary>
-        public void PasteDeviceSettings(DaliDevice device)
-        {
-            DaliDevice source = ItemTreeDaliDevices.FirstOrDefault(d => copyDeviceIdList.Contains(d.id));
-            if (device == null || source == null || source == device || source.device_type != device.device_type) return;
-            Parameter target;
-            foreach (KeyValuePair<string, Parameter> pair in source.Paras)
-            {
-                if (!device.Paras.TryGetValue(pair.Key, out target)) continue;
-                target.Value = pair.Value.Value;
-                target.TcValue = pair.Value.TcValue;
-                target.RgbValue = pair.Value.RgbValue;
-                target.WValue = pair.Value.WValue;
-                target.SceneActive = pair.Value.SceneActive;
-                target.BlindValue = pair.Value.BlindValue;
-                target.SlatValue = pair.Value.SlatValue;
-            }
-            foreach (SceneDataItem scene in copySceneList.Where(s => s.Num < device.SceneItems.Count))
-            {
-                SceneDataItem item = device.SceneItems[scene.Num];
-                item.IsActive = scene.IsActive;
-                item.SceneValue = scene.SceneValue;
-                item.IsTcEnabled = scene.IsTcEnabled;
-                item.SceneTcValue = scene.SceneTcValue;
-                item.SceneRgbValue = scene.SceneRgbValue;
-                item.SceneWValue = scene.SceneWValue;
-                item.SceneBlindValue = scene.SceneBlindValue;
-                item.SceneSlatValue = scene.SceneSlatValue;
-            }
-            DeviceSettingsChanged(device);
-        }
-
         #endregion
     }
 }
