@@ -31,6 +31,8 @@ namespace KnxDaliGateway
             PhysicalMinLevel = 1;
             Scenes = new byte[16];
             Extended = new Dictionary<byte, byte> { { 0xFF, 1 } };
+            if (deviceType == 1)
+                EmergencyReady();
             Colour = new Dictionary<byte, ushort> { { 128, 153 }, { 129, 153 }, { 130, 370 }, { 131, 370 } };
             VendorValues = new Dictionary<byte, byte[]>();
             Memory = new MemoryBanks();
@@ -72,6 +74,8 @@ namespace KnxDaliGateway
 
         internal int EnabledDeviceType = -1;
         private byte _lastActiveLevel = 254;
+        private bool _testSeen;
+        private int _lampMinutes;
 
         #endregion
 
@@ -263,6 +267,13 @@ namespace KnxDaliGateway
                 Identify();
                 return NoAnswer;
             }
+            if (deviceType == 1 && opcode <= 0xE8)
+            {
+                EmergencyCommand(opcode);
+                return NoAnswer;
+            }
+            if (deviceType == 1 && opcode == 0xFA)
+                TestStep();
             if (deviceType == 1 && opcode == 0xF2)
                 return Dtr0 >= 4 && Dtr0 <= 7 ? ExtendedValue((byte)(0xE8 + Dtr0)) : 0;
             for (int i = 0; i < DtStores.GetLength(0); i++)
@@ -279,6 +290,92 @@ namespace KnxDaliGateway
                     return ExtendedValue(opcode);
             }
             return opcode == 0xFF ? ExtendedValue(opcode) : NoAnswer;
+        }
+
+        /// <summary>
+        /// IEC 62386-202: a self-contained, non-maintained emergency gear on mains with its battery
+        /// charged, its variables kept in Extended under the query that answers them.
+        /// </summary>
+        private void EmergencyReady()
+        {
+            Extended[0xF1] = 254;                   // battery charge
+            Extended[0xF3] = 0;                     // duration test result, 2 min
+            Extended[0xF6] = 254;                   // emergency level
+            Extended[0xF7] = PhysicalMinLevel;      // emergency min level
+            Extended[0xF8] = 254;                   // emergency max level
+            Extended[0xF9] = 90;                    // rated duration, 2 min
+            Extended[0xFA] = 0x02;                  // emergency mode: normal
+            Extended[0xFB] = 0x11;                  // features: integral, adjustable emergency level
+            Extended[0xFC] = 0;                     // failure status
+            Extended[0xFD] = 0x08;                  // emergency status: battery fully charged
+            LampMinutes(0);
+        }
+
+        /// <summary>Lamp emergency time (1 h) and total operation time (4 h): the lamp is lit only in emergency.</summary>
+        private void LampMinutes(int minutes)
+        {
+            _lampMinutes = minutes;
+            Extended[0xF4] = (byte)Math.Min(minutes / 60, 254);
+            Extended[0xF5] = (byte)Math.Min(minutes / 240, 254);
+        }
+
+        /// <summary>REST .. RESET LAMP TIME. The mains never fails here, so only a started test leaves normal mode.</summary>
+        private void EmergencyCommand(byte opcode)
+        {
+            byte mode = Extended[0xFA];
+            switch (opcode)
+            {
+                case 0xE0: if (mode == 0x04 || mode == 0x08) Extended[0xFA] = 0x01; break;
+                case 0xE1: Extended[0xFD] |= 0x01; break;
+                case 0xE2: Extended[0xFD] &= 0xFE; if (mode == 0x01) Extended[0xFA] = 0x04; break;
+                case 0xE3: StartTest(0x10, 0x02, 0x40); break;
+                case 0xE4: StartTest(0x20, 0x04, 0x82); break;
+                case 0xE5: _testSeen = false; if (mode == 0x10 || mode == 0x20) Extended[0xFA] = 0x02; break;
+                case 0xE6: Extended[0xFD] &= 0xFD; break;
+                case 0xE7: Extended[0xFD] &= 0xFB; break;
+                case 0xE8: LampMinutes(0); break;
+            }
+        }
+
+        /// <summary>The test runs at once: its done flag and its failure bits are cleared until it ends.</summary>
+        private void StartTest(byte mode, byte doneFlag, byte failureBits)
+        {
+            Extended[0xFA] = mode;
+            Extended[0xFD] &= (byte)~doneFlag;
+            Extended[0xFC] &= (byte)~failureBits;
+            _testSeen = false;
+        }
+
+        /// <summary>
+        /// On QUERY EMERGENCY MODE a running test answers in progress once, and has ended by the
+        /// next one: a function test passes on a charged battery, a duration test lasts as long as
+        /// the charge allows and fails short of the rated duration.
+        /// </summary>
+        private void TestStep()
+        {
+            byte mode = Extended[0xFA];
+            if (mode != 0x10 && mode != 0x20)
+                return;
+            if (!_testSeen)
+            {
+                _testSeen = true;
+                return;
+            }
+            _testSeen = false;
+            Extended[0xFA] = 0x02;
+            if (mode == 0x10)
+            {
+                Extended[0xFD] |= 0x02;
+                if (Extended[0xF1] == 0)
+                    Extended[0xFC] |= 0x40;
+                return;
+            }
+            int result = Extended[0xF9] * Extended[0xF1] / 254;
+            Extended[0xF3] = (byte)result;
+            Extended[0xFD] |= 0x04;
+            if (result < Extended[0xF9])
+                Extended[0xFC] |= 0x82;
+            LampMinutes(_lampMinutes + result * 2);
         }
 
         private int ExtendedValue(byte key)

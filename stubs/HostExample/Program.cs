@@ -25,6 +25,7 @@ namespace HostExample
             };
             project.Root.Gateway.AddGear(0, 0, 6);
             project.Root.Gateway.AddGear(0, 1, 8);
+            project.Root.Gateway.AddGear(0, 3, 1);
             project.Root.Gateway.AddDevice(0, 2).AddInstance(3);
 
             var application = new Application();

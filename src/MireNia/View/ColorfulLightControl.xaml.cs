@@ -77,6 +77,7 @@ namespace MireNia.View
                 _busNo = daliDevice.belongto_ch;
                 _feature = daliDevice.feature;
                 Cr_GenerateDeviceInfo(_daliCrCurrentAddr);
+                Cr_ReadActLev(_busNo, _daliCrCurrentAddr);
             }
             _isUpdate = false;
         }
@@ -181,9 +182,19 @@ namespace MireNia.View
         }
 
 
-        public void Cr_ReadActLev(byte _busNo, byte addrIdx)
+        public async void Cr_ReadActLev(byte _busNo, byte addrIdx)
         {
-
+            // The query runs off the UI thread; the box is filled after the await, back on the UI
+            // thread. With no answer it stays empty.
+            answer = await Task.Run(() =>
+            {
+                ConnectedComm?.WriteToControl(_busNo, DaliClient.ControlCmd.ExtendDalIQueryTime, 0);
+                return ConnectedComm?.WriteToCGStandard(_busNo, (DaliClient.CGAddr)addrIdx, DaliClient.CGStdCmd.QueryActualLevel);
+            });
+            if (answer?.AnswerType == DaliClient.DaliAnswerType.Answer_Received_Normal)
+            {
+                textBox_CrStatus.Text = "Actual Level:  " + answer.AnswerData[0].ToString() + "  (0-254)";
+            }
         }
 
         private void ColorPicker_RGBW_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color?> e)

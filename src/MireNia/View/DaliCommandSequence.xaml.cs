@@ -1189,7 +1189,7 @@ public partial class DaliCommandSequence : UserControl
                         comboBox_DaliCmds.Text = strRows[j].Split(':')[1].Trim().Replace("，", ",").Replace("：", ":").Replace("\"", "");
                         foreach (DaliCmdT daliCmd in _listDaliCmdSource)
                         {
-                            if (daliCmd.DaliCmdName == comboBox_DaliCmds.Text)
+                            if (daliCmd.DaliCmdName.Trim() == comboBox_DaliCmds.Text.Trim())
                             {
                                 dr["Command"] = daliCmd;
                                 break;
