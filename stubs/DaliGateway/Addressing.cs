@@ -163,9 +163,6 @@ namespace KnxDaliGateway
         /// <summary>24-bit random address; the addressing gives a new one to gear it addresses.</summary>
         public uint RandomAddress { get; set; } = DaliGateway.NextRandomAddress();
 
-        /// <summary>When the gear last started identifying (START IDENTIFICATION); null before.</summary>
-        public DateTime? IdentificationStarted { get; private set; }
-
         /// <summary>
         /// The features the addressing reports: QUERY COLOUR TYPE FEATURES of device type 8, QUERY
         /// FEATURES of device type 1, otherwise 0.
@@ -177,11 +174,6 @@ namespace KnxDaliGateway
                 int features = DeviceType == 8 ? ColourCommand(0xF9) : DeviceType == 1 ? ExtendedValue(0xFB) : 0;
                 return (byte)Math.Max(features, 0);
             }
-        }
-
-        private void Identify()
-        {
-            IdentificationStarted = DateTime.Now;
         }
     }
 
@@ -195,13 +187,5 @@ namespace KnxDaliGateway
         /// 1, a motion sensor, unless set.
         /// </summary>
         public byte DeviceType { get; set; } = 1;
-
-        /// <summary>When the device last started identifying (IDENTIFY DEVICE); null before.</summary>
-        public DateTime? IdentificationStarted { get; private set; }
-
-        private void Identify()
-        {
-            IdentificationStarted = DateTime.Now;
-        }
     }
 }

@@ -87,7 +87,6 @@ namespace KnxDaliGateway
             }
             switch (opcode)
             {
-                case 0x00: Identify(); return NoAnswer;
                 case 0x30:
                     return (ShortAddress == Mask ? 0x04 : 0) | (ResetState ? 0x40 : 0);
                 case 0x33: return ShortAddress == Mask ? Mask : NoAnswer;

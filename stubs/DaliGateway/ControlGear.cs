@@ -262,11 +262,6 @@ namespace KnxDaliGateway
                 MinLevel = Math.Max(MinLevel, PhysicalMinLevel);
                 return NoAnswer;
             }
-            if (deviceType == 1 && opcode == 0xF0)
-            {
-                Identify();
-                return NoAnswer;
-            }
             if (deviceType == 1 && opcode <= 0xE8)
             {
                 EmergencyCommand(opcode);

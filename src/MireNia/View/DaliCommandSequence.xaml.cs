@@ -1183,9 +1183,9 @@ public partial class DaliCommandSequence : UserControl
                 {
                     if (strRows[j].Contains("Command"))
                     {
-                        // The command is matched on its exact name after the separators are
-                        // restored. If no name matches, the row's Command stays DBNull. The combo
-                        // box text is left showing the last name that was read.
+                        // The command is matched on its name, blanks around it aside, after the
+                        // separators are restored. If no name matches, the row's Command stays
+                        // DBNull. The combo box text is left showing the last name that was read.
                         comboBox_DaliCmds.Text = strRows[j].Split(':')[1].Trim().Replace("，", ",").Replace("：", ":").Replace("\"", "");
                         foreach (DaliCmdT daliCmd in _listDaliCmdSource)
                         {
