@@ -98,17 +98,11 @@ namespace MireNia.ViewModel
         {
             try
             {
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_CONNETTING", "");
                 IsDcaProjectChanged = true;
-                ProgressIndeterminate = true;
-                IsWritingReading = true;
-                if (!await CheckAndCreatConnection())
+                if (!await BeginWritingReading(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING", "")))
                 {
-                    ProgressIndeterminate = false;
-                    IsWritingReading = false;
                     return;
                 }
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING", "");
                 await StopAllDevicesIdentify();
                 await StopAllGroupsIdentify();
                 byte channelId = selectDaliChannel != null ? selectDaliChannel.Id : selectDaliDeviceItem != null ? selectDaliDeviceItem.belongto_ch : (byte)0;
@@ -163,8 +157,7 @@ namespace MireNia.ViewModel
                 });
                 SaveBackUpFile();
                 Progressing = 0;
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
             catch (Exception e)
             {
@@ -172,8 +165,7 @@ namespace MireNia.ViewModel
                 MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") + ": " + e.Message);
                 StopDaliDeviceWriteTimer();
                 Progressing = 0;
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
         }
 
@@ -182,21 +174,8 @@ namespace MireNia.ViewModel
         /// </summary>
         private List<DaliDevice> ChannelDevices(byte busNo)
         {
-            List<DaliDevice> devices = new List<DaliDevice>();
             DaliChannel channel = selectMainEquipItem == null ? null : selectMainEquipItem.ItemDaliChannel.FirstOrDefault(c => c.Id == busNo);
-            if (channel == null)
-            {
-                return devices;
-            }
-            foreach (CgDevice cgDevice in channel.ItemCgDevice)
-            {
-                devices.AddRange(cgDevice.ItemDaliDevice);
-            }
-            foreach (CdDevice cdDevice in channel.ItemCdDevice)
-            {
-                devices.AddRange(cdDevice.ItemDaliDevice);
-            }
-            return devices;
+            return channel == null ? new List<DaliDevice>() : ChannelDevices(channel).ToList();
         }
 
         /// <summary>
@@ -300,32 +279,17 @@ namespace MireNia.ViewModel
             MainEquipment timer = selectMainEquipItem;
             try
             {
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_CONNETTING", "");
-                ProgressIndeterminate = true;
-                IsWritingReading = true;
-                if (!await CheckAndCreatConnection())
+                if (!await BeginWritingReading(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING", "")))
                 {
-                    ProgressIndeterminate = false;
-                    IsWritingReading = false;
                     return;
                 }
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING", "");
                 await Task.Run(() =>
                 {
                     DaliClient daliClient = Comm.ConnectedComm;
                     Action<int, uint> write = (address, value) => daliClient.WriteToControl(0, ControlCmd.SetEEpromValue, (uint)address | ((value & 0xFF) << 16));
-                    for (int i = 0; i < TimerEntries && IsWritingReading; i++)
+                    foreach (KeyValuePair<int, TimerHoliday> slot in TimerDaySlots(timer).TakeWhile(d => IsWritingReading))
                     {
-                        TimerHoliday holiday = TimerDay(HolidayDictionary, timer, i);
-                        if (holiday != null)
-                        {
-                            WriteTimerDay(write, TimerHolidayAddress + i * TimerDayBytes, holiday.Active, holiday.StartDate, holiday.EndDate);
-                        }
-                        TimerSpecialDay specialDay = TimerDay(SpecialDayDictionary, timer, i);
-                        if (specialDay != null)
-                        {
-                            WriteTimerDay(write, TimerSpecialDayAddress + i * TimerDayBytes, specialDay.Active, specialDay.StartDate, specialDay.EndDate);
-                        }
+                        WriteTimerDay(write, slot.Key, slot.Value);
                     }
                     foreach (KeyValuePair<int, TimerTime> slot in TimerTimeSlots(timer))
                     {
@@ -343,15 +307,13 @@ namespace MireNia.ViewModel
                     }
                 });
                 SaveBackUpFile();
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
             catch (Exception e)
             {
                 WriteLog.WritingLog("Write timer parameters", e.Message);
                 MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") + ": " + e.Message);
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
         }
 
@@ -364,16 +326,10 @@ namespace MireNia.ViewModel
             MainEquipment timer = selectMainEquipItem;
             try
             {
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_CONNETTING", "");
-                ProgressIndeterminate = true;
-                IsWritingReading = true;
-                if (!await CheckAndCreatConnection())
+                if (!await BeginWritingReading(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_READING", "Reading")))
                 {
-                    ProgressIndeterminate = false;
-                    IsWritingReading = false;
                     return;
                 }
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_READING", "Reading");
                 bool complete = await Task.Run(() =>
                 {
                     DaliClient daliClient = Comm.ConnectedComm;
@@ -386,25 +342,9 @@ namespace MireNia.ViewModel
                         }
                         return answer.AnswerData[0];
                     };
-                    for (int i = 0; i < TimerEntries && IsWritingReading; i++)
+                    foreach (KeyValuePair<int, TimerHoliday> slot in TimerDaySlots(timer).TakeWhile(d => IsWritingReading))
                     {
-                        TimerHoliday holiday = TimerDay(HolidayDictionary, timer, i);
-                        bool active;
-                        DateTime start;
-                        DateTime end;
-                        if (holiday != null && ReadTimerDay(read, TimerHolidayAddress + i * TimerDayBytes, out active, out start, out end))
-                        {
-                            holiday.Active = active;
-                            holiday.StartDate = start;
-                            holiday.EndDate = end;
-                        }
-                        TimerSpecialDay specialDay = TimerDay(SpecialDayDictionary, timer, i);
-                        if (specialDay != null && ReadTimerDay(read, TimerSpecialDayAddress + i * TimerDayBytes, out active, out start, out end))
-                        {
-                            specialDay.Active = active;
-                            specialDay.StartDate = start;
-                            specialDay.EndDate = end;
-                        }
+                        ReadTimerDay(read, slot.Key, slot.Value);
                     }
                     foreach (KeyValuePair<int, TimerTime> slot in TimerTimeSlots(timer))
                     {
@@ -427,29 +367,37 @@ namespace MireNia.ViewModel
                     IsDcaProjectChanged = true;
                     SaveBackUpFile();
                 }
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
             catch (Exception e)
             {
                 WriteLog.WritingLog("Read timer parameters", e.Message);
                 MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_READING", "Reading") + ": " + e.Message);
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
         }
 
         /// <summary>
-        /// Holiday or special day number index of the timer; null when the timer has none.
+        /// The EEPROM address of every holiday and special day of the timer, holiday and special
+        /// day of the same number after each other.
         /// </summary>
-        private static T TimerDay<T>(Dictionary<int, System.Collections.ObjectModel.ObservableCollection<T>> days, MainEquipment timer, int index) where T : class
+        private List<KeyValuePair<int, TimerHoliday>> TimerDaySlots(MainEquipment timer)
         {
-            System.Collections.ObjectModel.ObservableCollection<T> list;
-            if (timer == null || !days.TryGetValue(timer.Id, out list) || index >= list.Count)
+            List<KeyValuePair<int, TimerHoliday>> slots = new List<KeyValuePair<int, TimerHoliday>>();
+            System.Collections.ObjectModel.ObservableCollection<TimerHoliday> holidays;
+            System.Collections.ObjectModel.ObservableCollection<TimerSpecialDay> specialDays;
+            for (int i = 0; timer != null && i < TimerEntries; i++)
             {
-                return null;
+                if (HolidayDictionary.TryGetValue(timer.Id, out holidays) && i < holidays.Count)
+                {
+                    slots.Add(new KeyValuePair<int, TimerHoliday>(TimerHolidayAddress + i * TimerDayBytes, holidays[i]));
+                }
+                if (SpecialDayDictionary.TryGetValue(timer.Id, out specialDays) && i < specialDays.Count)
+                {
+                    slots.Add(new KeyValuePair<int, TimerHoliday>(TimerSpecialDayAddress + i * TimerDayBytes, specialDays[i]));
+                }
             }
-            return list[index];
+            return slots;
         }
 
         /// <summary>
@@ -477,36 +425,37 @@ namespace MireNia.ViewModel
             return slots;
         }
 
-        private static void WriteTimerDay(Action<int, uint> write, int address, bool active, DateTime start, DateTime end)
+        private static void WriteTimerDay(Action<int, uint> write, int address, TimerHoliday day)
         {
-            write(address, active ? 1u : 0u);
-            write(address + 1, (uint)(start.Year - 2000));
-            write(address + 2, (uint)start.Month);
-            write(address + 3, (uint)start.Day);
-            write(address + 4, (uint)(end.Year - 2000));
-            write(address + 5, (uint)end.Month);
-            write(address + 6, (uint)end.Day);
+            write(address, day.Active ? 1u : 0u);
+            write(address + 1, (uint)(day.StartDate.Year - 2000));
+            write(address + 2, (uint)day.StartDate.Month);
+            write(address + 3, (uint)day.StartDate.Day);
+            write(address + 4, (uint)(day.EndDate.Year - 2000));
+            write(address + 5, (uint)day.EndDate.Month);
+            write(address + 6, (uint)day.EndDate.Day);
         }
 
-        private static bool ReadTimerDay(Func<int, int> read, int address, out bool active, out DateTime start, out DateTime end)
+        /// <summary>
+        /// Reads a day range into day; one whose dates are not valid (never written) leaves day
+        /// as it is.
+        /// </summary>
+        private static void ReadTimerDay(Func<int, int> read, int address, TimerHoliday day)
         {
             byte[] bytes = new byte[TimerDayBytes];
             for (int i = 0; i < TimerDayBytes; i++)
             {
                 bytes[i] = (byte)read(address + i);
             }
-            active = bytes[0] == 1;
-            start = DateTime.MinValue;
-            end = DateTime.MinValue;
             try
             {
-                start = new DateTime(2000 + bytes[1], bytes[2], bytes[3]);
-                end = new DateTime(2000 + bytes[4], bytes[5], bytes[6]);
-                return true;
+                DateTime start = new DateTime(2000 + bytes[1], bytes[2], bytes[3]);
+                day.EndDate = new DateTime(2000 + bytes[4], bytes[5], bytes[6]);
+                day.StartDate = start;
+                day.Active = bytes[0] == 1;
             }
             catch (ArgumentOutOfRangeException)
             {
-                return false;
             }
         }
 
@@ -523,16 +472,10 @@ namespace MireNia.ViewModel
         {
             try
             {
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_CONNETTING", "");
-                ProgressIndeterminate = true;
-                IsWritingReading = true;
-                if (!await CheckAndCreatConnection())
+                if (!await BeginWritingReading(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_READING", "Reading")))
                 {
-                    ProgressIndeterminate = false;
-                    IsWritingReading = false;
                     return;
                 }
-                CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_READING", "Reading");
                 await StopAllDevicesIdentify();
                 await StopAllGroupsIdentify();
                 missingParaList = new List<Parameter>();
@@ -577,8 +520,7 @@ namespace MireNia.ViewModel
                 IsDcaProjectChanged = true;
                 SaveBackUpFile();
                 Progressing = 0;
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
                 if (missingParaList.Count > 0)
                 {
                     string names = string.Join(", ", missingParaList.Select(p => LanguageSwitch.XmlLangDictionary.Get(p.Name, p.Name)).Distinct());
@@ -591,8 +533,7 @@ namespace MireNia.ViewModel
                 MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_READING", "Reading") + ": " + e.Message);
                 StopDaliDeviceReadTimer();
                 Progressing = 0;
-                ProgressIndeterminate = false;
-                IsWritingReading = false;
+                EndWritingReading();
             }
         }
 
@@ -718,6 +659,30 @@ namespace MireNia.ViewModel
         #endregion
 
         #region Write progress
+
+        /// <summary>
+        /// Starts a write or read: shows the connecting text and marks the job running, connects,
+        /// then shows text. False, with the job ended, when no connection could be made.
+        /// </summary>
+        private async Task<bool> BeginWritingReading(string text)
+        {
+            CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_CONNETTING", "");
+            ProgressIndeterminate = true;
+            IsWritingReading = true;
+            if (!await CheckAndCreatConnection())
+            {
+                EndWritingReading();
+                return false;
+            }
+            CanvasTextWait = text;
+            return true;
+        }
+
+        private void EndWritingReading()
+        {
+            ProgressIndeterminate = false;
+            IsWritingReading = false;
+        }
 
         /// <summary>
         /// Estimates the full write of a device of this type from the number of its parameters

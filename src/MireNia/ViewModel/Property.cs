@@ -291,8 +291,7 @@ namespace MireNia.ViewModel
         public static Property BuildBoolean(int id, string name, string sectionName, bool value, DisplayProperty displayProperty,
             BooleanProperty booleanProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.BooleanType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.BooleanType, displayProperty, value);
             property.BooleanProperty = booleanProperty;
             return property;
         }
@@ -303,8 +302,7 @@ namespace MireNia.ViewModel
         public static Property BuildTime(int id, string name, string sectionName, int value, DisplayProperty displayProperty,
             TimeProperty timeProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.TimeType, displayProperty);
-            property._value = DateTime.Today.AddMinutes(value);
+            Property property = Build(id, name, sectionName, PropertyType.TimeType, displayProperty, DateTime.Today.AddMinutes(value));
             property.TimeProperty = timeProperty;
             return property;
         }
@@ -315,8 +313,7 @@ namespace MireNia.ViewModel
         public static Property BuildTimeSeconds(int id, string name, string sectionName, int value, DisplayProperty displayProperty,
             TimeSecondsProperty timeSecondsProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.TimeSecondsType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.TimeSecondsType, displayProperty, value);
             property._valueMinute = value / 60;
             property._valueSecond = value % 60;
             property.TimeSecondsProperty = timeSecondsProperty;
@@ -330,8 +327,7 @@ namespace MireNia.ViewModel
         public static Property BuildPercent(int id, string name, string sectionName, int value, string valueString, string multipleString,
             DisplayProperty displayProperty, PercentProperty percentProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.PercentType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.PercentType, displayProperty, value);
             property._scrollValue = value;
             property._valueString = valueString;
             property.MultipleString = multipleString;
@@ -349,8 +345,7 @@ namespace MireNia.ViewModel
             SwitchPctProperty switchPctProperty, List<string> colorComboboxItems, int colorComboboxValue, int tcValue, Color rgbValue,
             int wValue, int slatValue)
         {
-            Property property = Build(id, name, sectionName, PropertyType.SwitchPctType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.SwitchPctType, displayProperty, value);
             property._sceneChecked = value != 101 && value != 255;
             double scrollValue = value;
             if (switchPctProperty != null)
@@ -374,8 +369,7 @@ namespace MireNia.ViewModel
         public static Property BuildDecimal(int id, string name, string sectionName, int value, DisplayProperty displayProperty,
             DecimalProperty decimalProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.DecimalType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.DecimalType, displayProperty, value);
             property.DecimalProperty = decimalProperty;
             return property;
         }
@@ -386,8 +380,7 @@ namespace MireNia.ViewModel
         public static Property BuildDecimalDictionary(int id, string name, string sectionName, int value, DisplayProperty displayProperty,
             DecimalDictionaryProperty decimalDictionaryProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.DecimalDictionaryType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.DecimalDictionaryType, displayProperty, value);
             property.DecimalDictionaryProperty = decimalDictionaryProperty;
             return property;
         }
@@ -398,8 +391,7 @@ namespace MireNia.ViewModel
         public static Property BuildComboValue(int id, string name, string sectionName, int value, DisplayProperty displayProperty,
             ComboValueProperty comboValueProperty, int blindValue, int slatValue)
         {
-            Property property = Build(id, name, sectionName, PropertyType.ComboValueType, displayProperty);
-            property._value = value;
+            Property property = Build(id, name, sectionName, PropertyType.ComboValueType, displayProperty, value);
             property._blindValue = blindValue;
             property._slatValue = slatValue;
             property.ComboValueProperty = comboValueProperty;
@@ -411,13 +403,14 @@ namespace MireNia.ViewModel
         /// </summary>
         public static Property BuildColor(int id, string name, string sectionName, Color rgbValue, int wValue, DisplayProperty displayProperty)
         {
-            Property property = Build(id, name, sectionName, PropertyType.ColorType, displayProperty);
+            Property property = Build(id, name, sectionName, PropertyType.ColorType, displayProperty, null);
             property._rgbValue = rgbValue;
             property._wValue = wValue;
             return property;
         }
 
-        private static Property Build(int id, string name, string sectionName, PropertyType propertyType, DisplayProperty displayProperty)
+        private static Property Build(int id, string name, string sectionName, PropertyType propertyType, DisplayProperty displayProperty,
+            object value)
         {
             return new Property
             {
@@ -426,6 +419,7 @@ namespace MireNia.ViewModel
                 SectionName = sectionName,
                 PropertyType = propertyType,
                 DisplayProperty = displayProperty,
+                _value = value,
             };
         }
 

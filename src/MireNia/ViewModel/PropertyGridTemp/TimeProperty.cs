@@ -2,7 +2,8 @@ namespace MireNia.ViewModel.PropertyGridTemp
 {
     /// <summary>
     /// Time-of-day editor part of a property-grid row (hours and minutes); the row's Value is a
-    /// DateTime and the parameter stores minutes since midnight.
+    /// DateTime and the parameter stores minutes since midnight. TimeSecondsProperty, the
+    /// duration editor part, is the same in seconds.
     /// </summary>
     public class TimeProperty : PropertyNotifier
     {
@@ -12,7 +13,7 @@ namespace MireNia.ViewModel.PropertyGridTemp
 
         #endregion
 
-        private TimeProperty(uint min, uint max)
+        protected TimeProperty(uint min, uint max)
         {
             Min = min;
             Max = max;
