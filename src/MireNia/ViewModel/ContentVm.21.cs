@@ -386,13 +386,19 @@ namespace MireNia.ViewModel
             List<KeyValuePair<int, TimerHoliday>> slots = new List<KeyValuePair<int, TimerHoliday>>();
             System.Collections.ObjectModel.ObservableCollection<TimerHoliday> holidays;
             System.Collections.ObjectModel.ObservableCollection<TimerSpecialDay> specialDays;
-            for (int i = 0; timer != null && i < TimerEntries; i++)
+            if (timer == null)
             {
-                if (HolidayDictionary.TryGetValue(timer.Id, out holidays) && i < holidays.Count)
+                return slots;
+            }
+            HolidayDictionary.TryGetValue(timer.Id, out holidays);
+            SpecialDayDictionary.TryGetValue(timer.Id, out specialDays);
+            for (int i = 0; i < TimerEntries; i++)
+            {
+                if (holidays != null && i < holidays.Count)
                 {
                     slots.Add(new KeyValuePair<int, TimerHoliday>(TimerHolidayAddress + i * TimerDayBytes, holidays[i]));
                 }
-                if (SpecialDayDictionary.TryGetValue(timer.Id, out specialDays) && i < specialDays.Count)
+                if (specialDays != null && i < specialDays.Count)
                 {
                     slots.Add(new KeyValuePair<int, TimerHoliday>(TimerSpecialDayAddress + i * TimerDayBytes, specialDays[i]));
                 }
