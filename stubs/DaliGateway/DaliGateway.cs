@@ -220,11 +220,11 @@ namespace KnxDaliGateway
 
         #region Control commands
 
-        /// <summary>[0x01, code, v0, v1, v2, v3]: gateway control; v is a little-endian value.</summary>
+        /// <summary>[0x01, code, v0 .. v4]: gateway control; v is a little-endian value (v4 only in the binding base record).</summary>
         private void Control(DaliBus bus, byte[] payload, List<byte[]> output)
         {
-            byte[] v = new byte[4];
-            Array.Copy(payload, 2, v, 0, Math.Min(4, payload.Length - 2));
+            byte[] v = new byte[5];
+            Array.Copy(payload, 2, v, 0, Math.Min(5, payload.Length - 2));
             int address = v[0] | (v[1] << 8);
             byte[] result = null;
             switch (payload[1])
@@ -263,6 +263,7 @@ namespace KnxDaliGateway
                 record.ShortAddress = v[1];
                 record.DeviceType = v[2];
                 record.MinLevel = v[3];
+                record.MaxLevel = v[4];
             }
             else
             {
@@ -379,6 +380,7 @@ namespace KnxDaliGateway
         public byte ShortAddress { get; internal set; }
         public byte DeviceType { get; internal set; }
         public byte MinLevel { get; internal set; }
+        public byte MaxLevel { get; internal set; }
         public ushort Groups { get; internal set; }
         public byte Resolution { get; internal set; }
     }

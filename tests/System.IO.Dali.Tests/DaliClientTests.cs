@@ -179,11 +179,11 @@ namespace DaliLibraryTests
         {
             var table = _rig.Gateway.GetBus(Bus).Bindings;
 
-            _rig.Client.DownloadOneLampBindingInfo(Bus, 2, 5, 6, 0x0102, 10);
+            _rig.Client.DownloadOneLampBindingInfo(Bus, 2, 5, 6, 0x0102, 10, 90);
             _rig.Client.DownloadOneSensorBindingInfo(Bus, 3, 7, 101, 0x0004, 8);
 
-            Assert.Equal(new object[] { (byte)5, (byte)6, (byte)10, (ushort)0x0102 },
-                new object[] { table[2].ShortAddress, table[2].DeviceType, table[2].MinLevel, table[2].Groups });
+            Assert.Equal(new object[] { (byte)5, (byte)6, (byte)10, (byte)90, (ushort)0x0102 },
+                new object[] { table[2].ShortAddress, table[2].DeviceType, table[2].MinLevel, table[2].MaxLevel, table[2].Groups });
             Assert.Equal(new object[] { (byte)7, (byte)101, (ushort)0x0004, (byte)8 },
                 new object[] { table[3].ShortAddress, table[3].DeviceType, table[3].Groups, table[3].Resolution });
             _rig.Client.EraseBindingDevices(Bus);

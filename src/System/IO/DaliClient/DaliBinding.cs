@@ -26,17 +26,15 @@ namespace System.IO.DaliClient
         }
 
         /// <summary>
-        /// Sends one device as two 32-bit words. It does no range checks itself, so callers must
-        /// validate first.
+        /// Sends one device as a five-byte base record and a 32-bit group word. It does no range
+        /// checks itself, so callers must validate first.
         /// </summary>
         public void DownloadOneBindingInfo(byte busNo, byte devIdx, byte shortAddr, byte devType, UInt16 groupInfo,
             byte minLev, byte resolution, byte maxLev = 100)
         {
             //-----------------write device base info----------------//
             List<byte> baseInfo = new List<byte> { devIdx, shortAddr, devType, minLev, maxLev };
-            // Five bytes are in the list but ToUInt32 reads only the first four, so maxLev is not
-            // part of this word.
-            WriteToControl(busNo, ControlCmd.Download_Dev_Base_Info, BitConverter.ToUInt32(baseInfo.ToArray(), 0));
+            WriteToControlBytes(busNo, ControlCmd.Download_Dev_Base_Info, baseInfo.ToArray());
             //-----------------write device group info---------------//
             List<byte> groupInfoAdj = new List<byte> { devIdx, (byte)(groupInfo >> 8), (byte)(groupInfo & 0xFF), resolution };
             WriteToControl(busNo, ControlCmd.Download_Dev_Group_Info, BitConverter.ToUInt32(groupInfoAdj.ToArray(), 0));

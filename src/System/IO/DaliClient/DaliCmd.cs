@@ -121,12 +121,12 @@ namespace System.IO.DaliClient
         }
 
         /// <summary>
-        /// The payload is the table's address and code and at most four value bytes
-        /// (DaliLength.SixByte); the gateway answers with the same address and code first.
+        /// The payload is the table's address and code and at most five value bytes (the length in
+        /// byte 1 has three bits); the gateway answers with the same address and code first.
         /// </summary>
         protected async Task<DaliAnswer> SendControlBytes(byte busNo, byte cmdAddr, byte cmdCode, byte[] value, bool needAnswer)
         {
-            var payload = new[] { cmdAddr, cmdCode }.Concat(value.Take(DaliLength.SixByte - 2)).ToArray();
+            var payload = new[] { cmdAddr, cmdCode }.Concat(value.Take(DaliLength.FiveByte)).ToArray();
             var frame = Frame(busNo, DaliId.DaliControl, DaliDataType.StdData, false, payload);
             if (!needAnswer)
             {

@@ -791,23 +791,23 @@ namespace System.IO.DaliClient
 
             new DaliCmdT((int) CGStdCmd.Reserved_171,
                 "Control Gear:  Reserved",
-                1, 170, true, false, false, false, 0, (int) CGStdCmd.Reserved_171),
+                1, 171, true, false, false, false, 0, (int) CGStdCmd.Reserved_171),
 
             new DaliCmdT((int) CGStdCmd.Reserved_172,
                 "Control Gear:  Reserved",
-                1, 171, true, false, false, false, 0, (int) CGStdCmd.Reserved_172),
+                1, 172, true, false, false, false, 0, (int) CGStdCmd.Reserved_172),
 
             new DaliCmdT((int) CGStdCmd.Reserved_173,
                 "Control Gear:  Reserved",
-                1, 172, true, false, false, false, 0, (int) CGStdCmd.Reserved_173),
+                1, 173, true, false, false, false, 0, (int) CGStdCmd.Reserved_173),
 
             new DaliCmdT((int) CGStdCmd.Reserved_174,
                 "Control Gear:  Reserved",
-                1, 173, true, false, false, false, 0, (int) CGStdCmd.Reserved_174),
+                1, 174, true, false, false, false, 0, (int) CGStdCmd.Reserved_174),
 
             new DaliCmdT((int) CGStdCmd.Reserved_175,
                 "Control Gear:  Reserved",
-                1, 174, true, false, false, false, 0, (int) CGStdCmd.Reserved_175),
+                1, 175, true, false, false, false, 0, (int) CGStdCmd.Reserved_175),
 
             new DaliCmdT((int) CGStdCmd.QuerySceneLevel0,
                 "Control Gear:  Query Scene Level  0",

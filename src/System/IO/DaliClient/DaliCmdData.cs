@@ -78,7 +78,7 @@ namespace System.IO.DaliClient
 
         public override string ToString()
         {
-            return _data.ToString() + _cmdType.ToString() + _busNo.ToString();
+            return BitConverter.ToString(_data) + _cmdType.ToString() + _busNo.ToString();
         }
     }
 }
