@@ -53,8 +53,7 @@ namespace MireNia.ClassContent
         #region Methods
         /// <summary>
         /// A new project with the header data of src and its own list of src's main equipments.
-        /// The equipments themselves are shared, not copied, in the way TimerTime.DeepCopy shares
-        /// its parameters.
+        /// The equipments themselves are shared, not copied.
         /// </summary>
         public ProjectItem DeepCopy(ProjectItem src)
         {

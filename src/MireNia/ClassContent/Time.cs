@@ -122,7 +122,8 @@ namespace MireNia.ClassContent
         #region Methods
         /// <summary>
         /// The copy is built through the constructor, so the parameter table is read again and the
-        /// project is flagged as changed.
+        /// project is flagged as changed. The copy keeps its own parameters and takes the values of
+        /// inputcls's.
         /// </summary>
         public TimerTime DeepCopy(TimerTime inputcls)
         {
@@ -135,7 +136,14 @@ namespace MireNia.ClassContent
             newRow.BelongToProject = inputcls.BelongToProject;
             newRow.parameters = inputcls.parameters;
             newRow.BelongToChannel = inputcls.BelongToChannel;
-            newRow.Paras = inputcls.Paras;
+            foreach (KeyValuePair<string, Parameter> para in inputcls.Paras)
+            {
+                Parameter parameter;
+                if (newRow.Paras.TryGetValue(para.Key, out parameter))
+                {
+                    parameter.Value = para.Value.Value;
+                }
+            }
             return newRow;
         }
         #endregion
