@@ -352,16 +352,21 @@ namespace MireNia.ClassContent
                 }
                 if (cmdLength == 30)
                 {
-                    // This reads byte 0. A value of 15 or more overflows the 15-entry table.
+                    // This reads byte 0. Values above 14 are treated as 0 before the lookup, as for
+                    // code 32, so this table cannot overflow.
                     var temp = _answerData[cmdLength % 10];
+                    if (temp > 14)
+                        temp = 0;
                     var arry = new[] { 0, 2, 3, 4, 5, 7, 10, 11, 13, 14, 8, 9, 12, 1, 6 };
                     return arry[temp];
                 }
                 if (cmdLength == 31)
                 {
-                    // This reads byte 1 and maps it through a 17-entry table, so values of 17 or
-                    // more overflow it.
+                    // This reads byte 1 and maps it through a 17-entry table. Values above 16, such
+                    // as the 255 padding of a one-byte reply, are treated as 0 before the lookup.
                     var temp = _answerData[cmdLength % 10];
+                    if (temp > 16)
+                        temp = 0;
                     var arry = new[] { 3, 4, 5, 6, 7, 9, 12, 13, 15, 16, 10, 11, 14, 8, 0, 1, 2 };
                     return arry[temp];
                 }
