@@ -11,7 +11,7 @@ namespace MireNia
     {
         public static void DoInvoke(System.Action action)
         {
-            Dispatcher dispatcher = Application.Current.Dispatcher;
+            Dispatcher dispatcher = Application.Current?.Dispatcher;
 
             if (dispatcher == null || dispatcher.CheckAccess())
             {
@@ -27,7 +27,7 @@ namespace MireNia
         /// </summary>
         public static void DoBeginInvoke(System.Action action)
         {
-            Dispatcher dispatcher = Application.Current.Dispatcher;
+            Dispatcher dispatcher = Application.Current?.Dispatcher;
 
             if (dispatcher == null || dispatcher.CheckAccess())
             {

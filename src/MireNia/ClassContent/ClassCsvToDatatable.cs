@@ -36,7 +36,7 @@ namespace MireNia.ClassContent
                     string[] colFields = csvReader.ReadFields();
                     // The first record becomes the column names; duplicate or empty header names
                     // are left to DataTable.Columns.Add.
-                    foreach (string column in colFields)
+                    foreach (string column in colFields ?? new string[0])
                     {
                         DataColumn datacolumn = new DataColumn(column);
                         datacolumn.AllowDBNull = true;
