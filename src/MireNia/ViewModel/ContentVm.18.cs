@@ -995,8 +995,6 @@ namespace MireNia.ViewModel
                     {
                         try
                         {
-                            // Unlike the English, German and French commands, the Spanish, Italian
-                            // and Portuguese commands catch exceptions without logging them.
                             if (Settings.Default.Language == "es") return;
                             Settings.Default.Language = "es";
                             Settings.Default.Save();
@@ -1012,8 +1010,9 @@ namespace MireNia.ViewModel
                             }
 
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            WriteLog.WritingLog("Language change to Español", ex.Message);
                         }
                     }));
             }
@@ -1043,8 +1042,9 @@ namespace MireNia.ViewModel
                             }
 
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            WriteLog.WritingLog("Language change to Italiano", ex.Message);
                         }
                     }));
             }
@@ -1075,8 +1075,9 @@ namespace MireNia.ViewModel
                                 Application.Current.Shutdown();
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            WriteLog.WritingLog("Language change to Português", ex.Message);
                         }
                     }));
             }
