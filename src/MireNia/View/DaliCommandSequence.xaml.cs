@@ -273,8 +273,8 @@ public partial class DaliCommandSequence : UserControl
             }
             else
             {
-                // Every other command is limited to one byte. The data value is cast to byte when
-                // sent, so only the low byte of a value entered earlier is used.
+                // Every other command is limited to one byte; a larger value entered earlier is
+                // brought down to the new maximum.
                 hScrollBar_DaliCmdValue.Maximum = 255;
                 numericUpDown_DaliCmdDataValue.Maximum = 255;
             }
@@ -285,9 +285,9 @@ public partial class DaliCommandSequence : UserControl
         private void hScrollBar_DaliCmdValue_Scroll(object sender, ScrollEventArgs e)
         {
             numericUpDown_DaliCmdDataValue.Value = (int) hScrollBar_DaliCmdValue.Value;
-            // The percent text is updated only when the first command in the list is selected. A
-            // value of 255 shows "MASK" instead of a table lookup.
-            if ( comboBox_DaliCmds.SelectedIndex == 0)
+            // The percent text is updated only when DAPC is selected. A value of 255 shows "MASK"
+            // instead of a table lookup.
+            if (comboBox_DaliCmds.SelectedItem is DaliCmdT dapc && dapc.DaliCmdType == 0 && dapc.DaliCmdNumber == 256)
             {
                 if (hScrollBar_DaliCmdValue.Value == 255)
                 {
@@ -314,7 +314,7 @@ public partial class DaliCommandSequence : UserControl
                 // The scroll bar and the numeric box mirror each other. Both must share the same
                 // Maximum, which the command selection sets.
                 hScrollBar_DaliCmdValue.Value = (int) numericUpDown_DaliCmdDataValue.Value;
-                if ( comboBox_DaliCmds.SelectedIndex == 0)
+                if (comboBox_DaliCmds.SelectedItem is DaliCmdT dapc && dapc.DaliCmdType == 0 && dapc.DaliCmdNumber == 256)
                 {
                     if (hScrollBar_DaliCmdValue.Value == 255)
                     {
@@ -490,6 +490,8 @@ public partial class DaliCommandSequence : UserControl
             Application.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new Action(() =>
             {
                 _sendingCmd = comboBox_DaliCmds.SelectedItem as DaliCmdT;
+                // Typing in the command box clears the selection; a repeat then sends nothing.
+                if (_sendingCmd == null) return;
                 if (radioButton_DaliAddrBroadcast.IsChecked.GetValueOrDefault())
                 {
                     _daliAddr = 254;
@@ -535,7 +537,7 @@ public partial class DaliCommandSequence : UserControl
                 }
                 else
                 {
-                    if (_sendingCmd.DaliNeedValue) _dtrValue = (byte) numericUpDown_DaliCmdDataValue.Value;
+                    if (_sendingCmd.DaliNeedValue) _dtrValue = (uint) numericUpDown_DaliCmdDataValue.Value;
                     else _dtrValue = 0;
                 }
             } ));
@@ -729,6 +731,7 @@ public partial class DaliCommandSequence : UserControl
         private void timerRepeat_Tick(object sender, ElapsedEventArgs e)
         {
             DaliCommandSendingInfo();
+            if (_sendingCmd == null) return;
             if (_sendingCmd.DaliCmdType == 21)
             {
                 byte[] begBytes = Dispatcher.Invoke(() => new[] { (byte)numericUpDown_Byte2.Value, (byte)numericUpDown_Byte1.Value, (byte)numericUpDown_Byte0.Value });
@@ -904,9 +907,9 @@ public partial class DaliCommandSequence : UserControl
         private void SelectNextCmd()
         {
             // This wraps to the first row when the next index would be past the end.
-            if ( (_index + 1) == dataGridView_CmdSequence.Items.Count )
+            if ( _index == dataGridView_CmdSequence.Items.Count )
                 dataGridView_CmdSequence.SelectedIndex = 0;
-            else dataGridView_CmdSequence.SelectedIndex = _index + 1;
+            else dataGridView_CmdSequence.SelectedIndex = _index;
         }
 
         private async void StartCmd()
@@ -926,9 +929,8 @@ public partial class DaliCommandSequence : UserControl
                     for (var i = _index; i < _cmdSequenceDataTable.Rows.Count; i++)
                     {
                         SingleStepSendCommand(i);
-                        // The delay blocks the calling thread. That thread is the UI thread here,
-                        // because StartCmd never awaits.
-                        System.Threading.Thread.Sleep(_delayTime);
+                        // The delay is awaited, so the UI thread stays free between rows.
+                        await System.Threading.Tasks.Task.Delay(_delayTime);
                         _index++;
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new Action(() =>
                         {
@@ -949,11 +951,13 @@ public partial class DaliCommandSequence : UserControl
                 for (var i = _index; i < _cmdSequenceDataTable.Rows.Count; i++)
                 {
                     SingleStepSendCommand(i);
-                    System.Threading.Thread.Sleep(_delayTime);
+                    await System.Threading.Tasks.Task.Delay(_delayTime);
                     _index++;
                      
 
                 }
+                // The run has ended, so later sends no longer write into its rows.
+                _isRunning = false;
 
             }
 
@@ -1090,9 +1094,11 @@ public partial class DaliCommandSequence : UserControl
                 try
                 {
                     Stream stream = fileDialog.OpenFile();
-                    StreamWriter sw = new StreamWriter(stream, Encoding.UTF8);
-                    sw.Write(DateTableToJson(_cmdSequenceDataTable));
-                    sw.Close();
+                    // Disposing the writer closes the file even when the write fails.
+                    using (StreamWriter sw = new StreamWriter(stream, Encoding.UTF8))
+                    {
+                        sw.Write(DateTableToJson(_cmdSequenceDataTable));
+                    }
                 }
                 catch (IOException ex)
                 {
