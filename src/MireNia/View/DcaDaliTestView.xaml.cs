@@ -77,12 +77,12 @@ namespace MireNia.View
                 // writes run off the UI thread, and the button stays disabled until they finish so
                 // sends do not overlap.
                 ContentVm.StartQuiescent(DcaDaliTestView.CommandBusNo);
-                Comm.ConnectedComm.WriteToControl(DcaDaliTestView.CommandBusNo, ControlCmd.ExtendDalIQueryTime, 0);
+                Comm.ConnectedComm?.WriteToControl(DcaDaliTestView.CommandBusNo, ControlCmd.ExtendDalIQueryTime, 0);
 
                 // Colour temperature is sent as mirek: 1,000,000 / kelvin, integer division.
                 // Example: 6500 K gives 153; the spinner's 1000..20000 K range gives 1000..50.
-                Comm.ConnectedComm.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Set_Temp_TC, (uint)(_mirek / temperature));
-                Comm.ConnectedComm.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Activate, 0);
+                Comm.ConnectedComm?.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Set_Temp_TC, (uint)(_mirek / temperature));
+                Comm.ConnectedComm?.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Activate, 0);
 
                 ContentVm.StopQuiescent(DcaDaliTestView.CommandBusNo);
             });
@@ -109,10 +109,10 @@ namespace MireNia.View
             await Task.Run(() =>
             {
                 ContentVm.StartQuiescent(DcaDaliTestView.CommandBusNo);
-                Comm.ConnectedComm.WriteToControl(DcaDaliTestView.CommandBusNo, ControlCmd.ExtendDalIQueryTime, 0);
+                Comm.ConnectedComm?.WriteToControl(DcaDaliTestView.CommandBusNo, ControlCmd.ExtendDalIQueryTime, 0);
 
-                Comm.ConnectedComm.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Set_RGB_Level, dtrValueRGB);
-                Comm.ConnectedComm.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Activate, 0);
+                Comm.ConnectedComm?.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Set_RGB_Level, dtrValueRGB);
+                Comm.ConnectedComm?.WriteToCGColorLight(DcaDaliTestView.CommandBusNo, (CGAddr)DcaDaliTestView.CommandDaliAddr, cg_cr_cmd.Activate, 0);
 
                 ContentVm.StopQuiescent(DcaDaliTestView.CommandBusNo);
             });
@@ -256,6 +256,8 @@ namespace MireNia.View
                 return;
             }
             StopIdentify();
+            // Flashing began with quiescent mode (ButtonStartFlash_Click), so it ends with it too.
+            ContentVm.StopQuiescent(DcaDaliTestView.CommandBusNo);
             currentIdentifyAddr = -1;
         }
 
