@@ -100,11 +100,13 @@ namespace MireNia.View
                     // true for drags that start inside the group, scene or device-number trees.
                     ContentVm.IsTreeViewDrag = false;
                     ContentVm.DragDevice = tvitem;
-                    // DoDragDrop runs a modal drag loop. Each call returns only when its drag
-                    // ends, so the three targets are offered one after another.
+                    // DoDragDrop runs a modal drag loop, and each loop offers all three trees.
+                    // A drop on any of them clears DragDevice, so no further loop starts after it.
                     DragDrop.DoDragDrop(TreeViewDeviceGroup, sender, DragDropEffects.Copy);
-                    DragDrop.DoDragDrop(TreeViewDeviceScene, sender, DragDropEffects.Copy);
-                    DragDrop.DoDragDrop(TreeViewDeviceNumber, sender, DragDropEffects.Copy);
+                    if(ContentVm.DragDevice != null)
+                        DragDrop.DoDragDrop(TreeViewDeviceScene, sender, DragDropEffects.Copy);
+                    if(ContentVm.DragDevice != null)
+                        DragDrop.DoDragDrop(TreeViewDeviceNumber, sender, DragDropEffects.Copy);
                 }
             }
         }
@@ -469,15 +471,15 @@ namespace MireNia.View
                 Point p = Mouse.GetPosition(TreeViewDeviceGroup);
                 HitTestResult result = VisualTreeHelper.HitTest(TreeViewDeviceGroup, p);
                 TreeViewItem tvitem;
-                tvitem = Utils.FindVisualParent<TreeViewItem>(result.VisualHit);
+                tvitem = Utils.FindVisualParent<TreeViewItem>(result?.VisualHit);
                 // The TreeViewItem's visual parent is expected to be a StackPanel whose
                 // DataContext is the owning GroupDataItem. Its Num is recorded as the deletion
-                // target.
+                // target; a top-level node has no owning item and records nothing.
                 if(tvitem != null)
                 {
                     StackPanel sp = VisualTreeHelper.GetParent(tvitem) as StackPanel;
-                    GroupDataItem pitem = (GroupDataItem)sp.DataContext;
-                    ContentVm.ToDeleteNum = pitem.Num;
+                    GroupDataItem pitem = sp?.DataContext as GroupDataItem;
+                    if (pitem != null) ContentVm.ToDeleteNum = pitem.Num;
                 }
             }
         }
@@ -499,12 +501,12 @@ namespace MireNia.View
                 Point p = Mouse.GetPosition(TreeViewDeviceScene);
                 HitTestResult result = VisualTreeHelper.HitTest(TreeViewDeviceScene, p);
                 TreeViewItem tvitem;
-                tvitem = Utils.FindVisualParent<TreeViewItem>(result.VisualHit);
+                tvitem = Utils.FindVisualParent<TreeViewItem>(result?.VisualHit);
                 if (tvitem != null)
                 {
                     StackPanel sp = VisualTreeHelper.GetParent(tvitem) as StackPanel;
-                    SceneDataItem pitem = (SceneDataItem)sp.DataContext;
-                    ContentVm.ToDeleteNum = pitem.Num;
+                    SceneDataItem pitem = sp?.DataContext as SceneDataItem;
+                    if (pitem != null) ContentVm.ToDeleteNum = pitem.Num;
                 }
             }
         }
@@ -523,12 +525,12 @@ namespace MireNia.View
                 Point p = Mouse.GetPosition(TreeViewDeviceNumber);
                 HitTestResult result = VisualTreeHelper.HitTest(TreeViewDeviceNumber, p);
                 TreeViewItem tvitem;
-                tvitem = Utils.FindVisualParent<TreeViewItem>(result.VisualHit);
+                tvitem = Utils.FindVisualParent<TreeViewItem>(result?.VisualHit);
                 if(tvitem != null)
                 {
                     StackPanel sp = VisualTreeHelper.GetParent(tvitem) as StackPanel;
-                    DeviceNumDataItem pitem = (DeviceNumDataItem)sp.DataContext;
-                    ContentVm.ToDeleteNum = pitem.Num;
+                    DeviceNumDataItem pitem = sp?.DataContext as DeviceNumDataItem;
+                    if (pitem != null) ContentVm.ToDeleteNum = pitem.Num;
                 }
             }
         }
@@ -613,11 +615,11 @@ namespace MireNia.View
                 {
                     // The command is created once on first access and reused by every menu entry.
                     // Exceptions from the call are discarded.
-                    _changeShortAddrCommand = new RelayCommand(o =>
+                    _changeShortAddrCommand = new RelayCommand(async o =>
                     {
                         try
                         {
-                            ChangeShortAddr(o.ToString());
+                            await ChangeShortAddr(o.ToString());
                         }
                         catch (Exception)
                         {
@@ -629,7 +631,7 @@ namespace MireNia.View
             }
         }
 
-        private async void ChangeShortAddr(string shortAddr)
+        private async Task ChangeShortAddr(string shortAddr)
         {
             // When the bus is down, a reconnect is attempted only when the IsDca setting is on.
             // The status is checked again afterwards either way, and nothing is written or changed
@@ -797,6 +799,7 @@ namespace MireNia.View
             mwEventArg.RoutedEvent = UIElement.MouseWheelEvent;
             mwEventArg.Source = sender;
             (sender as Expander).RaiseEvent(mwEventArg);
+            e.Handled = true;
         }
 
         private void TreeViewAllItems_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -805,6 +808,7 @@ namespace MireNia.View
             mwEventArg.RoutedEvent = UIElement.MouseWheelEvent;
             mwEventArg.Source = sender;
             (sender as MyTreeView).RaiseEvent(mwEventArg);
+            e.Handled = true;
         }
 
         /// <summary>
