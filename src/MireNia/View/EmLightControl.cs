@@ -34,15 +34,14 @@ namespace MireNia.View
 
         /// <summary>
         /// Runs after Em_SetCurrentAddr has set daliDevice, because the title reads its
-        /// DisplayName. Loading clears the text boxes that Em_SetCurrentAddr just filled, so they
-        /// stay empty until the next refresh.
+        /// DisplayName. Loading shows the device's known info in the text boxes.
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // window title
             Title = Title + "  " + this.daliDevice.DisplayName;
 
-            Em_ClearDeviceInfo();
+            Em_GenerateDeviceInfo();
 
             // Quiescent mode starts on the bus of the selected device. Window_Closing stops it on
             // that same bus.
@@ -179,7 +178,7 @@ namespace MireNia.View
                     DaliAnswer RequestResult = new DaliAnswer();
 
                     // query em feature
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryFeature);
                     // A field is overwritten only on a normal answer. With no answer, or no
@@ -188,49 +187,49 @@ namespace MireNia.View
                         this.daliDevice.feature = RequestResult.AnswerData[0];
 
                     // query em mode
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryEmergencyMode);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                         this.daliDevice.CgEmLightInfo.Mode = RequestResult.AnswerData[0];
 
                     // query em status
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryEmergencyStatus);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                         this.daliDevice.CgEmLightInfo.Status = RequestResult.AnswerData[0];
 
                     // query failure status
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryFailureStatus);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                         this.daliDevice.CgEmLightInfo.FailureStatus = RequestResult.AnswerData[0];
 
                     // query battery level
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryBattery_ChargeLevel);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                         this.daliDevice.CgEmLightInfo.ChargeLevel = RequestResult.AnswerData[0];
 
                     // query DT result
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryDT_Result);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                         this.daliDevice.CgEmLightInfo.DtResult = RequestResult.AnswerData[0];
 
                     // query lamp em time
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryLamp_EmergencyTime);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                         this.daliDevice.CgEmLightInfo.EmergencyTime = RequestResult.AnswerData[0];
 
                     // query total operating hours
-                    if (timer_EmMonitor != null && !timer_EmMonitor.Enabled)
+                    if (timer_EmMonitor?.Enabled != true)
                         return;
                     RequestResult = Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)addrIdx, cg_em_cmd.QueryTotal_OperationTime);
                     if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
@@ -248,7 +247,7 @@ namespace MireNia.View
         #region Private Methods
         /// <summary>
         /// This reads only the two time counters after a lamp time reset. It is fire-and-forget and
-        /// takes no lock, and it does not re-enable the timer.
+        /// takes no lock; like Em_MonitorStatus it resumes polling once the refresh is drawn.
         /// </summary>
         void Em_MonitorDeviceTime(byte addrIdx)
         {
@@ -266,7 +265,12 @@ namespace MireNia.View
                 if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                     this.daliDevice.CgEmLightInfo.TotalOpTime = RequestResult.AnswerData[0];
 
-                Action a = delegate { Em_GenerateDeviceInfo(); };
+                Action a = delegate
+                {
+                    Em_GenerateDeviceInfo();
+                    if (timer_EmMonitor != null)
+                        timer_EmMonitor.Enabled = true;
+                };
                 Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Loaded, a);
             });
         }
@@ -305,14 +309,17 @@ namespace MireNia.View
                 if (RequestResult?.AnswerType == DaliAnswerType.Answer_Received_Normal)
                     this.daliDevice.CgEmLightInfo.DtResult = RequestResult.AnswerData[0];
 
-                Action a = delegate { Em_GenerateDeviceInfo(); };
-                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Loaded, a);
-
                 // Polling was paused by the button handler before the command. It resumes here
-                // once the refresh has been drawn. If monitoring was never started, the timer is
-                // null and stays off.
-                if (timer_EmMonitor != null)
-                    timer_EmMonitor.Enabled = true;
+                // once the refresh has been drawn, on the UI thread, where Stop Monitor clears the
+                // timer. If monitoring was never started or was stopped, the timer is null and
+                // stays off.
+                Action a = delegate
+                {
+                    Em_GenerateDeviceInfo();
+                    if (timer_EmMonitor != null)
+                        timer_EmMonitor.Enabled = true;
+                };
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Loaded, a);
             });
         }
         #endregion
@@ -490,8 +497,11 @@ namespace MireNia.View
 
             Comm.ConnectedComm?.WriteToControl(this._busNo, ControlCmd.ExtendDalIQueryTime, 0);
 
-            // No refresh or timer restart follows, so polling stays paused after Identify.
+            // No refresh follows; polling resumes at once if it was running.
             Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)EMCurrentAddr, cg_em_cmd.Start_Identification);
+
+            if (timer_EmMonitor != null)
+                timer_EmMonitor.Enabled = true;
 
             groupBox_EmControl.IsEnabled = true;
         }
@@ -571,8 +581,8 @@ namespace MireNia.View
 
             Comm.ConnectedComm?.WriteToCGEmLight(_busNo, (CGAddr)EMCurrentAddr, cg_em_cmd.Reset_LampTime);
 
-            // Only the emergency and total time counters are reread here, and polling stays
-            // paused.
+            // Only the emergency and total time counters are reread here; polling resumes after
+            // them if it was running.
             Em_MonitorDeviceTime(EMCurrentAddr);
 
             groupBox_EmControl.IsEnabled = true;
