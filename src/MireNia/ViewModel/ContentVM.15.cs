@@ -81,8 +81,8 @@ namespace MireNia.ViewModel
                             if (lightmodeAnswer.AnswerData[0] == 0x20)
                             {
                                 // The answer to this query is read as the high byte, and the DTR0
-                                // query that follows gives the low byte. Both answers are indexed
-                                // without a null or answer-type check.
+                                // query that follows gives the low byte. If either gets no normal
+                                // answer, the parameter is recorded as missing.
                                 DaliAnswer dtrlAns = daliClient?.WriteToCGColorLight(daliDevice.belongto_ch,
                                     (CGAddr)(byte)daliDevice.short_address, cg_cr_cmd.QueryColorValue,
                                     0xe2);
@@ -90,9 +90,14 @@ namespace MireNia.ViewModel
                                 DaliAnswer dtr0Ans = daliClient?.WriteToCGStandard(daliDevice.belongto_ch,
                                     (CGAddr)(byte)daliDevice.short_address, CGStdCmd.QueryContentDtr0);
 
+                                if (dtrlAns == null || dtrlAns.AnswerType != DaliAnswerType.Answer_Received_Normal ||
+                                    dtr0Ans == null || dtr0Ans.AnswerType != DaliAnswerType.Answer_Received_Normal)
+                                {
+                                    missingParaList.Add(p);
+                                }
                                 // A DTR0 of 255 is treated as "colour temperature not set", and it
                                 // clears the value without looking at DTR1.
-                                if (dtr0Ans.AnswerData[0] == 255)
+                                else if (dtr0Ans.AnswerData[0] == 255)
                                 {
                                     p.TcValue = null;
                                 }
@@ -216,8 +221,6 @@ namespace MireNia.ViewModel
             else if ((daliDevice.feature & DEV_CG_CRLIGHT_INFO.TC_CAPABLE) != 0 &&
                      p.Name == "LNG_PARAM_PHYSICAL_WARM_COLOR")
             {
-                // Unlike the white-colour branch, a failed first query here adds nothing to
-                // missingParaList.
                 daliAnswer = daliClient?.WriteToCGColorLight(daliDevice.belongto_ch,
                     (CGAddr)(byte)daliDevice.short_address, cg_cr_cmd.QueryColorValue,
                     0x82);
@@ -237,6 +240,10 @@ namespace MireNia.ViewModel
                     {
                         missingParaList.Add(p);
                     }
+                }
+                else
+                {
+                    missingParaList.Add(p);
                 }
             }
 
@@ -554,10 +561,11 @@ namespace MireNia.ViewModel
                 }
 
                 //如果读到的随机地址与设备记录的随机地址一致则返回true
-                if (daliRespRamH.AnswerType != DaliAnswerType.Answer_Received_Normal)
+                if (daliRespRamH.AnswerType != DaliAnswerType.Answer_Received_Normal ||
+                    daliRespRamM.AnswerType != DaliAnswerType.Answer_Received_Normal ||
+                    daliRespRamL.AnswerType != DaliAnswerType.Answer_Received_Normal)
                         return false;
-                // All three bytes have to match the recorded random address. A missing M or L
-                // answer would make this line throw.
+                // All three bytes have to match the recorded random address.
                 if (device.randomH == daliRespRamH.AnswerData[0] && device.randomM == daliRespRamM.AnswerData[0] && device.randomL == daliRespRamL.AnswerData[0])
                     return true;
                 else
