@@ -180,10 +180,11 @@ namespace MireNia.ViewModel
         }
 
         /// <summary>
-        /// Fills the table with the blind/shutter settings of the device at shortAddr for its four
-        /// channels. Each channel adds 16 group rows, 48 scene rows and 25 setting rows, so 89 rows
-        /// per channel under LNG_PARAM_SBA_1 to LNG_PARAM_SBA_4. The incoming row argument is only
-        /// used as a scratch variable.
+        /// Fills the table with the blind/shutter settings of the device at shortAddr: the manual
+        /// operation row under LNG_PARAM_COMMON_PARAMETERS, then its four channels. Each channel
+        /// adds 16 group rows, 48 scene rows and 25 setting rows, so 89 rows per channel under
+        /// LNG_PARAM_SBA_1 to LNG_PARAM_SBA_4. The incoming row argument is only used as a
+        /// scratch variable.
         /// </summary>
         private void DaliInfoSba(DataTable table, DataRow row, int shortAddr)
         {
@@ -192,6 +193,7 @@ namespace MireNia.ViewModel
             row[@"name"] = @"LNG_PARAM_MANUAL_OPERATION";
             row[@"value"] = DaliInfo.DevInfo[shortAddr].BegSbaInfo.ManualOperation;
             row[@"valueStr"] = DaliInfo.DevInfo[shortAddr].BegSbaInfo.ManualOperation == 1 ? @"Active" : @"Deactive";
+            table.Rows.Add(row);
 
             // Channels run from 0 to 3 here, while the section keys run from 1 to 4.
             for (var i = 0; i < 4; i++)
