@@ -194,9 +194,10 @@ namespace MireNia.ViewModel
                 try
                 {
                     Stream stream = saveFileDialog.OpenFile();
-                    StreamWriter sw = new StreamWriter(stream, Encoding.UTF8);
-                    sw.Write(ProjectToJson(selectProjItem, etsDevice));
-                    sw.Close();
+                    using (StreamWriter sw = new StreamWriter(stream, Encoding.UTF8))
+                    {
+                        sw.Write(ProjectToJson(selectProjItem, etsDevice));
+                    }
                 }
                 catch (IOException exp)
                 {
@@ -227,8 +228,8 @@ namespace MireNia.ViewModel
                 "\",\"Devices\":[");
 
             // Only timers (MainEquipType 1) and DALI equipment are written. The comma test
-            // compares against the last list index, so if the last item is neither kind, the
-            // output ends with a trailing comma before "]".
+            // compares against the last list index, so if the last item is neither kind, a
+            // trailing comma is left before "]"; it is taken off after the loop.
             for (int i = 0; i < projectItem.ItemMainEquipments.Count; i++)
             {
                 MainEquipment mainEquipment = projectItem.ItemMainEquipments[i];
@@ -243,6 +244,7 @@ namespace MireNia.ViewModel
                     strJson.Append(i == projectItem.ItemMainEquipments.Count - 1 ? "" : ",");
                 }
             }
+            if (strJson[strJson.Length - 1] == ',') strJson.Length--;
 
             strJson.Append("]}");
             return strJson.ToString();
@@ -293,12 +295,12 @@ namespace MireNia.ViewModel
             else
             {
                 // Strips an outer {"Project":[ ... ]} wrapper by removing the prefix and the last
-                // two characters. jObject was already parsed from the text before this change, and
-                // the trimmed strJson is not read again afterwards.
+                // two characters, and parses the trimmed text again.
                 if (strJson.Contains("{\"Project\":["))
                 {
                     strJson = strJson.Replace("{\"Project\":[", "");
                     strJson = strJson.Remove(strJson.Length - 2, 2);
+                    jObject = JObject.Parse(strJson);
                 }
 
                 projectItem.Name = (string) jObject["Name"];
@@ -399,9 +401,10 @@ namespace MireNia.ViewModel
                 try
                 {
                     Stream stream = saveFileDialog.OpenFile();
-                    StreamWriter sw = new StreamWriter(stream, Encoding.UTF8);
-                    sw.Write(TimerToJson(selectMainEquipItem));
-                    sw.Close();
+                    using (StreamWriter sw = new StreamWriter(stream, Encoding.UTF8))
+                    {
+                        sw.Write(TimerToJson(selectMainEquipItem));
+                    }
                 }
                 catch (IOException exp)
                 {
@@ -443,18 +446,18 @@ namespace MireNia.ViewModel
                 // gateway. Only the CG group at index 0 and the CD group at index 0 are cleared.
                 foreach (DaliChannel channel in selectMainEquipItem.ItemDaliChannel)
                 {
-                    if (GetExtension(path) == ".bin" && channel != selectDaliChannel) continue;
+                    if (GetExtension(path).ToLowerInvariant() == ".bin" && channel != selectDaliChannel) continue;
                     channel.ItemCgDevice[0].ItemDaliDevice.Clear();
                     if (channel.ItemCdDevice.Count > 0)
                         channel.ItemCdDevice[0].ItemDaliDevice.Clear();
                 }
                 DeviceList.Clear();
-                if (GetExtension(path) == ".bin")
+                if (GetExtension(path).ToLowerInvariant() == ".bin")
                 {
                     // While the binary stream is read, assembly loads that fail are answered from
                     // assemblies already loaded in the AppDomain, matched by simple name. The
-                    // handler is removed again right after Deserialize. If Deserialize throws, it
-                    // stays attached and the FileStream stays open.
+                    // handler is removed and the FileStream closed after Deserialize, also when it
+                    // throws.
                     ResolveEventHandler myResolveEventHandler = CurrentDomain_AssemblyResolveEventHandler;
                     CurrentDomain.AssemblyResolve += myResolveEventHandler;
 
@@ -462,11 +465,17 @@ namespace MireNia.ViewModel
                     FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                     IFormatter formatter = new BinaryFormatter();
                     formatter.Binder = new PreMergeToMergedDeserializationBinder();
-                    // The `as` cast yields null when the file's root object is not a DEV_INFO[].
-                    // BinToGateway then receives a null DevInfo.
-                    DaliInfo.DevInfo = formatter.Deserialize(fs) as DEV_INFO[];
-                    CurrentDomain.AssemblyResolve -= myResolveEventHandler;
-                    fs.Close();
+                    try
+                    {
+                        // The `as` cast yields null when the file's root object is not a
+                        // DEV_INFO[]. BinToGateway then receives a null DevInfo.
+                        DaliInfo.DevInfo = formatter.Deserialize(fs) as DEV_INFO[];
+                    }
+                    finally
+                    {
+                        CurrentDomain.AssemblyResolve -= myResolveEventHandler;
+                        fs.Close();
+                    }
 
                     BinToGateway(CancellationToken.None, selectMainEquipItem, selectDaliChannel.Id);
                 }
@@ -475,11 +484,11 @@ namespace MireNia.ViewModel
                     StreamReader sr = new StreamReader(path, Encoding.UTF8);
                     string strJson = sr.ReadToEnd();
                     sr.Close();
-                    if (GetExtension(path) == ".dev")
+                    if (GetExtension(path).ToLowerInvariant() == ".dev")
                     {
                         JsonToGateway(CancellationToken.None, strJson, selectMainEquipItem);
                     }
-                    else if (GetExtension(path) == ".beglnk")
+                    else if (GetExtension(path).ToLowerInvariant() == ".beglnk")
                     {
                         AppToGateway(CancellationToken.None, strJson);
                     }
@@ -528,10 +537,11 @@ namespace MireNia.ViewModel
                 try
                 {
                     Stream stream = saveFileDialog.OpenFile();
-                    StreamWriter sw = new StreamWriter(stream, Encoding.UTF8);
-                    StringBuilder strJson = new StringBuilder();
-                    sw.Write(GatewayToJson(selectMainEquipItem, etsDevice));
-                    sw.Close();
+                    using (StreamWriter sw = new StreamWriter(stream, Encoding.UTF8))
+                    {
+                        StringBuilder strJson = new StringBuilder();
+                        sw.Write(GatewayToJson(selectMainEquipItem, etsDevice));
+                    }
                 }
                 catch (IOException exp)
                 {
