@@ -29,8 +29,7 @@ namespace MireNia.ViewModel
         {
             // Reads one device's stored settings into daliDevice.Paras. The whole read runs with
             // broadcast quiescent mode and configuration mode held open on the channel. Every exit
-            // after that point sends Stop_Quiescent_Mode and BraviVo_Stop again. The one
-            // exception is the device-type mismatch return, which only shows a warning.
+            // after that point sends Stop_Quiescent_Mode and BraviVo_Stop again.
             currentDeviceName = daliDevice.DisplayName;
 
             daliClient?.WriteToControl(daliDevice.belongto_ch, ControlCmd.ExtendDalIQueryTime, 0);
@@ -58,10 +57,12 @@ namespace MireNia.ViewModel
                 return false;
             }
 
-            // A false result ends the read with a warning on the UI thread. This path does not
-            // send the stop commands that the other exits send.
+            // A false result ends the read with a warning on the UI thread, after the same stop
+            // commands the normal end sends. The caller goes on to the next device.
             if (!ReadDeviceType(daliClient, daliDevice))
             {
+                daliClient?.WriteToCDDevice(daliDevice.belongto_ch, CDAddr.Broadcast, CDDevCmd.Stop_Quiescent_Mode, 0);
+                daliClient?.WriteToMiriVan(daliDevice.belongto_ch, CGAddr.Broadcast, MiriVan.BraviVo_Stop, true);
                 System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new Action(() =>
                 {
                     MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_DEVICE_TYPE_NOT_MATCH") + ": " + daliDevice.DisplayName, "", MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -474,16 +475,16 @@ namespace MireNia.ViewModel
                         (CDAddr)(byte)daliDevice.short_address, groupCmds[i], 0);
 
                     // If a query fails, its byte stays whatever p.Value held before, and the
-                    // parameter is recorded as missing.
+                    // parameter is recorded as missing. An answered byte replaces its own byte.
                     if (_daliAnswer.AnswerType == DaliAnswerType.Answer_Received_Normal)
                     {
                         if (i == 0)
                         {
-                            p.Value = _daliAnswer.AnswerData[0];
+                            p.Value = (p.Value & ~0xFFu) | _daliAnswer.AnswerData[0];
                         }
                         else
                         {
-                            p.Value |= Convert.ToUInt32(_daliAnswer.AnswerData[0]) << 8 * i;
+                            p.Value = (p.Value & ~(0xFFu << 8 * i)) | Convert.ToUInt32(_daliAnswer.AnswerData[0]) << 8 * i;
                         }
                     }
                     else
