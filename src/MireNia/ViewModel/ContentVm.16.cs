@@ -70,6 +70,7 @@ namespace MireNia.ViewModel
                 if (!await CheckAndCreatConnection())
                 {
                     ProgressIndeterminate = false;
+                    IsWritingReading = false;
                     return;
                 }
                 CanvasTextWait = LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") != null ? LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") : "";
@@ -193,18 +194,24 @@ namespace MireNia.ViewModel
                 SaveBackUpFile();
                 Progressing = 0;
                 ProgressIndeterminate = false;
-                // IsWritingReading is cleared only on this success path. The catch block and the
-                // early return after a failed connection both leave it set to true.
+                // IsWritingReading is cleared here, after a failed connection and in the catch
+                // block.
                 IsWritingReading = false;
             }
             catch (Exception e)
             {
-                // The error is shown with the writing label in front of the exception message.
-                // Only the progress state is reset here, and none of the stop-quiescent broadcasts
-                // are sent.
+                // The error is shown with the writing label in front of the exception message. The
+                // progress state is reset, and the stop-quiescent broadcasts are sent to the
+                // channels the write may have started: the selected one and each checked device's.
                 MessageBox.Show(LanguageSwitch.XmlLangDictionary.Get("LNG_DLG_WRITING") + ": " + e.Message);
                 Progressing = 0;
                 ProgressIndeterminate = false;
+                IsWritingReading = false;
+                foreach (byte channel in DeviceList.Values.Where(d => d.IsChecked && !d.isVirtual).Select(d => d.belongto_ch)
+                             .Concat(new[] { selectDaliChannel is null ? (byte)0 : selectDaliChannel.Id }).Distinct())
+                {
+                    StopQuiescent(channel);
+                }
             }
         }
     }
