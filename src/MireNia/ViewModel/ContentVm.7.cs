@@ -64,11 +64,9 @@ namespace MireNia.ViewModel
 				int num3 = 0;
 				bool flag5 = false;
 				int num4 = 1;
-				if (property4 != null)
+				if (propertyCh1 != null)
 				{
-					// This reads the channel 1 switch whenever the output type exists. It throws
-					// if the output type is present but the channel 1 field is not. A value of 3
-					// disables almost every setting below.
+					// A channel 1 value of 3 disables almost every setting below.
 					flag5 = ((int)propertyCh1.Value == 3);
 				}
 				if (property4 != null)
