@@ -52,8 +52,9 @@ namespace MireNia.ViewModel
         private void GenerateMultiChannelGroup(int currentGroup, Property ch2, Property ch3, Property board, Property pbControl)
         {
             string GroupString = LanguageSwitch.XmlLangDictionary.Get("Group", "G");
-            // A starting group of 16 hides all four labels and assigns no group numbers.
-            if (currentGroup == 16)
+            // A starting group of 16, or no output enabled, hides all four labels and assigns no
+            // group numbers.
+            if (currentGroup == 16 || ((bool)ch2.Value == false && (bool)ch3.Value == false && (bool)board.Value == false && (bool)pbControl.Value == false))
             {
                 ch2.BooleanProperty.TextBlockVisibility = Visibility.Collapsed;
                 ch3.BooleanProperty.TextBlockVisibility = Visibility.Collapsed;
