@@ -198,7 +198,7 @@ namespace MireNia.ViewModel
             g = DaliInfo.DevInfo[shortAddr].CgCrLightInfo.SceneColorValues[121];
             b = DaliInfo.DevInfo[shortAddr].CgCrLightInfo.SceneColorValues[122];
             cw = DaliInfo.DevInfo[shortAddr].CgCrLightInfo.SceneColorValues[123];
-            byte[] rgb_SysFail = { r,g,b,255};
+            byte[] rgb_SysFail = { 255, r, g, b };
             row["rgbValue"] =  BitConverter.ToInt32(rgb_SysFail, 0);
             row["wValue"] = cw;
             table.Rows.Add(row);
