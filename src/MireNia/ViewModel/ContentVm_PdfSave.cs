@@ -155,7 +155,7 @@ namespace MireNia.ViewModel
                                 parameters = SaveTimerTimePdfStr(time);
                                 if (parameters.Count == 0)
                                 {
-                                    return;
+                                    continue;
                                 }
                                 for (int line = 0; line <= parameters.Count; line++)
                                 {
