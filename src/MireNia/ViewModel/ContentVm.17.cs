@@ -172,15 +172,14 @@ namespace MireNia.ViewModel
 							}
 							else if (interfacePara.Name == "LNG_PARAM_POWERON_LEVEL")
 							{
-								// Unlike the colour-temperature branch, only 255 is treated as the
-								// special value here. A value of 101 goes to the PercentToDACP
-								// lookup.
-								uint powerOnLevel = (((int)interfacePara.Value != 255) ? ((uint)AcceptanceBase.PercentToDACP[(int)interfacePara.Value]) : byte.MaxValue);
+								// As in the colour-temperature branch, a value of 255 or 101 is sent
+								// as 0xFF.
+								uint powerOnLevel = (((int)interfacePara.Value != 255 && (int)interfacePara.Value != 101) ? ((uint)AcceptanceBase.PercentToDACP[(int)interfacePara.Value]) : byte.MaxValue);
 								AcceptanceTest.Comm.ConnectedComm?.WriteToCGStandard(daliDevice.belongto_ch, (CGAddr)(byte)daliDevice.short_address, CGStdCmd.StoreTheDtrAsPowerOnLevel, powerOnLevel);
 							}
 							else if (interfacePara.Name == "LNG_PARAM_SYSFAIL_LEVEL")
 							{
-								uint sysFailLevel = (((int)interfacePara.Value != 255) ? ((uint)AcceptanceBase.PercentToDACP[(int)interfacePara.Value]) : byte.MaxValue);
+								uint sysFailLevel = (((int)interfacePara.Value != 255 && (int)interfacePara.Value != 101) ? ((uint)AcceptanceBase.PercentToDACP[(int)interfacePara.Value]) : byte.MaxValue);
 								AcceptanceTest.Comm.ConnectedComm?.WriteToCGStandard(daliDevice.belongto_ch, (CGAddr)(byte)daliDevice.short_address, CGStdCmd.StoreTheDtrAsSysFailLevel, sysFailLevel);
 							}
 						}
