@@ -98,10 +98,9 @@ namespace MireNia.ViewModel
                 {
                     while (!token.IsCancellationRequested)
                     {
-                        // The same cdList is handed to every round, and SendGroupStartMessages
-                        // removes entries from it. After the first pass later rounds may find it
-                        // empty, or contain only the 255 added for group 16.
-                        await SendGroupStartMessages(groupNum, cdList);
+                        // SendGroupStartMessages removes entries from the list it is given, so
+                        // each round gets its own copy of cdList.
+                        await SendGroupStartMessages(groupNum, new List<int>(cdList));
                         await Task.Delay(1000, token);
                     }
                 }
