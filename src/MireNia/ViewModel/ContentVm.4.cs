@@ -381,8 +381,12 @@ namespace MireNia.ViewModel
                 }
                 else if (lng == 80)
                 {
-                    // Code 80 writes 1000000 / value as a two-byte little-endian word. A value of
-                    // 0 makes this division throw.
+                    // Code 80 writes 1000000 / value as a two-byte little-endian word. As for codes
+                    // 128 and 130, a value of 0 is replaced by 4000, giving 250.
+                    if (value == 0)
+                    {
+                        value = 4000;
+                    }
                     uint temp = 1000000 / value;
                     parameter.writeCmd._writeData = new List<uint>() {
                         (0xFF & temp),
