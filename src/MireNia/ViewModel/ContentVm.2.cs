@@ -1195,7 +1195,7 @@ namespace MireNia.ViewModel
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show("Write parameters to " + selectMainEquipItem.Ip + ": " + ex.Message);
+                        MessageBox.Show("Write parameters to " + selectMainEquipItem?.Ip + ": " + ex.Message);
                     }
                 }));
             }
@@ -1224,7 +1224,7 @@ namespace MireNia.ViewModel
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show("Read parameters from " + selectMainEquipItem.Ip + ": " + ex.Message);
+                        MessageBox.Show("Read parameters from " + selectMainEquipItem?.Ip + ": " + ex.Message);
                     }
                 }));
             }
