@@ -335,6 +335,12 @@ public class DaliDevice : INotifyPropertyChanged
     public int MinLev { get; set; }
 
     /// <summary>
+    /// Maximum level the light's parameters allow; kept by the availability rules.
+    /// </summary>
+    [JsonIgnore]
+    public int MaxLev { get; set; } = 100;
+
+    /// <summary>
     /// Coolest colour temperature (K) the light's parameters allow.
     /// </summary>
     [JsonIgnore]

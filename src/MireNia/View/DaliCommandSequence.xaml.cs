@@ -878,11 +878,11 @@ public partial class DaliCommandSequence : UserControl
             try
             {
                 _isRunning = true;
-                // The Stop button is enabled only for infinite loops. A single run ends on its
-                // own.
+                // Start stays disabled until the run has ended (StartCmd). The Stop button is
+                // enabled only for infinite loops. A single run ends on its own.
+                button_CmdStart.IsEnabled = false;
                 if (checkBox_CmdInfiniteLoop.IsChecked.GetValueOrDefault())
                 {
-                    button_CmdStart.IsEnabled = false;
                     button_CmdStop.IsEnabled = true;
                 }
                 StartCmd();
@@ -899,7 +899,6 @@ public partial class DaliCommandSequence : UserControl
         private  void button_CmdStop_Click(object sender, RoutedEventArgs e)
         {
             _isRunning = false;
-            button_CmdStart.IsEnabled = true;
             button_CmdStop.IsEnabled = false;
            
         }
@@ -923,8 +922,9 @@ public partial class DaliCommandSequence : UserControl
 
             if (checkBox_CmdInfiniteLoop.IsChecked.GetValueOrDefault())
             {
-                // _isRunning is checked only after a full pass over the rows.
-                while (_isRunning )
+                // _isRunning is checked only after a full pass over the rows; with no rows there
+                // is no pass, and no loop.
+                while (_isRunning && _cmdSequenceDataTable.Rows.Count > 0)
                 {
                     for (var i = _index; i < _cmdSequenceDataTable.Rows.Count; i++)
                     {
@@ -960,6 +960,8 @@ public partial class DaliCommandSequence : UserControl
                 _isRunning = false;
 
             }
+            // A loop stopped with Stop ends after its pass; only then can a new run start.
+            button_CmdStart.IsEnabled = true;
 
         }
 

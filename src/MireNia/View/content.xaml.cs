@@ -474,12 +474,12 @@ namespace MireNia.View
                 tvitem = Utils.FindVisualParent<TreeViewItem>(result?.VisualHit);
                 // The TreeViewItem's visual parent is expected to be a StackPanel whose
                 // DataContext is the owning GroupDataItem. Its Num is recorded as the deletion
-                // target; a top-level node has no owning item and records nothing.
+                // target; a top-level node has no owning item and records -1, which removes nothing.
                 if(tvitem != null)
                 {
                     StackPanel sp = VisualTreeHelper.GetParent(tvitem) as StackPanel;
                     GroupDataItem pitem = sp?.DataContext as GroupDataItem;
-                    if (pitem != null) ContentVm.ToDeleteNum = pitem.Num;
+                    ContentVm.ToDeleteNum = pitem != null ? pitem.Num : -1;
                 }
             }
         }
@@ -506,7 +506,7 @@ namespace MireNia.View
                 {
                     StackPanel sp = VisualTreeHelper.GetParent(tvitem) as StackPanel;
                     SceneDataItem pitem = sp?.DataContext as SceneDataItem;
-                    if (pitem != null) ContentVm.ToDeleteNum = pitem.Num;
+                    ContentVm.ToDeleteNum = pitem != null ? pitem.Num : -1;
                 }
             }
         }
@@ -530,7 +530,7 @@ namespace MireNia.View
                 {
                     StackPanel sp = VisualTreeHelper.GetParent(tvitem) as StackPanel;
                     DeviceNumDataItem pitem = sp?.DataContext as DeviceNumDataItem;
-                    if (pitem != null) ContentVm.ToDeleteNum = pitem.Num;
+                    ContentVm.ToDeleteNum = pitem != null ? pitem.Num : -1;
                 }
             }
         }

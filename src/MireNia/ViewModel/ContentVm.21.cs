@@ -243,7 +243,7 @@ namespace MireNia.ViewModel
 
         /// <summary>
         /// The binding record of a device: record device_number - 1 names its short address, type
-        /// and group (GetDeviceGroup). Lights go as lamp records with their minimum level, control
+        /// and group (GetDeviceGroup). Lights go as lamp records with their level limits, control
         /// devices as sensor records; devices without a number or address, virtual devices and
         /// other types have none.
         /// </summary>
@@ -258,7 +258,7 @@ namespace MireNia.ViewModel
             if (device.IsLight)
             {
                 daliClient.DownloadOneLampBindingInfo(device.belongto_ch, index, (byte)device.short_address, (byte)device.device_type, group,
-                    (byte)Math.Max(0, Math.Min(device.MinLev, 100)));
+                    (byte)Math.Max(0, Math.Min(device.MinLev, 100)), (byte)Math.Max(0, Math.Min(device.MaxLev, 100)));
             }
             else if (device.device_type >= 100 && device.device_type <= byte.MaxValue)
             {

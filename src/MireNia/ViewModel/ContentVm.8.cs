@@ -356,6 +356,7 @@ namespace MireNia.ViewModel
             // The level limits are written back to the device before the type-specific checks
             // below, which clamp against them.
             device.MinLev = (int)minLevel;
+            device.MaxLev = (int)maxLevel;
 
             // These defaults are used only when the matching colour property is absent.
             uint wht = 6535;
